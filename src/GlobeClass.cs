@@ -20,9 +20,9 @@ public class GlobeClass : MonoBehaviour {
 	public static System.Collections.Hashtable PSBMenus;
 	public static System.Collections.Hashtable PSBProducts;
 	public static System.Collections.Hashtable SceneClicks = new Hashtable ();
-	public static string UserProductPid = "u" + UserDataHelper.User_Name;
+	public static string UserProductPid { get { return "u" + UserDataHelper.User_Name; } }
 	public static LoginController.AppTypeEnum App_Type = LoginController.AppTypeEnum.IpadAppStore;
-	public static string UpdateUrl = "http://app.example/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name;
+	public static string UpdateUrl { get { return "http://app.example/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name; } }
 	/// <summary>
 	/// Loads each list only while its cache is null; UnLoadData or ResetProductContent is needed to
 	/// pick up changed files or another brand.

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 等待提示框
+/// </summary>
+public class UguiWaitingBox : MonoBehaviour {
+    private static UguiWaitingBox Box;
+    public Text MessageText;
+
+    /// <summary>
+    /// 已显示时只更换提示文字
+    /// </summary>
+    public static void Show(string text) {
+        if (Box == null) {
+            GameObject temp = Instantiate(Resources.Load("UguiWaitingBox")) as GameObject;
+            temp.name = "UguiWaitingBox";
+            Box = temp.GetComponent<UguiWaitingBox>();
+        }
+        Box.MessageText.text = text;
+    }
+
+    public static void Close() {
+        if (Box != null) {
+            Destroy(Box.gameObject);
+            Box = null;
+        }
+    }
+}

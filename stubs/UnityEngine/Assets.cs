@@ -1,0 +1,230 @@
+// Stand-in for Unity's textures, sprites, materials and asset bundles. Textures hold real pixels
+// (decoded and encoded with StbImageSharp / StbImageWriteSharp); nothing is rendered. An asset
+// bundle is a zip: images become Texture2D, .xml views become GameObjects, scenes/<name>.xml scenes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode = FilterMode.Bilinear;
+        public int anisoLevel = 1;
+        public float mipMapBias;
+        public TextureWrapMode wrapMode;
+    }
+
+    public class Texture2D : Texture
+    {
+        Color32[] m_Pixels;
+        int m_Width, m_Height;
+        public TextureFormat format;
+        public bool mipmap;
+        static Texture2D s_Blank;
+        /// <summary>The placeholder for missing art.</summary>
+        public static Texture2D Blank { get { return s_Blank ?? (s_Blank = new Texture2D(4, 4) { name = "blank" }); } }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.format = format; this.mipmap = mipmap; Alloc(width, height); }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
+        void Alloc(int w, int h)
+        {
+            m_Width = Math.Max(w, 1); m_Height = Math.Max(h, 1);
+            m_Pixels = Enumerable.Repeat(new Color32(205, 205, 205, 255), m_Width * m_Height).ToArray();
+        }
+        public override int width { get { return m_Width; } set { } }
+        public override int height { get { return m_Height; } set { } }
+
+        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
+        public Color[] GetPixels() { return m_Pixels.Select(c => (Color)c).ToArray(); }
+        public Color[] GetPixels(int x, int y, int w, int h)
+        {
+            Color[] r = new Color[w * h];
+            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
+            return r;
+        }
+        public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
+        public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
+        public void SetPixels(int x, int y, int w, int h, Color[] colors)
+        {
+            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
+        }
+        public void SetPixels32(Color32[] colors) { m_Pixels = (Color32[])colors.Clone(); }
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float x = u * m_Width - .5f, y = v * m_Height - .5f;
+            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx), b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
+            return Color.Lerp(a, b, fy);
+        }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public bool Resize(int w, int h) { Alloc(w, h); return true; }
+        public bool Resize(int w, int h, TextureFormat f, bool mip) { format = f; return Resize(w, h); }
+        public void Compress(bool highQuality) { }
+        /// <summary>Nothing is rendered here: a read of the screen gives blank pixels.</summary>
+        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, Color.black);
+        }
+
+        public bool LoadImage(byte[] data) { return LoadImage(data, false); }
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            StbImageSharp.ImageResult img;
+            try { img = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch { Alloc(8, 8); return false; }
+            m_Width = img.Width; m_Height = img.Height;
+            m_Pixels = new Color32[m_Width * m_Height];
+            for (int y = 0; y < m_Height; y++)
+                for (int x = 0; x < m_Width; x++)
+                {
+                    int s = ((m_Height - 1 - y) * m_Width + x) * 4;
+                    m_Pixels[y * m_Width + x] = new Color32(img.Data[s], img.Data[s + 1], img.Data[s + 2], img.Data[s + 3]);
+                }
+            return true;
+        }
+        byte[] TopDown()
+        {
+            byte[] d = new byte[m_Width * m_Height * 4];
+            for (int y = 0; y < m_Height; y++)
+                for (int x = 0; x < m_Width; x++)
+                {
+                    Color32 c = m_Pixels[y * m_Width + x];
+                    int o = ((m_Height - 1 - y) * m_Width + x) * 4;
+                    d[o] = c.r; d[o + 1] = c.g; d[o + 2] = c.b; d[o + 3] = c.a;
+                }
+            return d;
+        }
+        public byte[] EncodeToPNG()
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(TopDown(), m_Width, m_Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
+                return ms.ToArray();
+            }
+        }
+        public byte[] EncodeToJPG() { return EncodeToJPG(75); }
+        public byte[] EncodeToJPG(int quality)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                new StbImageWriteSharp.ImageWriter().WriteJpg(TopDown(), m_Width, m_Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, quality);
+                return ms.ToArray();
+            }
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        static Sprite s_Blank;
+        /// <summary>The placeholder for missing art.</summary>
+        public static Sprite Blank { get { return s_Blank ?? (s_Blank = Create(Texture2D.Blank, new Rect(0, 0, 4, 4), Vector2.zero)); } }
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public Rect textureRect { get { return rect; } }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle; }
+    public class AssetBundleRequest : AsyncOperation { public Object asset; }
+
+    public class AssetBundle : Object
+    {
+        readonly Dictionary<string, byte[]> m_Entries = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+        readonly List<string> m_Scenes = new List<string>();
+
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            AssetBundle b = new AssetBundle();
+            try
+            {
+                using (ZipArchive zip = new ZipArchive(new MemoryStream(binary), ZipArchiveMode.Read))
+                    foreach (ZipArchiveEntry e in zip.Entries.Where(e => e.Length > 0 || !e.FullName.EndsWith("/")))
+                        using (Stream s = e.Open()) using (MemoryStream ms = new MemoryStream()) { s.CopyTo(ms); b.m_Entries[e.FullName] = ms.ToArray(); }
+            }
+            catch (InvalidDataException) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'."); return null; }
+            foreach (string scene in b.m_Entries.Keys.Where(k => k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase) && k.EndsWith(".xml")))
+            {
+                string n = Path.GetFileNameWithoutExtension(scene);
+                b.m_Scenes.Add(n);
+                SceneManager.BundleScenes[n] = XElement.Parse(System.Text.Encoding.UTF8.GetString(b.m_Entries[scene]).TrimStart('\uFEFF'));
+            }
+            return b;
+        }
+        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
+
+        public bool isStreamedSceneAssetBundle { get { return m_Scenes.Count > 0; } }
+        public string[] GetAllScenePaths() { return m_Scenes.Select(s => "Assets/Scenes/" + s + ".unity").ToArray(); }
+        public string[] GetAllAssetNames() { return m_Entries.Keys.Where(k => !k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase)).Select(k => k.ToLowerInvariant()).ToArray(); }
+        public bool Contains(string name) { return Key(name) != null; }
+        string Key(string name)
+        {
+            if (m_Entries.ContainsKey(name)) return name;
+            return m_Entries.Keys.FirstOrDefault(k => !k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase)
+                && (string.Equals(Path.GetFileNameWithoutExtension(k), name, StringComparison.OrdinalIgnoreCase) || string.Equals(Path.GetFileName(k), name, StringComparison.OrdinalIgnoreCase)));
+        }
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+        public Object LoadAsset(string name, Type type)
+        {
+            string key = Key(name);
+            if (key == null) return null;
+            Object o;
+            if (!m_Loaded.TryGetValue(key, out o))
+            {
+                byte[] data = m_Entries[key];
+                if (key.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                    o = ViewLoader.Build(XElement.Parse(System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF')), false).First();
+                else if (key.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) || key.EndsWith(".bytes", StringComparison.OrdinalIgnoreCase))
+                    o = new TextAsset(data);
+                else { Texture2D t = new Texture2D(2, 2); t.LoadImage(data); o = t; }
+                o.name = Path.GetFileNameWithoutExtension(key);
+                m_Loaded[key] = o;
+            }
+            if (type == typeof(Sprite) && o is Texture2D) return Sprite.Create((Texture2D)o, new Rect(0, 0, ((Texture2D)o).width, ((Texture2D)o).height), Vector2.zero);
+            if (typeof(Component).IsAssignableFrom(type) && o is GameObject) return ((GameObject)o).GetComponent(type);
+            return type.IsInstanceOfType(o) ? o : null;
+        }
+        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
+        public T[] LoadAllAssets<T>() where T : Object { return GetAllAssetNames().Select(n => LoadAsset(n, typeof(T))).OfType<T>().ToArray(); }
+        public Object[] LoadAllAssets() { return LoadAllAssets<Object>(); }
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            foreach (string s in m_Scenes) SceneManager.BundleScenes.Remove(s);
+            m_Entries.Clear();
+            if (unloadAllLoadedObjects) foreach (Object o in m_Loaded.Values) o.m_Destroyed = true;
+            m_Loaded.Clear();
+            m_Destroyed = true;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public byte[] bytes { get { return m_Bytes; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
+    }
+}
