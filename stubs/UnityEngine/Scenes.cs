@@ -200,12 +200,16 @@ namespace UnityEngine
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(src, map);
-            foreach (var pair in map.ToArray())
-                if (pair.Key is Component) CopySerialized(pair.Key, pair.Value, map);
+            CopyAll(map);
             copy.name = src.name + "(Clone)";
             if (parent != null) copy.transform.SetParent(parent, worldStays);
             else { SceneManager.AddRoot(copy); Engine.Activate(copy); }
             return map[original];
+        }
+        internal static void CopyAll(Dictionary<Object, Object> map)
+        {
+            foreach (var pair in map.ToArray())
+                if (pair.Key is Component) CopySerialized(pair.Key, pair.Value, map);
         }
         internal static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {

@@ -42,9 +42,9 @@ namespace UnityEngine
             if (layer != null) go.layer = LayerMask.NameToLayer(layer);
             foreach (XElement c in e.Elements())
             {
-                if (c.Name.LocalName == "GameObject")
+                if (c.Name.LocalName == "GameObject" || c.Name.LocalName == "Prefab")
                 {
-                    GameObject child = BuildObject(c, pending);
+                    GameObject child = c.Name.LocalName == "GameObject" ? BuildObject(c, pending) : PrefabInstance(c);
                     child.transform.m_Parent = go.transform;
                     go.transform.m_Children.Add(child.transform);
                     continue;
@@ -55,6 +55,17 @@ namespace UnityEngine
                 pending.Add(new KeyValuePair<Component, XElement>(comp, c));
             }
             return go;
+        }
+
+        /// <summary>A prefab placed in a view, as Unity scenes hold prefab instances: &lt;Prefab path="Scene/PeiZhuan" name="PeiZhuan"/&gt;.</summary>
+        static GameObject PrefabInstance(XElement e)
+        {
+            GameObject prefab = Resources.Load<GameObject>((string)e.Attribute("path"));
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject copy = Instantiator.CopyTree(prefab, map);
+            Instantiator.CopyAll(map);
+            copy.name = (string)e.Attribute("name") ?? prefab.name;
+            return copy;
         }
 
         public static Type FindType(string name)
@@ -164,7 +175,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (s == "null") return null;
-                if (s == "blank") return type == typeof(Sprite) ? (object)Sprite.Blank : Texture2D.Blank;
+                if (s == "blank") return type == typeof(Sprite) ? (object)Sprite.Create(new Texture2D(4, 4) { name = "blank" }, new Rect(0, 0, 4, 4), Vector2.zero) : new Texture2D(4, 4) { name = "blank" };
                 GameObject go = s.StartsWith("Resources:") ? Resources.Load<GameObject>(s.Substring(10)) : FindPath(s, root, roots);
                 if (go == null) throw new FormatException("no object at " + s);
                 if (type == typeof(GameObject) || type == typeof(Object)) return go;

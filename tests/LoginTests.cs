@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LoginTests
+{
+    void OpenLogin(string user, string password)
+    {
+        SceneManager.LoadScene("Login");
+        Engine.Frames(2);
+        Player.Type("Canvas/Login/UserName", user);
+        Player.Type("Canvas/Login/PassWord", password);
+        Player.Click("Canvas/Login/LoginBtn");
+    }
+
+    [Fact]
+    public void RefusedSignInShowsTheServerMessageAndStaysOnLogin()
+    {
+        Player.Fresh();
+        BackendServer server = Player.Server();
+        try
+        {
+            OpenLogin("alice", "secret");
+            Player.Until(() => Player.Message() != null, "the message box");
+            Assert.Equal("用户名或密码错误", Player.Message());
+            Player.Click("UguiMessageBox/Window/Ok");
+            Engine.Frames(2);
+            Assert.Null(Player.Message());
+            Assert.Equal("Login", Player.ActiveScene);
+            Assert.NotNull(Player.Find("Canvas/Login/LoginBtn"));
+            Assert.Equal("demouser001", UserDataHelper.User_Name);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void OfflineSignInNeedsACachedAccountWithinItsExpiry()
+    {
+        Player.Fresh();
+        BackendServer server = Player.Server();
+        server.Stop();
+        OpenLogin("alice", "secret");
+        Player.Until(() => Player.Message() != null, "the message box");
+        Assert.Equal("网络连接错误，请检查网络连接", Player.Message());
+        Assert.Equal("Login", Player.ActiveScene);
+
+        // An expired cached account is refused too.
+        DataHelper.SetBrandAndIsInvitecode("alice", "3", "1111", DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss"), "1");
+        Player.Click("UguiMessageBox/Window/Ok");
+        Player.Click("Canvas/Login/LoginBtn");
+        Player.Until(() => Player.Message() != null, "the message box");
+        Assert.Equal("账号已过期，请连接网络后重新登录", Player.Message());
+
+        // Within its expiry the cached account signs in offline.
+        DataHelper.SetBrandAndIsInvitecode("alice", "5", "1011", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"), "2");
+        Player.Click("UguiMessageBox/Window/Ok");
+        Player.Click("Canvas/Login/LoginBtn");
+        Player.Until(() => Player.ActiveScene == "PeiZhuan", "scene PeiZhuan");
+        Assert.Equal("alice", UserDataHelper.User_Name);
+        Assert.Equal("5", UserDataHelper.Brand);
+        Assert.Equal("1011", UserDataHelper.Permissions);
+        Assert.Equal("2", UserDataHelper.Role);
+        Assert.Equal("0", UserDataHelper.Loginway);
+    }
+
+    [Fact]
+    public void SuccessPathSetsTheUserCachesItAndOpensPeiZhuan()
+    {
+        Player.Fresh();
+        DataHelper.CreateAllSceneDataBase();
+        new DataHelper().InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");
+        string exptime = DateTime.Now.AddDays(10).ToString("yyyy-MM-dd HH:mm:ss");
+        LoginController.LoginSuccess("bob", "4", "1101", exptime, "1", "1");
+        Engine.Frames(2);
+        Assert.Equal("PeiZhuan", Player.ActiveScene);
+        Assert.Equal("bob", UserDataHelper.User_Name);
+        Assert.Equal("1", UserDataHelper.Loginway);
+        Assert.Equal(DateTime.Parse(exptime), UserDataHelper.ExpirationTime);
+        Assert.Equal("4", DataHelper.GetBrand("bob"));
+        Assert.Equal(exptime, DataHelper.GetExptime("bob"));
+        Assert.True(File.Exists(Application.persistentDataPath + "/User/bob/Data/Data.db"));
+        Assert.NotNull(UserDataHelper.GetPlan());
+        Assert.Equal("12", GlobeClass.SceneClicks["7"]);
+        // The slip: these follow the signed-in user.
+        Assert.Equal("ubob", GlobeClass.UserProductPid);
+        Assert.EndsWith("username=bob", GlobeClass.UpdateUrl);
+    }
+
+    [Fact]
+    public void ExpiryWatchdogPollsSceneUseThenSendsAnExpiredUserToLogin()
+    {
+        Player.Fresh();
+        BackendServer server = Player.Server();
+        try
+        {
+            DataHelper.CreateAllSceneDataBase();
+            new DataHelper().InsertScene("1", "A-1", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "3", "20", "0");
+            server.SceneUse["1"] = 9;
+            Player.LoginBehindCheck();
+            Assert.NotNull(ApplicationController.Init);
+            Engine.Advance(61);
+            Player.Until(() => (string)GlobeClass.SceneClicks["1"] == "9", "the sceneuse poll");
+            Player.Until(() => DataHelper.GetSceneClick().Rows[0]["scene_clicksum"].ToString() == "9", "the local count");
+            Assert.Equal("PeiZhuan", Player.ActiveScene);
+
+            UserDataHelper.ExpirationTime = DateTime.Now.AddSeconds(-1);
+            Engine.Advance(61);
+            Assert.Equal("Login", Player.ActiveScene);
+            Assert.True(ApplicationController.Init == null);
+        }
+        finally { server.Stop(); }
+    }
+}
