@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class LoginTests
+public class LoginTests : PlayerTest
 {
     void OpenLogin(string user, string password)
     {
@@ -69,16 +69,18 @@ public class LoginTests
     public void SuccessPathSetsTheUserCachesItAndOpensPeiZhuan()
     {
         Player.Fresh();
+        Content.TypeClass("all|全部|0");
+        File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/a.jpg", Content.Jpg(1, 2, 3));
         DataHelper.CreateAllSceneDataBase();
         new DataHelper().InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");
         string exptime = DateTime.Now.AddDays(10).ToString("yyyy-MM-dd HH:mm:ss");
-        LoginController.LoginSuccess("bob", "4", "1101", exptime, "1", "1");
+        LoginController.LoginSuccess("bob", "3", "1101", exptime, "1", "1");
         Engine.Frames(2);
         Assert.Equal("PeiZhuan", Player.ActiveScene);
         Assert.Equal("bob", UserDataHelper.User_Name);
         Assert.Equal("1", UserDataHelper.Loginway);
         Assert.Equal(DateTime.Parse(exptime), UserDataHelper.ExpirationTime);
-        Assert.Equal("4", DataHelper.GetBrand("bob"));
+        Assert.Equal("3", DataHelper.GetBrand("bob"));
         Assert.Equal(exptime, DataHelper.GetExptime("bob"));
         Assert.True(File.Exists(Application.persistentDataPath + "/User/bob/Data/Data.db"));
         Assert.NotNull(UserDataHelper.GetPlan());
@@ -95,6 +97,8 @@ public class LoginTests
         BackendServer server = Player.Server();
         try
         {
+            Content.TypeClass("all|全部|0");
+            File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/a.jpg", Content.Jpg(1, 2, 3));
             DataHelper.CreateAllSceneDataBase();
             new DataHelper().InsertScene("1", "A-1", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "3", "20", "0");
             server.SceneUse["1"] = 9;

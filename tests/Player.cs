@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -81,4 +82,17 @@ static class Player
         return box == null ? null : box.GetComponent<Text>().text;
     }
     public static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
+}
+
+/// <summary>
+/// Each test ends with no exception logged by the engine (Unity logs a script's exception and goes on).
+/// Thread.Abort (ApplicationController.OnDestroy) runs on Unity's Mono but not on .NET, which throws.
+/// </summary>
+public abstract class PlayerTest : IDisposable
+{
+    public void Dispose()
+    {
+        string[] bad = Debug.Logs.Where(l => (l.StartsWith("exception ") || l.StartsWith("error ")) && !l.Contains("PlatformNotSupportedException")).ToArray();
+        Assert.True(bad.Length == 0, string.Join("\n", bad));
+    }
 }

@@ -1,0 +1,47 @@
+// Brand content that a real server fills, made small by the tests: scene type catalogue, scene rows
+// (through the project's own DataHelper), generated images and scene packages.
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using UnityEngine;
+
+static class Content
+{
+    public static byte[] Jpg(byte r, byte g, byte b)
+    {
+        Texture2D t = new Texture2D(8, 8);
+        t.SetPixels(Enumerable.Repeat((Color)new Color32(r, g, b, 255), 64).ToArray());
+        return t.EncodeToJPG(90);
+    }
+
+    /// <summary>typeclass.xml: id|name|parentid entries.</summary>
+    public static void TypeClass(params string[] entries)
+    {
+        string xml = "<note>" + string.Concat(entries.Select(e => e.Split('|')).Select(p => "<type id=\"" + p[0] + "\" name=\"" + p[1] + "\" parentid=\"" + p[2] + "\"/>")) + "</note>";
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/typeclass.xml", xml);
+    }
+
+    /// <summary>A scene row, its cover image, and its package on the server (unless version is null there).</summary>
+    public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
+    {
+        DataHelper.CreateAllSceneDataBase();
+        new DataHelper().InsertScene(id, number, "scene/" + id + ".jpg", version, "5000X2800mm", space, "", "", server.Url + "/content/" + number + ".pkg", "scene/" + number + ".scene", istour, clicks, area, free);
+        File.WriteAllBytes(GlobeClass.GetScene_Path() + "/" + id + ".jpg", Jpg(90, 90, 90));
+        File.WriteAllBytes(Path.Combine(server.ContentDir, number + ".pkg"), Bundle(number));
+    }
+
+    /// <summary>A scene package: a zip holding the room scene view scenes/NAME.xml and a texture.</summary>
+    public static byte[] Bundle(string sceneName)
+    {
+        using (MemoryStream ms = new MemoryStream())
+        {
+            using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create))
+            {
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry("scenes/" + sceneName + ".xml").Open()))
+                    w.Write("<Scene><GameObject name=\"Room\"><GameObject name=\"Floor\"/></GameObject></Scene>");
+                using (Stream s = zip.CreateEntry("floor.jpg").Open()) { byte[] j = Jpg(200, 10, 10); s.Write(j, 0, j.Length); }
+            }
+            return ms.ToArray();
+        }
+    }
+}
