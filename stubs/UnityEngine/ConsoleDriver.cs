@@ -136,7 +136,11 @@ namespace UnityEngine
             {
                 Selectable sel = c as Selectable;
                 if (c is Text) sb.Append(" \"").Append(((Text)c).text.Replace("\n", "\\n")).Append('"');
-                else if (c is InputField) sb.Append(" [input \"").Append(((InputField)c).text).Append("\"]");
+                else if (c is InputField)
+                {
+                    InputField f = (InputField)c;
+                    sb.Append(" [input \"").Append(f.contentType == InputField.ContentType.Password ? new string('*', f.text.Length) : f.text).Append("\"]");
+                }
                 else if (c is Toggle) sb.Append(((Toggle)c).isOn ? " [x]" : " [ ]");
                 else if (c is Button) sb.Append(" [button]");
                 else if (c is Slider) sb.Append(" [slider ").Append(((Slider)c).value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
