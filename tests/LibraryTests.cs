@@ -280,4 +280,51 @@ public class LibraryTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void StoppedDownloadWaitsUntilStartedAgain()
+    {
+        SignedInWithScenes();
+        try
+        {
+            File.WriteAllBytes(server.ContentDir + "/A-102.pkg", new byte[64 << 20]);
+            Player.Click(Lib + "SceneList/List/2");
+            Assert.Equal(1, DownSceneController.Init.ExiteId("2"));
+            Player.Click(Lib + "Top/DownList");
+            const string L = "DownListCanvas(Clone)/UI/Window/";
+            Assert.True(Active(L + "ScrollView/Viewport/Content/2/Slider"));
+            Player.Click(L + "Bottom/StopBtn");
+            Assert.Equal(0, DownSceneController.Init.ExiteId("2"));
+            Assert.Equal("等待中...", Player.Get<Text>(L + "ScrollView/Viewport/Content/2/State").text);
+            Assert.True(Active(L + "Bottom/StartBtn"));
+            Engine.Frames(10);
+            Assert.False(File.Exists(Downloaded("A-102")));
+
+            Player.Click(L + "Bottom/StartBtn");
+            Player.Until(() => File.Exists(Downloaded("A-102")), "the download");
+            Assert.Equal(-2, DownSceneController.Init.ExiteId("2"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void LibraryPagesThroughMoreScenesThanATileGrid()
+    {
+        SignedInWithScenes();
+        try
+        {
+            for (int i = 10; i < 24; i++) Content.Scene(server, i.ToString(), "C-" + i, "1", "kt", "0", "40", "0", "0");
+            Player.Click(Lib + "Left/FunctionList/kt");
+            ScenePage page = Player.Get<ScenePage>(Lib + "SceneList");
+            Assert.Equal(12, page.pageItems);
+            Shows("page 1", "23", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12");
+            Player.Click(Lib + "SceneList/NextPage");
+            Engine.Advance(1);
+            Shows("page 2", "11", "10", "3", "1");
+            Player.Click(Lib + "SceneList/ProPage");
+            Engine.Advance(1);
+            Shows("page 1 again", "23", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12");
+        }
+        finally { server.Stop(); }
+    }
 }
