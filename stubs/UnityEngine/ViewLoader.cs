@@ -119,7 +119,7 @@ namespace UnityEngine
             Component c = target.GetComponent(ct);
             if (c == null) throw new FormatException("no " + ct.Name + " on " + path);
             string method = member.Substring(dot + 1);
-            MethodInfo m = Engine.FindMethod(ct, method, arg != null ? 1 : 1) ?? Engine.FindMethod(ct, method, 0);
+            MethodInfo m = Engine.FindMethod(ct, method, 1) ?? Engine.FindMethod(ct, method, 0);
             if (m == null) throw new FormatException("no method " + member);
             PersistentCall pc = new PersistentCall { Target = c, Method = m };
             if (m.GetParameters().Length == 1)
