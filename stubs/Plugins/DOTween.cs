@@ -15,9 +15,6 @@ namespace DG.Tweening
         internal TweenCallback m_OnComplete;
         internal UnityEngine.Object m_Target;
         internal bool m_Killed;
-        public bool IsActive() { return !m_Killed; }
-        public void Kill() { Kill(false); }
-        public void Kill(bool complete) { if (complete && !m_Killed) Finish(); m_Killed = true; }
         internal void Finish()
         {
             m_Apply(1);
@@ -61,7 +58,6 @@ namespace DG.Tweening
                 else t.m_Apply(t.m_Elapsed / t.m_Duration);
             }
         }
-        public static int KillAll() { int n = s_Tweens.Count; s_Tweens.Clear(); return n; }
     }
 
     public static class ShortcutExtensions

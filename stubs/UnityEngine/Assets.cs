@@ -11,9 +11,9 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Bilinear = 1, Trilinear }
+    public enum TextureWrapMode { Repeat }
 
     public class Texture : Object
     {
@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.format = format; this.mipmap = mipmap; Alloc(width, height); }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
         void Alloc(int w, int h)
         {
             m_Width = Math.Max(w, 1); m_Height = Math.Max(h, 1);
@@ -48,14 +47,12 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
-        public Color[] GetPixels() { return m_Pixels.Select(c => (Color)c).ToArray(); }
         public Color[] GetPixels(int x, int y, int w, int h)
         {
             Color[] r = new Color[w * h];
             for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
             return r;
         }
-        public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
         public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
         public void SetPixels(int x, int y, int w, int h, Color[] colors)
         {
@@ -71,13 +68,7 @@ namespace UnityEngine
             return Color.Lerp(a, b, fy);
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int w, int h) { Alloc(w, h); return true; }
-        public bool Resize(int w, int h, TextureFormat f, bool mip) { format = f; return Resize(w, h); }
-        public void Compress(bool highQuality) { }
         /// <summary>Nothing is rendered here: a read of the screen gives blank pixels.</summary>
-        public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             for (int j = 0; j < (int)source.height; j++) for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, Color.black);
@@ -138,13 +129,10 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name }; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle; }
-    public class AssetBundleRequest : AsyncOperation { public Object asset; }
 
     public class AssetBundle : Object
     {
@@ -171,13 +159,9 @@ namespace UnityEngine
             return b;
         }
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
 
-        public bool isStreamedSceneAssetBundle { get { return m_Scenes.Count > 0; } }
-        public string[] GetAllScenePaths() { return m_Scenes.Select(s => "Assets/Scenes/" + s + ".unity").ToArray(); }
         public string[] GetAllAssetNames() { return m_Entries.Keys.Where(k => !k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase)).Select(k => k.ToLowerInvariant()).ToArray(); }
-        public bool Contains(string name) { return Key(name) != null; }
         string Key(string name)
         {
             if (m_Entries.ContainsKey(name)) return name;
@@ -196,8 +180,6 @@ namespace UnityEngine
                 byte[] data = m_Entries[key];
                 if (key.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
                     o = ViewLoader.Build(XElement.Parse(System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF')), false).First();
-                else if (key.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) || key.EndsWith(".bytes", StringComparison.OrdinalIgnoreCase))
-                    o = new TextAsset(data);
                 else { Texture2D t = new Texture2D(2, 2); t.LoadImage(data); o = t; }
                 o.name = Path.GetFileNameWithoutExtension(key);
                 m_Loaded[key] = o;
@@ -206,10 +188,6 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type) && o is GameObject) return ((GameObject)o).GetComponent(type);
             return type.IsInstanceOfType(o) ? o : null;
         }
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name) }; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
-        public T[] LoadAllAssets<T>() where T : Object { return GetAllAssetNames().Select(n => LoadAsset(n, typeof(T))).OfType<T>().ToArray(); }
-        public Object[] LoadAllAssets() { return LoadAllAssets<Object>(); }
         public void Unload(bool unloadAllLoadedObjects)
         {
             foreach (string s in m_Scenes) SceneManager.BundleScenes.Remove(s);
@@ -218,13 +196,5 @@ namespace UnityEngine
             m_Loaded.Clear();
             m_Destroyed = true;
         }
-    }
-
-    public class TextAsset : Object
-    {
-        readonly byte[] m_Bytes;
-        public TextAsset(byte[] bytes) { m_Bytes = bytes; }
-        public byte[] bytes { get { return m_Bytes; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
     }
 }

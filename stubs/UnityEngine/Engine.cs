@@ -12,16 +12,6 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-    public class WaitUntil : CustomYieldInstruction { Func<bool> f; public WaitUntil(Func<bool> f) { this.f = f; } public override bool keepWaiting { get { return !f(); } } }
-    public class WaitWhile : CustomYieldInstruction { Func<bool> f; public WaitWhile(Func<bool> f) { this.f = f; } public override bool keepWaiting { get { return f(); } } }
 
     /// <summary>Anything a coroutine can wait on until it is done (WWW, async operations).</summary>
     public interface IEngineAwaitable { bool isDone { get; } }
@@ -30,9 +20,6 @@ namespace UnityEngine
     {
         internal bool m_Done = true;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1 : 0; } }
-        public bool allowSceneActivation = true;
-        public int priority;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -232,7 +219,7 @@ namespace UnityEngine
         static bool Ready(Coroutine co)
         {
             object w = co.Waiting;
-            if (w == null || w is WaitForEndOfFrame || w is WaitForFixedUpdate) return true;
+            if (w == null || w is WaitForEndOfFrame) return true;
             if (w is WaitForSeconds) return Clock >= co.WaitUntil - 1e-5f;
             if (w is Coroutine) return ((Coroutine)w).Done;
             if (w is IEngineAwaitable) return ((IEngineAwaitable)w).isDone;
@@ -265,18 +252,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get { return Engine.Clock; } }
-        public static float unscaledTime { get { return Engine.Clock; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float timeScale = 1;
-        public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get { return Engine.FrameCount; } }
-        public static float realtimeSinceStartup { get { return Engine.Clock; } }
-        public static float timeSinceLevelLoad { get { return Engine.Clock; } }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -294,15 +274,7 @@ namespace UnityEngine
                 return s_DataPath;
             }
         }
-        public static string dataPath { get { return persistentDataPath; } }
-        public static string streamingAssetsPath { get { return persistentDataPath; } }
-        public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.IPhonePlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static string version = "1.0";
-        public static int targetFrameRate = 30;
-        public static bool runInBackground;
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static readonly List<string> OpenedUrls = new List<string>();
         /// <summary>No browser here: the URL is printed and kept.</summary>
@@ -316,49 +288,27 @@ namespace UnityEngine
         static int Setting(string name, int def) { int v; return int.TryParse(Environment.GetEnvironmentVariable(name), out v) ? v : def; }
         public static int width = Setting("SCREEN_WIDTH", 1024);
         public static int height = Setting("SCREEN_HEIGHT", 768);
-        public static float dpi = 132;
-        public static bool fullScreen = true;
-        public static int sleepTimeout;
-        public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
     }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
-    public enum KeyCode { None, Escape = 27, Return = 13, Space = 32, Mouse0 = 323 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
-        public TouchPhase phase;
-        public int tapCount;
-    }
+    public struct Touch { }
 
     /// <summary>Pointer state set by the console driver's tap and by tests; no device here.</summary>
     public static class Input
     {
         public static Vector3 mousePosition;
-        public static bool multiTouchEnabled = true;
         internal static bool[] s_Down = new bool[3], s_Held = new bool[3], s_Up = new bool[3];
         public static List<Touch> Touches = new List<Touch>();
         public static int touchCount { get { return Touches.Count; } }
-        public static Touch GetTouch(int i) { return Touches[i]; }
-        public static Touch[] touches { get { return Touches.ToArray(); } }
         public static bool GetMouseButtonDown(int b) { return s_Down[b]; }
         public static bool GetMouseButton(int b) { return s_Held[b]; }
         public static bool GetMouseButtonUp(int b) { return s_Up[b]; }
-        public static float GetAxis(string name) { return 0; }
-        public static bool GetKeyDown(KeyCode k) { return false; }
-        public static bool GetKey(KeyCode k) { return false; }
-        public static bool GetKeyUp(KeyCode k) { return false; }
         public static void Press(int button, Vector2 pos) { mousePosition = pos; s_Down[button] = s_Held[button] = true; }
         public static void Release(int button) { s_Held[button] = false; s_Up[button] = true; }
         internal static void EndFrame() { for (int i = 0; i < 3; i++) s_Down[i] = s_Up[i] = false; }
         internal static void Reset() { EndFrame(); for (int i = 0; i < 3; i++) s_Held[i] = false; Touches.Clear(); }
     }
 
-    public class UnityException : Exception { public UnityException() { } public UnityException(string m) : base(m) { } }
+    public class UnityException : Exception { }
 
     public static class Debug
     {
@@ -371,24 +321,8 @@ namespace UnityEngine
             if (!Quiet || kind != "") Console.Error.WriteLine("[" + (kind == "" ? "log" : kind.Trim()) + "] " + m);
         }
         public static void Log(object m) { Write("", m); }
-        public static void LogWarning(object m) { Write("warning ", m); }
         public static void LogError(object m) { Write("error ", m); }
         public static void LogException(Exception e) { Write("exception ", e); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
         public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-    }
-
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> s_Prefs = new Dictionary<string, object>();
-        public static string GetString(string k, string d = "") { object v; return s_Prefs.TryGetValue(k, out v) ? (string)v : d; }
-        public static void SetString(string k, string v) { s_Prefs[k] = v; }
-        public static int GetInt(string k, int d = 0) { object v; return s_Prefs.TryGetValue(k, out v) ? (int)v : d; }
-        public static void SetInt(string k, int v) { s_Prefs[k] = v; }
-        public static bool HasKey(string k) { return s_Prefs.ContainsKey(k); }
-        public static void DeleteKey(string k) { s_Prefs.Remove(k); }
-        public static void Save() { }
     }
 }

@@ -16,91 +16,63 @@ namespace UnityEngine
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
-        public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.m_Props) m_Props[p.Key] = p.Value; }
         T Get<T>(string n, T def) { object v; return m_Props.TryGetValue(n, out v) ? (T)v : def; }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public int renderQueue;
-        public bool HasProperty(string n) { return true; }
         public void SetTexture(string n, Texture t) { m_Props[n] = t; }
         public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetColor(string n, Color c) { m_Props[n] = c; }
         public Color GetColor(string n) { return Get(n, Color.white); }
         public void SetFloat(string n, float f) { m_Props[n] = f; }
         public float GetFloat(string n) { return Get(n, 0f); }
-        public void SetInt(string n, int i) { m_Props[n] = (float)i; }
-        public int GetInt(string n) { return (int)Get(n, 0f); }
         public void SetVector(string n, Vector4 v) { m_Props[n] = v; }
-        public Vector4 GetVector(string n) { return Get(n, new Vector4()); }
         public void SetTextureScale(string n, Vector2 v) { m_Props[n + "_ST_S"] = v; }
         public Vector2 GetTextureScale(string n) { return Get(n + "_ST_S", Vector2.one); }
         public void SetTextureOffset(string n, Vector2 v) { m_Props[n + "_ST_O"] = v; }
         public Vector2 GetTextureOffset(string n) { return Get(n + "_ST_O", Vector2.zero); }
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
     }
 
     public class Renderer : Component
     {
         [SerializeField] Material[] m_Materials = { new Material(Shader.Find("Standard")) };
         public bool enabled = true;
-        public bool receiveShadows = true;
         public Material material { get { return m_Materials[0]; } set { m_Materials[0] = value; } }
-        public Material sharedMaterial { get { return m_Materials[0]; } set { m_Materials[0] = value; } }
         public Material[] materials { get { return m_Materials; } set { m_Materials = value; } }
-        public Material[] sharedMaterials { get { return m_Materials; } set { m_Materials = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
     public class Mesh : Object { public Bounds bounds = new Bounds(Vector3.zero, Vector3.one); }
-    public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
+    public class MeshFilter : Component { public Mesh mesh = new Mesh(); }
 
     [Serializable]
     public struct Bounds
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents { get { return size * .5f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
-        public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
     }
 
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
+    public enum RenderTextureFormat { ARGB32 }
     public class RenderTexture : Texture
     {
-        public static RenderTexture active;
         public int depth, antiAliasing = 1;
         public RenderTextureFormat format;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public struct Ray
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = .3f, farClipPlane = 1000, orthographicSize = 5, depth;
-        public bool orthographic;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public float fieldOfView = 60;
         public RenderTexture targetTexture;
-        public Rect rect = new Rect(0, 0, 1, 1);
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? FindObjectOfType<Camera>(); } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         /// <summary>A pinhole camera over the whole screen.</summary>
         public Ray ScreenPointToRay(Vector3 p)
@@ -116,12 +88,5 @@ namespace UnityEngine
             if (Mathf.Abs(l.z) < 1e-6f) return new Vector3(0, 0, l.z);
             return new Vector3((l.x / (l.z * h * aspect) + 1) / 2 * Screen.width, (l.y / (l.z * h) + 1) / 2 * Screen.height, l.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return ScreenPointToRay(p).GetPoint(p.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public void Render() { }
     }
-    public class Light : Behaviour { public float intensity = 1, shadowStrength = 1; public Color color = Color.white; public LightShadows shadows; }
-    public enum LightShadows { None, Hard, Soft }
-    public class Animator : Behaviour { public void Play(string s) { } public void SetBool(string n, bool b) { } public void SetTrigger(string n) { } }
-    public class AudioSource : Behaviour { public void Play() { } public void Stop() { } }
 }

@@ -18,13 +18,9 @@ namespace UnityEngine.SceneManagement
         internal List<GameObject> m_Roots = new List<GameObject>();
         internal bool m_Loaded;
         public string name { get; internal set; }
-        public string path { get { return name; } }
         public bool isLoaded { get { return m_Loaded; } }
-        public int buildIndex { get { return 0; } }
         public bool IsValid() { return m_Loaded; }
-        public int rootCount { get { return m_Roots.Count; } }
         public GameObject[] GetRootGameObjects() { return m_Roots.Where(g => !g.m_Destroyed).ToArray(); }
-        public void GetRootGameObjects(List<GameObject> list) { list.AddRange(GetRootGameObjects()); }
     }
 
     public static class SceneManager
@@ -74,8 +70,6 @@ namespace UnityEngine.SceneManagement
             s_DontDestroy.m_Roots.Add(go);
         }
 
-        public static int sceneCount { get { return s_Scenes.Count; } }
-        public static Scene GetSceneAt(int i) { return s_Scenes[i]; }
         public static Scene GetActiveScene() { return Active; }
         public static bool SetActiveScene(Scene scene) { if (scene == null || !scene.m_Loaded) return false; s_Active = scene; return true; }
         public static Scene GetSceneByName(string name)
@@ -85,7 +79,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
         public static void LoadScene(string name, LoadSceneMode mode) { LoadSceneAsync(name, mode); }
-        public static AsyncOperation LoadSceneAsync(string name) { return LoadSceneAsync(name, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
         {
             if (Source(name) == null) { Debug.LogError("Scene '" + name + "' couldn't be loaded: no such scene"); return null; }
@@ -93,7 +86,6 @@ namespace UnityEngine.SceneManagement
             s_Loads.Add(new KeyValuePair<string, KeyValuePair<LoadSceneMode, AsyncOperation>>(name, new KeyValuePair<LoadSceneMode, AsyncOperation>(mode, op)));
             return op;
         }
-        public static bool UnloadScene(string name) { return UnloadScene(GetSceneByName(name)); }
         public static bool UnloadScene(Scene scene)
         {
             if (scene == null || !scene.m_Loaded) return false;
@@ -103,8 +95,6 @@ namespace UnityEngine.SceneManagement
             if (s_Active == scene) s_Active = s_Scenes.FirstOrDefault();
             return true;
         }
-        public static AsyncOperation UnloadSceneAsync(string name) { UnloadScene(name); return new AsyncOperation(); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { UnloadScene(scene); return new AsyncOperation(); }
 
         static XElement Source(string name)
         {
@@ -186,9 +176,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
             return prefab;
         }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-        public static void UnloadAsset(Object o) { }
     }
 
     /// <summary>Deep copy of a GameObject tree, with references inside the tree pointed at the copies.</summary>

@@ -200,16 +200,11 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value;
         public static int NameToLayer(string name)
         {
             int i = Array.IndexOf(s_Names, name);
             int n;
             return i >= 0 ? i : int.TryParse(name, out n) ? n : 8 + Math.Abs(name.GetHashCode() % 24);
         }
-        public static string LayerToName(int layer) { return layer < s_Names.Length ? s_Names[layer] : layer.ToString(); }
-        public static int GetMask(params string[] names) { return names.Aggregate(0, (m, x) => m | 1 << NameToLayer(x)); }
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 }

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -15,14 +14,12 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         internal readonly List<Tuple<string, byte[], string, string>> m_Files = new List<Tuple<string, byte[], string, string>>();
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
             m_Files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
         }
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
         /// <summary>Form-encoded, or multipart when it holds binary data.</summary>
         internal HttpContent Content()
         {
@@ -37,7 +34,6 @@ namespace UnityEngine
             }
             return m;
         }
-        public byte[] data { get { return Content().ReadAsByteArrayAsync().Result; } }
     }
 
     public class WWW : IDisposable, IEngineAwaitable
@@ -48,10 +44,8 @@ namespace UnityEngine
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Texture2D m_Texture;
         AssetBundle m_Bundle;
         public string url { get; private set; }
-        public Dictionary<string, string> responseHeaders { get; private set; }
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form.Content()) { }
@@ -60,7 +54,6 @@ namespace UnityEngine
         WWW(string url, HttpContent post)
         {
             this.url = url;
-            responseHeaders = new Dictionary<string, string>();
             Interlocked.Increment(ref s_Pending);
             Task.Run(() => Fetch(post));
         }
@@ -78,8 +71,6 @@ namespace UnityEngine
                 using (HttpResponseMessage r = post == null ? await Http.GetAsync(url) : await Http.PostAsync(url, post))
                 {
                     m_Bytes = await r.Content.ReadAsByteArrayAsync();
-                    foreach (var h in r.Headers.Concat(r.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    responseHeaders["STATUS"] = "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase;
                     if ((int)r.StatusCode >= 400) m_Error = (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
             }
@@ -88,9 +79,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1 : 0; } }
-        public float uploadProgress { get { return m_Done ? 1 : 0; } }
-        public int bytesDownloaded { get { return m_Done ? m_Bytes.Length : 0; } }
         public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? System.Text.Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : string.Empty; } }
@@ -103,12 +91,8 @@ namespace UnityEngine
                 return t;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
-        public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(m_Bytes); }
         public AssetBundle assetBundle { get { return m_Bundle ?? (m_Bundle = m_Done && m_Error == null ? AssetBundle.LoadFromMemory(m_Bytes) : null); } }
         public void Dispose() { }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
     }
 }
 
@@ -118,32 +102,23 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data = new byte[0];
         public byte[] data { get { return m_Data; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
     }
-    public class DownloadHandlerBuffer : DownloadHandler { }
     public class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest; }
 
     public class UnityWebRequest : IDisposable
     {
         public string url, method = "GET";
-        public DownloadHandler downloadHandler = new DownloadHandlerBuffer();
-        public int timeout;
+        public DownloadHandler downloadHandler = new DownloadHandler();
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return m_Op != null && m_Op.isDone; } }
-        public bool isNetworkError { get { return isDone && error != null && responseCode == 0; } }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public float downloadProgress { get { return m_Total > 0 ? (float)Interlocked.Read(ref m_Received) / m_Total : (isDone ? 1 : 0); } }
-        public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_Received); } }
-        WWWForm m_Form;
         UnityWebRequestAsyncOperation m_Op;
         long m_Received, m_Total;
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 
         public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url); }
-        public static UnityWebRequest Post(string url, WWWForm form) { return new UnityWebRequest(url, "POST") { m_Form = form }; }
 
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -167,7 +142,6 @@ namespace UnityEngine.Networking
                     return;
                 }
                 HttpRequestMessage req = new HttpRequestMessage(method == "POST" ? HttpMethod.Post : HttpMethod.Get, url);
-                if (m_Form != null) req.Content = m_Form.Content();
                 using (HttpResponseMessage r = await WWW.Http.SendAsync(req, HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
                 {
                     responseCode = (int)r.StatusCode;
