@@ -30,13 +30,12 @@ namespace UnityEngine
         Color32[] m_Pixels;
         int m_Width, m_Height;
         public TextureFormat format;
-        public bool mipmap;
         static Texture2D s_Blank;
         /// <summary>The placeholder for missing art.</summary>
         public static Texture2D Blank { get { return s_Blank ?? (s_Blank = new Texture2D(4, 4) { name = "blank" }); } }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.format = format; this.mipmap = mipmap; Alloc(width, height); }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.format = format; Alloc(width, height); }
         void Alloc(int w, int h)
         {
             m_Width = Math.Max(w, 1); m_Height = Math.Max(h, 1);

@@ -43,7 +43,6 @@ namespace UnityEngine
         /// <summary>Per-frame work of other stand-ins (tweens), run after Update.</summary>
         public static readonly List<Action> FrameCallbacks = new List<Action>();
         public static readonly List<Action> ResetCallbacks = new List<Action>();
-        public static int FrameCount;
         /// <summary>Seconds of the engine clock; moves only when a frame is stepped.</summary>
         public static float Clock;
 
@@ -62,7 +61,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Clock += deltaTime;
-            FrameCount++;
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
                 if (Live(b) && !b.m_Started) { b.m_Started = true; CallMessage(b, "Start", null); }
             foreach (MonoBehaviour b in s_Behaviours.ToArray())

@@ -30,7 +30,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<KeyValuePair<string, KeyValuePair<LoadSceneMode, AsyncOperation>>> s_Loads = new List<KeyValuePair<string, KeyValuePair<LoadSceneMode, AsyncOperation>>>();
         /// <summary>Scenes that loaded asset bundles hold: name to scene view.</summary>
         internal static readonly Dictionary<string, XElement> BundleScenes = new Dictionary<string, XElement>(StringComparer.OrdinalIgnoreCase);
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         internal static void Reset()
         {
@@ -120,7 +119,6 @@ namespace UnityEngine.SceneManagement
                 foreach (GameObject root in roots) AddRoot(root, scene);
                 foreach (GameObject root in roots) Engine.Activate(root);
                 load.Value.Value.m_Done = true;
-                if (sceneLoaded != null) sceneLoaded(scene, mode);
             }
         }
     }
