@@ -230,7 +230,7 @@ public class CutController : MonoBehaviour {
 						Resources.UnloadUnusedAssets();
 						//如果是异形铺贴那么直接显示异形的界面
 						if(TextureController.UserTexture.PavingType == PavingMethod.Irregular){
-							if(TextureController.UserTexture.PM == PavingModes.Standard){
+							if(TextureController.UserTexture.PM == ProductModel.Look){
 								UIController.UIObject.Irregular_Show();
 							}
 						}
@@ -243,7 +243,7 @@ public class CutController : MonoBehaviour {
 				Resources.UnloadUnusedAssets();
 				//如果是异形铺贴那么直接显示异形的界面
 				if(TextureController.UserTexture.PavingType == PavingMethod.Irregular){
-					if(TextureController.UserTexture.PM == PavingModes.Standard){
+					if(TextureController.UserTexture.PM == ProductModel.Look){
 						UIController.UIObject.Irregular_Show();
 					}
 				}
@@ -342,7 +342,7 @@ public class CutController : MonoBehaviour {
 		Resources.UnloadUnusedAssets();
 		//如果是异形铺贴那么直接显示异形的界面
 		if(TextureController.UserTexture.PavingType == PavingMethod.Irregular){
-			if(TextureController.UserTexture.PM == PavingModes.Standard){
+			if(TextureController.UserTexture.PM == ProductModel.Look){
 				UIController.UIObject.Irregular_Show();
 			}
 		}

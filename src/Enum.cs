@@ -51,23 +51,11 @@ public enum UniWebViewOrientation
     LandScape = 1
 }
 
-[System.Serializable]
-public enum ProductModel
-{
-    Paving,Creat
-};
-
 //家具类型
 [System.Serializable]
 public enum BMType
 {
     DJX, HQB, HQBQB, FZ, FZQB, BJK, BJKQB, QX, TJX, QT, BJZS, QXZSB
-};
-
-[System.Serializable]
-public enum PavingMethod
-{
-    Convention,Irregular
 };
 
 [System.Serializable]

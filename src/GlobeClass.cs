@@ -324,6 +324,51 @@ public class GlobeClass : MonoBehaviour {
 		int h = Mathf.FloorToInt((float)tex.height*PinhuaScale());
 		return ApplyTextureByScale(tex,w,h,true);
 	}
+	/// <summary>
+	/// What a paving camera sees, read into a texture (RGB24, the size of its target).
+	/// </summary>
+	public static Texture2D RenderCamera(Camera cam)
+	{
+		RenderTexture.active = cam.targetTexture;
+		cam.Render();
+		Texture2D tex = new Texture2D(cam.targetTexture.width, cam.targetTexture.height, TextureFormat.RGB24, false);
+		tex.ReadPixels(new Rect(0, 0, tex.width, tex.height), 0, 0, false);
+		tex.Apply();
+		RenderTexture.active = null;
+		return tex;
+	}
+	/// <summary>
+	/// A paving texture's name: paving@pattern@the products on the pattern joined by '$'
+	/// (PlanController and VRController split it).
+	/// </summary>
+	public static string PavingTextureName(string PavingName, GameObject Mode)
+	{
+		System.Collections.Generic.List<string> Products = new System.Collections.Generic.List<string>();
+		foreach (MeshRenderer Zhuan in Mode.GetComponentsInChildren<MeshRenderer>(true))
+		{
+			if (Zhuan.material.mainTexture != null && !Products.Contains(Zhuan.material.mainTexture.name))
+				Products.Add(Zhuan.material.mainTexture.name);
+		}
+		return PavingName + "@" + Mode.name + "@" + string.Join("$", Products.ToArray());
+	}
+	/// <summary>
+	/// The pattern of that name from the paving bundles that UIController loaded, placed under parent.
+	/// </summary>
+	public static GameObject InstantiateFromBundles(string ModeName, Transform parent)
+	{
+		foreach (AssetBundle Bundle in UIController.UIObject.TextureAssetBundles.Values)
+		{
+			UnityEngine.Object Asset = Bundle.LoadAsset(ModeName.ToLower());
+			if (Asset is GameObject)
+			{
+				GameObject Mode = Instantiate(Asset) as GameObject;
+				Mode.name = ModeName;
+				Mode.transform.SetParent(parent, false);
+				return Mode;
+			}
+		}
+		return null;
+	}
 	public static float PinhuaScale()
 	{
 		float normal = (float)Screen.width/1024.0f;

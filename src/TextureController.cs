@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using dataseal;
 public enum PavingMethod { Conventional, Irregular };
 /// <summary>
 /// The numeric values are fixed explicitly, so renumbering changes any stored value.
@@ -400,9 +399,9 @@ public class TextureController : MonoBehaviour {
                                             // texture shifts along its own rotated axes. With
                                             // _Angle 1.571 and a move of (1, 0) in x/z, the offset
                                             // change is about (0, 1).
-                                            Vector2 temp2 = new Vector2((MovePosition.x * Mathf.Cos(_temp) - MovePosition.z * Mathf.Sin(_temp)), (MovePosition.x * Mathf.Sin(_temp) + MovePosition.z * Mathf.Cos(_temp)));
+                                            Vector2 temp3 = new Vector2((MovePosition.x * Mathf.Cos(_temp) - MovePosition.z * Mathf.Sin(_temp)), (MovePosition.x * Mathf.Sin(_temp) + MovePosition.z * Mathf.Cos(_temp)));
 
-                                            MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + temp2;
+                                            MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + temp3;
                                         }
                                     }
                                     else

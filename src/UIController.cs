@@ -177,7 +177,7 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            TextureController.UserTexture.PM = ProductModel.Paving;
+            TextureController.UserTexture.PM = ProductModel.Look;
             Tog.targetGraphic = Tog.transform.FindChild("BackGround").GetComponent<Graphic>();
             Tog.transform.FindChild("BackGround").gameObject.SetActive(true);
             Tog.transform.FindChild("Mark").gameObject.SetActive(false);
@@ -892,7 +892,7 @@ public class UIController : MonoBehaviour
     public void Irregular_Canel()
     {
         // Cancelling falls back to regular paving and removes the preview.
-        TextureController.UserTexture.PavingType = PavingMethod.Convention;
+        TextureController.UserTexture.PavingType = PavingMethod.Conventional;
         IrregularController.UserIrregular.ClearIrregular();
         IrregularWindows.DOAnchorPos(new Vector2(-900, 20), AnimSpeed).OnComplete(() =>
         {

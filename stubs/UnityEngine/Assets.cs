@@ -120,6 +120,18 @@ namespace UnityEngine
         }
     }
 
+    public struct WebCamDevice { public string name; }
+    /// <summary>No camera here: there are no devices, and a camera texture would show blank pixels.</summary>
+    public class WebCamTexture : Texture
+    {
+        public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+        public bool isPlaying { get; private set; }
+        public WebCamTexture(string deviceName) { name = deviceName; width = 640; height = 480; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public Color32[] GetPixels32() { return new Color32[width * height]; }
+    }
+
     public sealed class Sprite : Object
     {
         static Sprite s_Blank;

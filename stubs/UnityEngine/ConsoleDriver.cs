@@ -1,5 +1,5 @@
 // Stand-in for the screen and touch: a console that prints the active UI as an indented tree
-// after each command and takes click/toggle/type/tap/wait/quit commands.
+// after each command and takes click/toggle/type/tap/drag/wait/quit commands.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -73,11 +73,22 @@ namespace UnityEngine
                     Settle(s);
                     return null;
                 case "tap":
-                    float x, y;
-                    if (parts.Length < 3 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) return "tap X Y";
-                    Input.Press(0, new Vector2(x, y));
-                    Engine.Step(1f / 30f);
-                    Input.Release(0);
+                case "drag":
+                    float[] p = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(a => { float v; return float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : float.NaN; }).ToArray();
+                    if (p.Any(float.IsNaN) || (parts[0] == "tap" ? p.Length < 2 || p.Length > 3 : p.Length != 4)) return "tap X Y [COUNT], drag X1 Y1 X2 Y2";
+                    // Several taps come a frame apart, as a double tap does; a drag moves in ten frames.
+                    for (int i = 0; i < (parts[0] == "tap" && p.Length == 3 ? (int)p[2] : 1); i++)
+                    {
+                        Input.Press(0, new Vector2(p[0], p[1]));
+                        Engine.Step(1f / 30f);
+                        for (int f = 1; parts[0] == "drag" && f <= 10; f++)
+                        {
+                            Input.mousePosition = new Vector2(p[0] + (p[2] - p[0]) * f / 10, p[1] + (p[3] - p[1]) * f / 10);
+                            Engine.Step(1f / 30f);
+                        }
+                        Input.Release(0);
+                        Engine.Step(1f / 30f);
+                    }
                     return null;
                 case "click":
                 case "toggle":
@@ -96,7 +107,7 @@ namespace UnityEngine
                     Click(go);
                     return null;
                 default:
-                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y, wait SECONDS, quit";
+                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y [COUNT], drag X1 Y1 X2 Y2, wait SECONDS, quit";
             }
         }
 

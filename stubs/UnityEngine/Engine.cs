@@ -300,9 +300,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) { return s_Down[b]; }
         public static bool GetMouseButton(int b) { return s_Held[b]; }
         public static bool GetMouseButtonUp(int b) { return s_Up[b]; }
-        public static void Press(int button, Vector2 pos) { mousePosition = pos; s_Down[button] = s_Held[button] = true; }
+        /// <summary>A press is also one touch, until the frame after its release.</summary>
+        public static void Press(int button, Vector2 pos) { mousePosition = pos; s_Down[button] = s_Held[button] = true; if (Touches.Count == 0) Touches.Add(new Touch()); }
         public static void Release(int button) { s_Held[button] = false; s_Up[button] = true; }
-        internal static void EndFrame() { for (int i = 0; i < 3; i++) s_Down[i] = s_Up[i] = false; }
+        internal static void EndFrame() { for (int i = 0; i < 3; i++) s_Down[i] = s_Up[i] = false; if (!s_Held[0]) Touches.Clear(); }
         internal static void Reset() { EndFrame(); for (int i = 0; i < 3; i++) s_Held[i] = false; Touches.Clear(); }
     }
 

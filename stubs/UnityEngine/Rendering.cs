@@ -58,6 +58,8 @@ namespace UnityEngine
     {
         public int depth, antiAliasing = 1;
         public RenderTextureFormat format;
+        /// <summary>The target that ReadPixels reads; nothing is drawn into it.</summary>
+        public static RenderTexture active;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
     }
@@ -68,12 +70,76 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        /// <summary>The distance along the ray to where it enters the collider, and the face's normal; false if it misses.</summary>
+        internal virtual bool Hit(Ray ray, out float distance, out Vector3 normal) { distance = 0; normal = Vector3.zero; return false; }
+    }
+
+    /// <summary>A box in the object's space (center and size), turned and scaled with its transform.</summary>
+    public class BoxCollider : Collider
+    {
+        public Vector3 center, size = Vector3.one;
+        internal override bool Hit(Ray ray, out float distance, out Vector3 normal)
+        {
+            Quaternion back = Quaternion.Inverse(transform.rotation);
+            Vector3 half = Vector3.Scale(transform.lossyScale, size) * .5f;
+            Vector3 o = back * (ray.origin - transform.TransformPoint(center)), d = back * ray.direction;
+            float[] oa = { o.x, o.y, o.z }, da = { d.x, d.y, d.z }, ha = { Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z) };
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            int axis = 0; float sign = 1;
+            distance = 0; normal = Vector3.zero;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(da[i]) < 1e-7f) { if (oa[i] < -ha[i] - 1e-5f || oa[i] > ha[i] + 1e-5f) return false; continue; }
+                float t1 = (-ha[i] - oa[i]) / da[i], t2 = (ha[i] - oa[i]) / da[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                if (t1 > near) { near = t1; axis = i; sign = da[i] > 0 ? -1 : 1; }
+                far = Mathf.Min(far, t2);
+            }
+            if (near > far + 1e-5f || far < 0) return false;
+            distance = Mathf.Max(near, 0);
+            Vector3 n = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
+            normal = transform.rotation * (n * sign);
+            return true;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+        public Vector3 point, normal;
+        public float distance;
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+    }
+
+    public static class Physics
+    {
+        /// <summary>The nearest enabled collider of an active object on the mask's layers within the distance.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            bool found = false;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                float t; Vector3 n;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.Hit(ray, out t, out n) || t > maxDistance || found && t >= hitInfo.distance) continue;
+                hitInfo = new RaycastHit { collider = c, distance = t, normal = n, point = ray.origin + ray.direction * t };
+                found = true;
+            }
+            return found;
+        }
+    }
+
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
         public RenderTexture targetTexture;
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera") ?? FindObjectOfType<Camera>(); } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
+        /// <summary>The renderer is a stand-in: nothing is drawn.</summary>
+        public void Render() { }
         /// <summary>A pinhole camera over the whole screen.</summary>
         public Ray ScreenPointToRay(Vector3 p)
         {

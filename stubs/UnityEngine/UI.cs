@@ -91,6 +91,7 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position, delta;
         public bool eligibleForClick;
+        public Camera pressEventCamera;
         public GameObject pointerPress, pointerEnter;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
@@ -341,9 +342,25 @@ namespace UnityEngine.UI
     }
     public class GridLayoutGroup : LayoutGroup
     {
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         [SerializeField] Vector2 m_CellSize = new Vector2(100, 100), m_Spacing;
+        [SerializeField] Constraint m_Constraint;
+        [SerializeField] int m_ConstraintCount = 1;
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+        /// <summary>Columns and rows as Unity's grid fills them: the constraint, else as many columns as the width holds.</summary>
+        void Cells(out int columns, out int rows)
+        {
+            int n = Math.Max(1, transform.m_Children.Count(c => c.gameObject.activeSelf && !c.m_Destroyed));
+            float width = ((RectTransform)transform).rect.width - m_Padding.left - m_Padding.right;
+            columns = m_Constraint == Constraint.FixedColumnCount ? m_ConstraintCount
+                : m_Constraint == Constraint.FixedRowCount ? (n + m_ConstraintCount - 1) / m_ConstraintCount
+                : Math.Max(1, Mathf.FloorToInt((width + m_Spacing.x + .001f) / (m_CellSize.x + m_Spacing.x)));
+            columns = Math.Max(1, Math.Min(columns, n));
+            rows = (n + columns - 1) / columns;
+        }
+        public float preferredWidth { get { int c, r; Cells(out c, out r); return m_Padding.left + m_Padding.right + c * m_CellSize.x + (c - 1) * m_Spacing.x; } }
+        public float preferredHeight { get { int c, r; Cells(out c, out r); return m_Padding.top + m_Padding.bottom + r * m_CellSize.y + (r - 1) * m_Spacing.y; } }
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -363,5 +380,15 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public int sortingOrder;
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>A screen-space canvas: the world point is the screen point.</summary>
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            worldPoint = new Vector3(screenPoint.x, screenPoint.y, 0);
+            return true;
+        }
     }
 }
