@@ -23,6 +23,15 @@ public class GlobeClass : MonoBehaviour {
 	public static string UserProductPid { get { return "u" + UserDataHelper.User_Name; } }
 	public static LoginController.AppTypeEnum App_Type = LoginController.AppTypeEnum.IpadAppStore;
 	public static string UpdateUrl { get { return "http://app.example/front/?m=api&a=updatepermissions&username=" + UserDataHelper.User_Name; } }
+	//版本检查地址
+	public static string WebPath = "http://app.example/auth/";
+	/// <summary>
+	/// 把服务器返回的文本包装成读取器，供 XmlDocument.Load 读取
+	/// </summary>
+	public static System.IO.TextReader Rewrapping(string text)
+	{
+		return new System.IO.StringReader(text);
+	}
 	/// <summary>
 	/// Loads each list only while its cache is null; UnLoadData or ResetProductContent is needed to
 	/// pick up changed files or another brand.

@@ -12,6 +12,7 @@ static class Program
         string server = Environment.GetEnvironmentVariable("SERVER_URL") ?? "http://127.0.0.1:8080";
         LoginController.NetworkUrl = server.TrimEnd('/');
         LoginController.NetworkApi = LoginController.NetworkUrl + "/front/?m=api";
+        GlobeClass.WebPath = LoginController.NetworkUrl + "/auth/";
         Console.WriteLine("data: " + Application.persistentDataPath + "  server: " + LoginController.NetworkUrl);
         SceneManager.LoadScene("Login");
         ConsoleDriver.Run(Console.In, Console.Out);

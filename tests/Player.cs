@@ -47,6 +47,7 @@ static class Player
         BackendServer s = BackendServer.Start(0, Content);
         LoginController.NetworkUrl = s.Url;
         LoginController.NetworkApi = s.Api;
+        GlobeClass.WebPath = s.WebPath;
         return s;
     }
 

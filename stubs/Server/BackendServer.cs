@@ -10,6 +10,7 @@ public class BackendServer
     public WebApplication App;
     public string Url;
     public string Api;
+    public string WebPath;
     public string ContentDir;
 
     // Scene id -> number of opens.
@@ -21,6 +22,14 @@ public class BackendServer
     // openid, username, sceneid, brandid
     public List<string[]> SceneOpens = new List<string[]>();
     public int LastOpenId = 0;
+    // The version check's answer: auth ("0"/"1" an update, "2" none), content, link.
+    public string[] Version = { "2", "当前已是最新版本", "" };
+    // User name -> nickname, xingbie, tel.
+    public Dictionary<string, string[]> Profiles = new Dictionary<string, string[]>();
+    // Verification id -> coutrycode + tel, code.
+    public Dictionary<string, string[]> Verifications = new Dictionary<string, string[]>();
+    public Sms Sms = new Sms();
+    readonly Random random = new Random();
 
     public readonly object Lock = new object();
 
@@ -35,10 +44,12 @@ public class BackendServer
         app.Urls.Add("http://127.0.0.1:" + port);
         app.MapPost("/front", (Func<HttpContext, Task<IResult>>)server.Handle);
         app.MapGet("/content/{**path}", (string path) => server.ContentFile(path));
+        app.MapPost("/auth", (Func<HttpContext, Task<IResult>>)server.CheckVersion);
         app.StartAsync().Wait();
         server.App = app;
         server.Url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/');
         server.Api = server.Url + "/front/?m=api";
+        server.WebPath = server.Url + "/auth/";
         return server;
     }
 
@@ -63,6 +74,9 @@ public class BackendServer
                 case "productclick": return ProductClick(form);
                 case "feedback": return Feedback(form);
                 case "showsceneimage": return ShowSceneImage(form);
+                case "modify": return Modify(form);
+                case "message": return Message(form);
+                case "modifytel": return ModifyTel(form);
                 default: return Text("-1");
             }
         }
@@ -118,6 +132,51 @@ public class BackendServer
         string file = ContentPath("sceneimage/" + form["sceneid"].ToString() + ".jpg");
         if (file == null || !File.Exists(file)) return Text("null");
         return Results.Bytes(File.ReadAllBytes(file), "image/jpeg");
+    }
+
+    async Task<IResult> CheckVersion(HttpContext ctx)
+    {
+        IFormCollection form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
+        if (form["auth_type"].ToString() != "check_version") return Text("-1");
+        return Results.Text("<Operation auth=\"" + SecurityElement.Escape(Version[0]) + "\" content=\"" + SecurityElement.Escape(Version[1]) + "\" link=\"" + SecurityElement.Escape(Version[2]) + "\"/>", "text/xml; charset=utf-8");
+    }
+
+    string[] Profile(string name)
+    {
+        if (!Profiles.ContainsKey(name)) Profiles[name] = new string[] { "", "", "" };
+        return Profiles[name];
+    }
+
+    IResult Modify(IFormCollection form)
+    {
+        string name = form["name"].ToString();
+        if (name == "") return Text("-1");
+        string[] profile = Profile(name);
+        if (form.ContainsKey("nickname")) profile[0] = form["nickname"].ToString();
+        profile[1] = form["xingbie"].ToString();
+        return Text("1");
+    }
+
+    // Sends a verification code to the number by SMS and answers the code's id.
+    IResult Message(IFormCollection form)
+    {
+        string tel = form["tel"].ToString();
+        if (tel == "") return Text("-1");
+        string id = (Verifications.Count + 1).ToString();
+        string code = random.Next(100000, 1000000).ToString();
+        Verifications[id] = new string[] { form["coutrycode"].ToString() + tel, code };
+        Sms.Send(form["coutrycode"].ToString() + tel, code);
+        return Text(id);
+    }
+
+    IResult ModifyTel(IFormCollection form)
+    {
+        string[] sent;
+        string name = form["name"].ToString(), tel = form["tel"].ToString();
+        if (name == "" || !Verifications.TryGetValue(form["VerificationId"].ToString(), out sent)
+            || sent[0] != form["coutrycode"].ToString() + tel || sent[1] != form["VerificationCode"].ToString()) return Text("-1");
+        Profile(name)[2] = tel;
+        return Text("1");
     }
 
     IResult ContentFile(string path)
