@@ -183,7 +183,7 @@ public class ProductScenePage : PageListBase
                     //////开启更新
                     UguiMessageBox.Show("提示", "该文件已经更新，是否需要更新？", UguiMessageButtonStyle.OkAndCanel, (UguiMessageButton Ubtn) =>
                     {
-                        if (Ubtn == UguiMessageButton.OK)
+                        if (Ubtn == UguiMessageButton.Ok)
                         {
                             File.Delete(GlobeClass.GetApp_FilePath() + "/" + table.Rows[0]["scene_path"].ToString());
                             LoadSceneFile(obj);
@@ -203,7 +203,7 @@ public class ProductScenePage : PageListBase
     {
         UguiMessageBox.Show("提示", "您确定要删除该场景文件吗", UguiMessageButtonStyle.OkAndCanel, (UguiMessageButton MessageButton) =>
         {
-            if (MessageButton == UguiMessageButton.OK)
+            if (MessageButton == UguiMessageButton.Ok)
             {
                 string ObjId = Item.name;
                 // Item index in Items is taken before the dialog runs so the right file is
