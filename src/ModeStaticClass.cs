@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using System.Collections;
 
 /// <summary>
@@ -31,6 +32,15 @@ public class ModeStaticClass : MonoBehaviour {
 
     void Awake() {
         ModeClass = this;
+        // The room, opened on top of the scene library, becomes the active scene and the library is hidden
+        // until UIController.BackSceneKu shows it again.
+        Scene Library = SceneManager.GetSceneByName(GlobeClass.HideScene);
+        SceneManager.SetActiveScene(gameObject.scene);
+        if (Library.IsValid() && Library != gameObject.scene) {
+            foreach (GameObject Root in Library.GetRootGameObjects()) {
+                Root.SetActive(false);
+            }
+        }
         // The floors of the room carry grout; RejectController gives them the selected grout when it starts.
         foreach (Transform child in transform.parent) {
             if (child.gameObject.layer == LayerMask.NameToLayer("House") && child.tag == "floor") {

@@ -32,6 +32,11 @@ public class SceneModeUVSize : MonoBehaviour {
 
     public static bool isMove = false;
 
+    void Awake()
+    {
+        SetSceneSize(sceneSize);
+    }
+
     /// <summary>
     /// Only size 0 sets anything, putting every dimension to 1000. Other values leave the statics
     /// as they were.

@@ -31,17 +31,46 @@ static class Content
     }
 
     /// <summary>A scene package: a zip holding the room scene view scenes/NAME.xml and a texture.</summary>
-    public static byte[] Bundle(string sceneName)
+    public static byte[] Bundle(string sceneName, string scene = "<Scene><GameObject name=\"Room\"><GameObject name=\"Floor\"/></GameObject></Scene>")
     {
         using (MemoryStream ms = new MemoryStream())
         {
             using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create))
             {
                 using (StreamWriter w = new StreamWriter(zip.CreateEntry("scenes/" + sceneName + ".xml").Open()))
-                    w.Write("<Scene><GameObject name=\"Room\"><GameObject name=\"Floor\"/></GameObject></Scene>");
+                    w.Write(scene);
                 using (Stream s = zip.CreateEntry("floor.jpg").Open()) { byte[] j = Jpg(200, 10, 10); s.Write(j, 0, j.Length); }
             }
             return ms.ToArray();
+        }
+    }
+
+    /// <summary>
+    /// A room: its root with ModeStaticClass, a 4 m floor and a 4 x 3 m wall 3 m in front of the camera (House layer),
+    /// the camera, the location marker, reflection and shadow, the headset button, and the design screen.
+    /// </summary>
+    public const string Room = @"<Scene><GameObject name='Room'>
+  <GameObject name='Mode'><ModeStaticClass IsPanoramic='true' IsPSB='true' CameraOrbitController='Camera' LocationObject='Location' ReflectionGO='Reflection' ShadowGO='Shadow' ReflectionDepth='0.5' IsEnableShadow='true'/><SceneModeUVSize/></GameObject>
+  <GameObject name='Camera' tag='MainCamera'><Transform localPosition='0 1.5 0'/><Camera/><CameraOrbitController/><VRShowController MainCamera='Camera' UI='DIYCanvas/UIWindow'/></GameObject>
+  <GameObject name='Floor' layer='House' tag='floor'><Transform localPosition='0 0 1.5' localScale='4 1 4'/><MeshRenderer/><BoxCollider size='1 0 1'/></GameObject>
+  <GameObject name='Wall' layer='House' tag='wall'><Transform localPosition='0 1.5 3' localScale='4 3 1'/><MeshRenderer/><BoxCollider size='1 1 0'/></GameObject>
+  <GameObject name='Location' active='false'/>
+  <GameObject name='Reflection'><MeshRenderer/></GameObject>
+  <GameObject name='Shadow'/>
+  <GameObject name='VRButton'><Button onClick='Camera:VRShowController.ShowVR(VRButton)'/></GameObject>
+  <Prefab path='Prefabs/DIYCanvas'/>
+</GameObject></Scene>";
+
+    /// <summary>The brand catalogue: one series (tid 10) of the given products (cid|title|size), with their images.</summary>
+    public static void Catalogue(params string[] products)
+    {
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note><menu tid=\"10\" parentid=\"6\" title=\"抛光砖\"/></note>");
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + string.Concat(products.Select(p => p.Split('|')).Select(p =>
+            "<product cid=\"" + p[0] + "\" parentid=\"10\" title=\"" + p[1] + "\" size=\"" + p[2] + "\" src=\"" + p[0] + "s.jpg\" bigthumb=\"" + p[0] + ".jpg\"/>")) + "</note>");
+        foreach (string[] p in products.Select(p => p.Split('|')))
+        {
+            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + "s.jpg", Jpg(30, 30, 30));
+            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + ".jpg", Jpg(200, 180, 160));
         }
     }
 }

@@ -151,7 +151,7 @@ namespace UnityEngine
             if (type == typeof(bool)) return bool.Parse(s);
             if (type.IsEnum) return Enum.Parse(type, s, true);
             if (type.IsPrimitive) return Convert.ChangeType(s, type, inv);
-            float[] n = type.IsValueType || type == typeof(RectOffset) ? Numbers(s) : null;
+            float[] n = (type.IsValueType || type == typeof(RectOffset)) && !s.StartsWith("#") ? Numbers(s) : null;
             if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
             if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             if (type == typeof(Vector4)) return new Vector4(n[0], n[1], n[2], n[3]);
