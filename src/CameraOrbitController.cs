@@ -10,13 +10,16 @@ public class CameraOrbitController : MonoBehaviour {
     [System.NonSerialized]
     public bool IsMove;
     private Vector3 LastPosition;
+    private bool IsDrag;
 
     void Update() {
         if (!IsMove)
             return;
         if (Input.GetMouseButtonDown(0)) {
+            // A press on the UI (a button, a product dragged out of the panel) does not turn the camera.
+            IsDrag = !IPointerOverUI.Instance.IsPointerOverUIObject();
             LastPosition = Input.mousePosition;
-        } else if (Input.GetMouseButton(0)) {
+        } else if (Input.GetMouseButton(0) && IsDrag) {
             Vector3 Delta = (Input.mousePosition - LastPosition) * Speed * (int)RotationType;
             LastPosition = Input.mousePosition;
             Vector3 Pivot = RotationType == CameraRotationType.Outside && Target != null ? Target.position : transform.position;

@@ -51,4 +51,102 @@ public class RoomTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string Grid = UI + "ProductPanel/Product/ScrollView/GridList/";
+    const string Wall = "512 384", Floor = "512 10";
+
+    static void Choose(string cid, string title)
+    {
+        Player.Until(() => Player.Find(Grid + cid) != null, "the product " + cid);
+        Player.Click(Grid + cid);
+        Player.Until(() => TextureController.UserTexture.SelectTextureName == title, "the selected product");
+    }
+    static void Do(string command) { Assert.Null(ConsoleDriver.Execute(command)); Engine.Frames(2); }
+
+    [Fact]
+    public void ChosenProductPavesTheTappedSurfaceWithTilingFromSizesAndUndoesOneStep()
+    {
+        InRoom();
+        try
+        {
+            Player.Until(() => Player.Find(Grid + "502") != null, "the products of the series");
+            Player.Until(() => Player.Get<ImageItem>(Grid + "501").Target.sprite != null, "the thumbnail");
+            Do("tap " + Wall);
+            Assert.Null(Mat("Room/Wall").mainTexture);
+
+            Choose("501", "P6001");
+            Assert.False(Player.Get<Toggle>(UI + "Left/Quanjing").isOn);
+            Assert.Equal("P6001", TextureController.UserTexture.SelectTexture.name);
+            Do("tap " + Wall);
+            Material wall = Mat("Room/Wall");
+            Assert.Equal("常规铺贴@1@P6001", wall.mainTexture.name);
+            Assert.Equal(new Vector2(1000 / 600f, 1000 / 600f), wall.mainTextureScale);
+            Assert.True(Player.Get<Button>(UI + "Left/Chexiao").interactable);
+
+            Choose("502", "P8001");
+            Do("tap " + Floor);
+            Material floor = Mat("Room/Floor");
+            Assert.Equal("常规铺贴@1@P8001", floor.mainTexture.name);
+            Assert.Equal(new Vector2(1.25f, 1.25f), floor.mainTextureScale);
+            Assert.Equal(1f, floor.GetFloat("_OpenZF"));
+            Assert.Same(RejectController.Init.ZhuanfengList[1], floor.GetTexture("_ZhuanFeng"));
+            Assert.Equal(new Vector2(1.25f, 1.25f), floor.GetTextureScale("_ZhuanFeng"));
+
+            Player.Click(UI + "Left/Chexiao");
+            Assert.Null(floor.mainTexture);
+            Assert.False(Player.Get<Button>(UI + "Left/Chexiao").interactable);
+            Player.Click(UI + "Left/Huanyuan");
+            Assert.Equal("常规铺贴@1@P8001", floor.mainTexture.name);
+            Assert.Equal("常规铺贴@1@P6001", wall.mainTexture.name);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void DraggedProductPavesTheSurfaceItIsDroppedOn()
+    {
+        InRoom();
+        try
+        {
+            Player.Until(() => Player.Find(Grid + "502") != null, "the products");
+            Do("drag " + Grid + "502 " + Wall);
+            Player.Until(() => TextureController.UserTexture.SelectTextureName == "P8001", "the dragged product");
+            Do("drag " + Grid + "502 " + Wall);
+            Material wall = Mat("Room/Wall");
+            Assert.Equal("常规铺贴@1@P8001", wall.mainTexture.name);
+            Assert.Equal(Color.white, wall.color);
+            Assert.Null(Player.Find("Room/DIYCanvas/icon"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void TextureMovesWithTheDragAndTurnsByEighthsOnTap()
+    {
+        InRoom();
+        try
+        {
+            Choose("501", "P6001");
+            Do("tap " + Wall);
+            Do("tap " + Floor);
+            Player.Click(UI + "Left/MoveButton");
+            Assert.True(TextureController.UserTexture.IsMove);
+            Do("drag 512 384 600 384");
+            Material wall = Mat("Room/Wall"), floor = Mat("Room/Floor");
+            Assert.True(wall.mainTextureOffset.x < -1 && wall.mainTextureOffset.y == 0, wall.mainTextureOffset.ToString());
+            Do("drag 512 10 512 30");
+            Assert.True(floor.mainTextureOffset.y > 0.1f && Mathf.Abs(floor.mainTextureOffset.x) < 1e-4f, floor.mainTextureOffset.ToString());
+            Assert.Equal(floor.mainTextureOffset, floor.GetTextureOffset("_ZhuanFeng"));
+
+            Player.Click(UI + "Left/RotateButton");
+            Assert.False(Player.Get<Toggle>(UI + "Left/MoveButton").isOn);
+            Assert.False(TextureController.UserTexture.IsMove);
+            Do("tap " + Floor);
+            Assert.Equal(0.7854f, floor.GetFloat("_Angle"));
+            Do("tap " + Floor);
+            Assert.Equal(1.571f, floor.GetFloat("_Angle"));
+            Assert.Equal("常规铺贴@1@P6001", floor.mainTexture.name);
+        }
+        finally { server.Stop(); }
+    }
 }

@@ -72,6 +72,14 @@ namespace UnityEngine
                     if (parts.Length < 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out s)) return "wait SECONDS";
                     Settle(s);
                     return null;
+                case "drag" when parts.Length == 3 && !parts[1].All(c => char.IsDigit(c) || c == '.' || c == '-'):
+                    string[] at = parts[2].Split(' ');
+                    float dx, dy;
+                    GameObject item = Find(parts[1]);
+                    if (item == null) return "no active object at " + parts[1];
+                    if (at.Length != 2 || !float.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) return "drag PATH X Y";
+                    DragOut(item, new Vector2(dx, dy));
+                    return null;
                 case "tap":
                 case "drag":
                     float[] p = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(a => { float v; return float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : float.NaN; }).ToArray();
@@ -107,8 +115,28 @@ namespace UnityEngine
                     Click(go);
                     return null;
                 default:
-                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y [COUNT], drag X1 Y1 X2 Y2, wait SECONDS, quit";
+                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y [COUNT], drag X1 Y1 X2 Y2, drag PATH X Y, wait SECONDS, quit";
             }
+        }
+
+        /// <summary>A UI object pressed, dragged sideways out of its list and dropped at a screen point.</summary>
+        public static void DragOut(GameObject go, Vector2 to)
+        {
+            PointerEventData e = new PointerEventData(EventSystem.current) { pointerPress = go, position = to, delta = new Vector2(1, 0) };
+            EventSystem.PressedUI = go;
+            Input.Press(0, new Vector2(-1, -1));
+            Engine.Step(1f / 30f);
+            EventSystem.PressedUI = null;
+            Input.mousePosition = to;
+            ExecuteEvents.Execute(go, e, ExecuteEvents.beginDragHandler);
+            for (int f = 0; f < 10; f++)
+            {
+                Engine.Step(1f / 30f);
+                ExecuteEvents.Execute(go, e, ExecuteEvents.dragHandler);
+            }
+            ExecuteEvents.Execute(go, e, ExecuteEvents.endDragHandler);
+            Input.Release(0);
+            Engine.Step(1f / 30f);
         }
 
         /// <summary>A touch on the object: pointer down, up and click, as the event system sends them.</summary>

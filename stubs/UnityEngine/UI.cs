@@ -95,15 +95,20 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress, pointerEnter;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
-    public struct RaycastResult { }
+    public struct RaycastResult { public GameObject gameObject; }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
-        /// <summary>Nothing is laid out on a screen here, so no UI is ever under a screen point.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        /// <summary>The UI object that the console presses on; nothing else is laid out on a screen here.</summary>
+        public static GameObject PressedUI;
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            if (PressedUI != null) raycastResults.Add(new RaycastResult { gameObject = PressedUI });
+        }
     }
 
     public static class ExecuteEvents
@@ -113,6 +118,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
         public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
+        public static EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
+        public static EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
+        public static EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
