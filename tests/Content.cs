@@ -7,10 +7,10 @@ using UnityEngine;
 
 static class Content
 {
-    public static byte[] Jpg(byte r, byte g, byte b)
+    public static byte[] Jpg(byte r, byte g, byte b, int size = 8)
     {
-        Texture2D t = new Texture2D(8, 8);
-        t.SetPixels(Enumerable.Repeat((Color)new Color32(r, g, b, 255), 64).ToArray());
+        Texture2D t = new Texture2D(size, size);
+        t.SetPixels(Enumerable.Repeat((Color)new Color32(r, g, b, 255), size * size).ToArray());
         return t.EncodeToJPG(90);
     }
 
@@ -70,7 +70,7 @@ static class Content
         foreach (string[] p in products.Select(p => p.Split('|')))
         {
             File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + "s.jpg", Jpg(30, 30, 30));
-            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + ".jpg", Jpg(200, 180, 160));
+            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + ".jpg", Jpg(200, 180, 160, 300));
         }
     }
 }

@@ -149,4 +149,101 @@ public class RoomTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void CreateModePlacesATileWhoseSettingsOpenOnDoubleTap()
+    {
+        InRoom();
+        try
+        {
+            Choose("501", "P6001");
+            Player.Click(UI + "Left/ChangeModel");
+            Assert.Equal(ProductModel.Creat, TextureController.UserTexture.PM);
+            Do("tap " + Wall);
+            Assert.Null(Mat("Room/Wall").mainTexture);
+            DragMode tile = Player.Get<DragMode>("Room/Product0");
+            Assert.Equal(new Vector3(0.3f, 1, 0.3f), tile.transform.localScale);
+            Assert.Equal(new Vector3(0, 0, -1), tile.transform.up);
+            Assert.Equal(new Vector3(0, 1.5f, 3), tile.transform.position);
+
+            Do("tap " + Wall + " 2");
+            Engine.Advance(0.5f);
+            const string Set = UI + "SetCreatWindows/ProductSet/";
+            Assert.Same(tile, DragMode.ModeBase);
+            Assert.True(Player.Get<Toggle>(Set + "IsZhuanFeng").isOn);
+            Assert.Equal("0.3", Player.Get<InputField>(Set + "WidthInputField").text);
+            Player.Get<Slider>(Set + "WidthSlider").value = 0.6f;
+            Assert.Equal(new Vector3(0.6f, 1, 0.3f), tile.transform.localScale);
+            Assert.Equal("0.6", Player.Get<InputField>(Set + "WidthInputField").text);
+            Player.Type(Set + "WidthInputField", "5");
+            Assert.Equal(3f, Player.Get<Slider>(Set + "WidthSlider").value);
+            Assert.Equal("3", Player.Get<InputField>(Set + "WidthInputField").text);
+
+            Material zhuan = tile.transform.Find("Zhuan").GetComponent<MeshRenderer>().material;
+            Assert.Equal(1f, zhuan.GetFloat("_OpenZF"));
+            Player.Click(Set + "IsZhuanFeng");
+            Assert.False(tile.IsZhuanFeng);
+            Assert.Equal(0f, zhuan.GetFloat("_OpenZF"));
+            Assert.True(tile.transform.localScale.x < 3);
+            Player.Click(Set + "IsLockPosition");
+            Assert.True(tile.IsLockPosition);
+
+            Player.Click(Set + "Delete");
+            Assert.Equal("是否要删除该产品？", Player.Message());
+            Player.Click("UguiMessageBox/Window/Canel");
+            Assert.NotNull(Player.Find("Room/Product0"));
+            Player.Click(Set + "Delete");
+            Player.Click("UguiMessageBox/Window/Ok");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find("Room/Product0"));
+            Assert.Null(Player.Find(UI + "SetCreatWindows"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void GroutReflectionAndShadowApplyOrCancel()
+    {
+        InRoom();
+        try
+        {
+            const string R = UI + "RejectWindows/";
+            GameObject shadow = ModeStaticClass.ModeClass.ShadowGO;
+            Material reflection = Mat("Room/Reflection");
+            Assert.Equal(0.5f, reflection.color.a);
+            Assert.True(shadow.activeSelf);
+            Player.Click(UI + "Bottom/BottomList/RejectButton");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector2(0, 20), Player.Get<RectTransform>(UI + "RejectWindows").anchoredPosition);
+            Player.Click(R + "ZhuanfengSize/2");
+            Player.Click(R + "ZhuanfengColor/1");
+            Choose("501", "P6001");
+            Do("tap " + Floor);
+            Material floor = Mat("Room/Floor");
+            Assert.Same(RejectController.Init.ZhuanfengList[2], floor.GetTexture("_ZhuanFeng"));
+            Assert.Equal(RejectController.Init.ZhuanfengColor[1], floor.GetColor("_ZFColor"));
+            Assert.Equal(new ZhuanFeng(2, 1), ModeStaticClass.ModeClass.HaveZhuanFeng["Floor"]);
+
+            Player.Get<Scrollbar>(R + "Reflection").value = 0.8f;
+            Assert.Equal(0.8f, reflection.color.a);
+            Player.Click(R + "Shadow");
+            Assert.False(shadow.activeSelf);
+            Player.Click(R + "Cancel");
+            Assert.Equal(0.5f, reflection.color.a);
+            Assert.True(shadow.activeSelf);
+            Assert.False(Player.Get<Toggle>(UI + "Bottom/BottomList/RejectButton").isOn);
+
+            Player.Click(UI + "Bottom/BottomList/RejectButton");
+            Player.Get<Scrollbar>(R + "Reflection").value = 0.8f;
+            Player.Click(R + "Shadow");
+            Player.Click(R + "Apply");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "RejectWindows"));
+            Player.Click(UI + "Bottom/BottomList/RejectButton");
+            Player.Click(R + "Cancel");
+            Assert.Equal(0.8f, reflection.color.a);
+            Assert.False(shadow.activeSelf);
+        }
+        finally { server.Stop(); }
+    }
 }
