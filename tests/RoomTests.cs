@@ -246,4 +246,95 @@ public class RoomTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void PanoramaOrbitsTheCameraAndPanelsCollapseAndExpand()
+    {
+        InRoom();
+        try
+        {
+            Transform camera = Player.Find("Room/Camera").transform;
+            Do("drag 300 384 500 384");
+            Quaternion turned = camera.rotation;
+            Assert.NotEqual(Quaternion.identity, turned);
+            Assert.Equal(new Vector3(0, 1.5f, 0), camera.position);
+            Player.Click(UI + "Left/Quanjing");
+            Assert.False(ModeStaticClass.ModeClass.CameraOrbitController.IsMove);
+            Do("drag 300 384 500 384");
+            Assert.Equal(turned, camera.rotation);
+
+            RectTransform left = Player.Get<RectTransform>(UI + "Left"), bottom = Player.Get<RectTransform>(UI + "Bottom");
+            Assert.Equal(new Vector2(800, 80), bottom.sizeDelta);
+            Player.Click(UI + "Left/ControllerButton");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector2(120, 0), left.sizeDelta);
+            Assert.Equal(new Vector2(0, 80), bottom.sizeDelta);
+            Assert.Null(Player.Find(UI + "Bottom/BottomList/BottomMiddle"));
+            Player.Click(UI + "Left/ControllerButton");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector2(120, 600), left.sizeDelta);
+            Assert.Equal(new Vector2(800, 80), bottom.sizeDelta);
+            Assert.NotNull(Player.Find(UI + "Bottom/BottomList/BottomMiddle"));
+
+            RectTransform panel = Player.Get<RectTransform>(UI + "ProductPanel"), buttons = Player.Get<RectTransform>(UI + "ProductButtonPanel");
+            Player.Click(UI + "ProductButtonPanel/ProductShow");
+            Engine.Advance(1);
+            Assert.Equal(new Vector2(180, -768), panel.sizeDelta);
+            Assert.Equal(new Vector2(0, 60), buttons.sizeDelta);
+            Player.Click(UI + "ProductButtonPanel/ProductShow");
+            Engine.Advance(1);
+            Assert.Equal(new Vector2(180, 600), panel.sizeDelta);
+            Assert.Equal(new Vector2(120, 60), buttons.sizeDelta);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void HelpCalculatorLocationMarkerAndSharedScreenshot()
+    {
+        InRoom();
+        try
+        {
+            Directory.CreateDirectory(GlobeClass.GetHelp_Path() + "/DIYHelp");
+            File.WriteAllBytes(GlobeClass.GetHelp_Path() + "/DIYHelp/1.jpg", Content.Jpg(1, 1, 1));
+            Player.Click(UI + "Left/Help");
+            Assert.Equal("1/1", Player.Get<Text>("HelpCanvas/Window/Page").text);
+            Player.Click("HelpCanvas/Window/Close");
+
+            Player.Click(UI + "Left/JSQ");
+            Assert.NotNull(Player.Find(UI + "JsqUI"));
+            Player.Click(UI + "JsqUI/Close");
+            Assert.Null(Player.Find(UI + "JsqUI"));
+
+            Player.Click(UI + "Left/Location");
+            Assert.NotNull(Player.Find("Room/Location"));
+            Player.Click(UI + "Left/Share");
+            string image = GlobeClass.GetUser_FilePath() + "/SceneImage.jpg";
+            Assert.Equal(image, ShareSheet.Shared.Last());
+            Texture2D shot = new Texture2D(2, 2);
+            Assert.True(shot.LoadImage(File.ReadAllBytes(image)));
+            Assert.Equal(1024, shot.width);
+            Assert.NotNull(Player.Find(UI + "Left"));
+            Assert.NotNull(Player.Find("Room/Location"));
+            Player.Click(UI + "Left/Location");
+            Assert.Null(Player.Find("Room/Location"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void BackUnloadsTheRoomAndShowsTheLibrary()
+    {
+        InRoom();
+        try
+        {
+            Player.Click(UI + "Left/Back");
+            Assert.Null(Player.Find("Room"));
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("A-101").isLoaded);
+            Assert.Equal("PeiZhuan", Player.ActiveScene);
+            Assert.NotNull(Player.Find("Canvas/UIWindow/PeiZhuan/SceneList/List/1"));
+            Assert.NotNull(Player.Find("FloatingBall"));
+        }
+        finally { server.Stop(); }
+    }
 }
