@@ -57,6 +57,8 @@ static class Content
   <GameObject name='Location' active='false'/>
   <GameObject name='Reflection'><MeshRenderer/></GameObject>
   <GameObject name='Shadow'/>
+  <GameObject name='BJK00_BJK'><MeshRenderer/><BJQType Type='BJK'/></GameObject>
+  <GameObject name='BJK00_BJKQB'><BJQType Type='BJKQB'/></GameObject>
   <GameObject name='VRButton'><Button onClick='Camera:VRShowController.ShowVR(VRButton)'/></GameObject>
   <Prefab path='Prefabs/DIYCanvas'/>
 </GameObject></Scene>";

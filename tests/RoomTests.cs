@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -334,6 +335,43 @@ public class RoomTests : PlayerTest
             Assert.Equal("PeiZhuan", Player.ActiveScene);
             Assert.NotNull(Player.Find("Canvas/UIWindow/PeiZhuan/SceneList/List/1"));
             Assert.NotNull(Player.Find("FloatingBall"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void StyleMenusSwapTheRoomModelKeepingItsTexture()
+    {
+        InRoom();
+        try
+        {
+            GlobeClass.PSBMenus = GlobeClass.PSBProducts = null;
+            File.WriteAllText(GlobeClass.GetXml_Path() + "/psbmenu.xml", "<note><menu id=\"1\" title=\"背景框\"/><menu id=\"2\" title=\"护墙板\"/></note>");
+            File.WriteAllText(GlobeClass.GetXml_Path() + "/psb.xml", "<note><scene name=\"A-101\"><menu ids=\"1\"/>" +
+                "<model parentid=\"1\" number=\"bjk00\" type=\"bjk\" thumb=\"bjk.jpg\"/><model parentid=\"1\" number=\"bjk01\" type=\"bjk\" thumb=\"bjk.jpg\"/></scene></note>");
+            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/bjk.jpg", Content.Jpg(5, 5, 5));
+            using (ZipArchive zip = ZipFile.Open(GlobeClass.GetProduct_Path() + "/bjk01_bjk", ZipArchiveMode.Create))
+            using (StreamWriter w = new StreamWriter(zip.CreateEntry("bjk01_bjk.xml").Open()))
+                w.Write("<GameObject name=\"bjk01_bjk\" active=\"false\"><MeshRenderer/><BJQType Type=\"BJK\"/></GameObject>");
+            Texture2D paved = new Texture2D(2, 2) { name = "P6001" };
+            Mat("Room/BJK00_BJK").mainTexture = paved;
+
+            const string Style = UI + "ProductPanel/Style/";
+            Player.Click(UI + "ProductButtonPanel/Style");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "ProductPanel/Product"));
+            Assert.Equal("背景框", Player.Get<Text>(Style + "MenuList/1/Label").text);
+            Player.Until(() => Player.Find(Style + "View/Viewport/ProductList/bjk01_bjk/ProductImage") != null, "the models");
+            Assert.False(Player.Get<Toggle>(Style + "View/Viewport/ProductList/bjk00_bjk").interactable);
+            Assert.Equal("BJK01", Player.Get<Text>(Style + "View/Viewport/ProductList/bjk01_bjk/ProductName").text);
+
+            Player.Click(Style + "View/Viewport/ProductList/bjk01_bjk");
+            Player.Until(() => Player.Find("Room/BJK01_BJK") != null, "the new model");
+            Engine.Frames(2);
+            Assert.Same(paved, Mat("Room/BJK01_BJK").mainTexture);
+            Assert.Null(Player.Find("Room/BJK00_BJK"));
+            Assert.Null(Player.Find("Room/BJK00_BJKQB"));
+            Assert.Null(Player.Find("UguiWaitingBox"));
         }
         finally { server.Stop(); }
     }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using UnityEngine.SceneManagement;
 
@@ -172,7 +173,8 @@ namespace UnityEngine
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
 
-        public string[] GetAllAssetNames() { return m_Entries.Keys.Where(k => !k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase)).Select(k => k.ToLowerInvariant()).ToArray(); }
+        /// <summary>Asset paths in lower case; a view is listed as the prefab it stands for.</summary>
+        public string[] GetAllAssetNames() { return m_Entries.Keys.Where(k => !k.StartsWith("scenes/", StringComparison.OrdinalIgnoreCase)).Select(k => Regex.Replace(k.ToLowerInvariant(), @"\.xml$", ".prefab")).ToArray(); }
         string Key(string name)
         {
             if (m_Entries.ContainsKey(name)) return name;
