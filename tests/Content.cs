@@ -51,7 +51,7 @@ static class Content
     /// </summary>
     public const string Room = @"<Scene><GameObject name='Room'>
   <GameObject name='Mode'><ModeStaticClass IsPanoramic='true' IsPSB='true' CameraOrbitController='Camera' LocationObject='Location' ReflectionGO='Reflection' ShadowGO='Shadow' ReflectionDepth='0.5' IsEnableShadow='true'/><SceneModeUVSize/></GameObject>
-  <GameObject name='Camera' tag='MainCamera'><Transform localPosition='0 1.5 0'/><Camera/><CameraOrbitController/><VRShowController MainCamera='Camera' UI='DIYCanvas/UIWindow'/></GameObject>
+  <GameObject name='Camera' tag='MainCamera'><Transform localPosition='0 1.5 0'/><Camera/><CameraOrbitController/></GameObject>
   <GameObject name='Floor' layer='House' tag='floor'><Transform localPosition='0 0 1.5' localScale='4 1 4'/><MeshRenderer/><BoxCollider size='1 0 1'/></GameObject>
   <GameObject name='Wall' layer='House' tag='wall'><Transform localPosition='0 1.5 3' localScale='4 3 1'/><MeshRenderer/><BoxCollider size='1 1 0'/></GameObject>
   <GameObject name='Location' active='false'/>
@@ -59,7 +59,7 @@ static class Content
   <GameObject name='Shadow'/>
   <GameObject name='BJK00_BJK'><MeshRenderer/><BJQType Type='BJK'/></GameObject>
   <GameObject name='BJK00_BJKQB'><BJQType Type='BJKQB'/></GameObject>
-  <GameObject name='VRButton'><Button onClick='Camera:VRShowController.ShowVR(VRButton)'/></GameObject>
+  <GameObject name='VRButton'><Button onClick='VRButton:VRShowController.ShowVR(VRButton)'/><VRShowController MainCamera='Camera' UI='DIYCanvas/UIWindow'/></GameObject>
   <Prefab path='Prefabs/DIYCanvas'/>
 </GameObject></Scene>";
 

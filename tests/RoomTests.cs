@@ -375,4 +375,27 @@ public class RoomTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void HeadsetViewOpensAndCloses()
+    {
+        InRoom();
+        try
+        {
+            Player.Click("Room/VRButton");
+            Assert.Null(Player.Find("Room/Camera"));
+            Assert.Null(Player.Find(UI + "Left"));
+            Assert.Equal(new Vector3(0, 1.5f, 0), Player.Find("VRCamera(Clone)").transform.position);
+            const string Close = "VRCanvas(Clone)/UIWindow/CloseVRBtn";
+            Engine.Advance(3);
+            Assert.Null(Player.Find(Close));
+            Do("tap 10 10");
+            Player.Click(Close);
+            Assert.NotNull(Player.Find("Room/Camera"));
+            Assert.NotNull(Player.Find(UI + "Left"));
+            Assert.Null(Player.Find("VRCamera(Clone)"));
+            Assert.Null(Player.Find("VRCanvas(Clone)"));
+        }
+        finally { server.Stop(); }
+    }
 }
