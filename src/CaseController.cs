@@ -365,7 +365,7 @@ public class CaseController : MonoBehaviour {
     {
         UguiMessageBox.Show("提示", "您确定要删除文件夹(包含文件夹下的全部图片)吗？", UguiMessageButtonStyle.OkAndCanel, (uBtn) =>
         {
-            if (uBtn == UguiMessageButton.OK)
+            if (uBtn == UguiMessageButton.Ok)
             {
                 // The folder id is the name of the button's parent item.
                 string id = Btn.transform.parent.name;
@@ -623,7 +623,9 @@ public class CaseController : MonoBehaviour {
     {
         OpenTexture = null;
         LocationAddImageWindow.SetActive(false);
-        LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite = null;
+        // The window is hidden by now (and on the second call from AddLocationImage already was),
+        // so the preview is looked up among inactive objects too.
+        LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>(true).sprite = null;
         LocationAddImageWindow.transform.FindChild("Window/Name/InputField").GetComponent<InputField>().text = string.Empty;
     }
     #endregion
@@ -835,7 +837,7 @@ public class CasePage : PageListBase
     {
         UguiMessageBox.Show("提示", "您确定要删除该图片吗？", UguiMessageButtonStyle.OkAndCanel, (Ubtn) =>
              {
-                 if (Ubtn == UguiMessageButton.OK)
+                 if (Ubtn == UguiMessageButton.Ok)
                  {
                      string ImageId = Item.name;
                      if (CaseController.Init.DeleteImage(ImageId))

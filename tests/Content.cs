@@ -21,6 +21,18 @@ static class Content
         File.WriteAllText(GlobeClass.GetXml_Path() + "/typeclass.xml", xml);
     }
 
+    /// <summary>A catalogue file of the brand (ncase.xml, vr.xml, pads.xml) holding the entries.</summary>
+    public static void Xml(string file, string entries)
+    {
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/" + file, "<note>" + entries + "</note>");
+    }
+
+    /// <summary>Images of the brand's catalogues, under uploadfile/.</summary>
+    public static void Uploads(params string[] names)
+    {
+        for (int i = 0; i < names.Length; i++) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + names[i], Jpg((byte)i, 100, 100));
+    }
+
     /// <summary>A scene row, its cover image, and its package on the server (unless version is null there).</summary>
     public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
     {

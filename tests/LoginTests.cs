@@ -70,6 +70,7 @@ public class LoginTests : PlayerTest
     {
         Player.Fresh();
         Content.TypeClass("all|全部|0");
+        Content.Xml("pads.xml", "");
         File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/a.jpg", Content.Jpg(1, 2, 3));
         DataHelper.CreateAllSceneDataBase();
         new DataHelper().InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");

@@ -53,6 +53,8 @@ static class Player
     /// <summary>Behind the sign-in check: the success path with the test's own account.</summary>
     public static void LoginBehindCheck(string user = "tester")
     {
+        // The brand's adverts are content a real server fills: none unless the test made them.
+        if (!File.Exists(GlobeClass.GetXml_Path() + "/pads.xml")) File.WriteAllText(GlobeClass.GetXml_Path() + "/pads.xml", "<note/>");
         LoginController.LoginSuccess(user, "3", "1111", DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss"), "1", "1");
         Engine.Frames(3);
     }

@@ -80,6 +80,8 @@ namespace UnityEngine
             try { img = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
             catch { Alloc(8, 8); return false; }
             m_Width = img.Width; m_Height = img.Height;
+            // As Unity: a JPG loads as RGB24, a PNG as ARGB32.
+            format = data[0] == 0xFF && data[1] == 0xD8 ? TextureFormat.RGB24 : TextureFormat.ARGB32;
             m_Pixels = new Color32[m_Width * m_Height];
             for (int y = 0; y < m_Height; y++)
                 for (int x = 0; x < m_Width; x++)

@@ -191,4 +191,11 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0, length); }
     }
+
+    public static class Random
+    {
+        static readonly System.Random s_Random = new System.Random();
+        /// <summary>An int from min (inclusive) to max (exclusive).</summary>
+        public static int Range(int min, int max) { return s_Random.Next(min, max); }
+    }
 }
