@@ -1,9 +1,8 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// 大图浏览窗口：从选中的一张开始，可以在整个列表中切换上一张、下一张
+/// 大图浏览窗口（uguiShowProduct）加上翻页：从选中的一张开始，可以在整个列表中切换上一张、下一张
 /// </summary>
 public class uguiShowImageList : MonoBehaviour {
     public struct ImageItem {
@@ -16,8 +15,7 @@ public class uguiShowImageList : MonoBehaviour {
         }
     }
 
-    public Image ShowImage;
-    public Text CaptionText;
+    private uguiShowProduct Viewer;
     private ArrayList Items;
     private int Index;
 
@@ -25,29 +23,19 @@ public class uguiShowImageList : MonoBehaviour {
         GameObject Temp = Instantiate(Resources.Load("uguiShowImageList")) as GameObject;
         Temp.name = "uguiShowImageList";
         uguiShowImageList Show = Temp.GetComponent<uguiShowImageList>();
+        Show.Viewer = Temp.GetComponent<uguiShowProduct>();
         Show.Items = items;
         Show.ShowPage(index);
     }
 
+    //在大图窗口中加载这一张，先停下上一张的加载
     private void ShowPage(int index) {
         Index = index;
         ImageItem Item = (ImageItem)Items[Index];
-        CaptionText.text = Item.Name;
-        ShowImage.sprite = null;
-        StopCoroutine("LoadImage");
-        StartCoroutine("LoadImage", Item.Path);
-    }
-
-    //通过地址（file:// 或 http）加载图片
-    private IEnumerator LoadImage(string path) {
-        WWW LoadTexture = new WWW(path);
-        yield return LoadTexture;
-        if (string.IsNullOrEmpty(LoadTexture.error)) {
-            Texture2D Tex = LoadTexture.texture;
-            ShowImage.sprite = Sprite.Create(Tex, new Rect(0, 0, Tex.width, Tex.height), new Vector2(0.5f, 0.5f));
-        } else {
-            UguiMessageBox.Show("提示", "图片加载失败");
-        }
+        Viewer.CaptionText.text = Item.Name;
+        Viewer.ProductImage.sprite = null;
+        Viewer.StopAllCoroutines();
+        Viewer.StartCoroutine(Viewer.LoadImage(Item.Path));
     }
 
     public void Next_Click() {
@@ -60,9 +48,5 @@ public class uguiShowImageList : MonoBehaviour {
         if (Index > 0) {
             ShowPage(Index - 1);
         }
-    }
-
-    public void Close() {
-        Destroy(gameObject);
     }
 }

@@ -29,7 +29,7 @@ public class uguiShowProduct : MonoBehaviour {
         Create(caption).ProductImage.sprite = sprite;
     }
 
-    private IEnumerator LoadImage(string url) {
+    public IEnumerator LoadImage(string url) {
         UguiWaitingBox.Show("加载图片...");
         WWW LoadTexture = new WWW(url);
         yield return LoadTexture;
