@@ -120,8 +120,7 @@ public class SquarePage : PageListBase
                 {
                     int index = GetIndexInItems(Item);
                     ModeItem CurrentItem = (ModeItem)base.Items[index];
-                    // This branch calls the same InsertMode as Add_Click.
-                    if (UserDataHelper.InsertMode(CurrentItem.Mode_Name, CurrentItem.Mode_Type))
+                    if (UserDataHelper.DeleteModeByName(CurrentItem.Mode_Name))
                     {
                         DeleteItem(Item);
                     }

@@ -89,4 +89,41 @@ namespace UnityEngine
             return new Vector3((l.x / (l.z * h * aspect) + 1) / 2 * Screen.width, (l.y / (l.z * h) + 1) / 2 * Screen.height, l.z);
         }
     }
+
+    public class Collider : Component { }
+    public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
+    public struct RaycastHit { public Collider collider; public Vector3 point; public float distance; }
+
+    public static class Physics
+    {
+        /// <summary>The nearest active box collider that the ray meets within maxDistance (each box in its own axes).</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = new RaycastHit { distance = maxDistance };
+            foreach (BoxCollider b in Object.FindObjectsOfType<BoxCollider>())
+            {
+                Vector3 o = b.transform.InverseTransformPoint(ray.origin), d = b.transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+                o = o - b.center;
+                float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { b.size.x / 2, b.size.y / 2, b.size.z / 2 };
+                float near = 0, far = maxDistance;
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    if (Mathf.Abs(ds[i]) < 1e-9f) { if (Mathf.Abs(os[i]) > hs[i]) far = -1; continue; }
+                    float t1 = (-hs[i] - os[i]) / ds[i], t2 = (hs[i] - os[i]) / ds[i];
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                }
+                if (near <= far && near < hit.distance) hit = new RaycastHit { collider = b, point = ray.origin + ray.direction * near, distance = near };
+            }
+            return hit.collider != null;
+        }
+    }
+
+    public class Collider2D : Component { }
+    public struct RaycastHit2D { public Collider2D collider; }
+    public static class Physics2D
+    {
+        /// <summary>No 2D colliders are laid out here, so nothing is hit.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D(); }
+    }
 }

@@ -347,6 +347,17 @@ namespace UnityEngine.UI
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    /// <summary>Fits its height to its active children's heights (the one fit that src/ reads back).</summary>
+    public class ContentSizeFitter : UIBehaviour
+    {
+        void LateUpdate()
+        {
+            float h = 0;
+            foreach (Transform c in transform) if (c.gameObject.activeSelf) h += ((RectTransform)c).sizeDelta.y;
+            RectTransform rt = (RectTransform)transform;
+            rt.sizeDelta = new Vector2(rt.sizeDelta.x, h);
+        }
+    }
     public class LayoutElement : UIBehaviour
     {
         public float minHeight = -1, preferredWidth = -1, preferredHeight = -1;
