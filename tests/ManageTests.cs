@@ -149,4 +149,106 @@ public class ManageTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string Plans = M + "ContentPanel/Plan/PlanPanel/";
+
+    /// <summary>A saved plan: its userplan row, and its folder with the screenshot and paving.xml.</summary>
+    static string SavePlan(string name, string paving)
+    {
+        UserDataHelper.InsertPlan(name, "A-101", "2024-05-01 10:00");
+        string dir = GlobeClass.GetUserPlan_Path() + "/" + name;
+        Directory.CreateDirectory(dir);
+        File.WriteAllBytes(dir + "/SceneImage.jpg", Content.Jpg(50, 60, 70));
+        File.WriteAllText(dir + "/paving.xml", "<note>" + paving + "</note>");
+        return dir;
+    }
+    static void OpenChild(string name)
+    {
+        Player.Click(M + "Menu/Xilie1/UserManage");
+        Engine.Advance(1);
+        Player.Click(M + "Menu/Xilie2/UserManage/List/" + name);
+        Engine.Frames(3);
+    }
+    static string[] Slots(string list)
+    {
+        Transform t = Player.Find(list).transform;
+        return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name).ToArray();
+    }
+    static void Shows(string list, params string[] names)
+    {
+        Player.Until(() => Slots(list).SequenceEqual(names), list + ": " + string.Join(",", names));
+        Engine.Frames(3);
+    }
+
+    [Fact]
+    public void PlansAreListedInPagesAndCanBeDeletedAndShared()
+    {
+        OpenManage();
+        try
+        {
+            string[] dirs = Enumerable.Range(1, 6).Select(i => SavePlan("A" + i, "")).ToArray();
+            OpenChild("Plan");
+            Shows(Plans + "Mask/List", "6*A6", "5*A5", "4*A4", "3*A3", "2*A2");
+            Assert.Equal("方案：1", Player.Get<Text>(Plans + "Mask/List/6*A6/PlanNumber").text);
+            Assert.Equal("A-101", Player.Get<Text>(Plans + "Mask/List/6*A6/SceneNumber").text);
+            Assert.Equal("2024-05-01 10:00", Player.Get<Text>(Plans + "Mask/List/6*A6/PlanTime").text);
+            Assert.NotNull(Player.Get<Image>(Plans + "Mask/List/6*A6/PlanImage").sprite);
+            Player.Click(Plans + "NextPage");
+            Engine.Advance(1);
+            Shows(Plans + "Mask/List", "1*A1");
+            Player.Click(Plans + "ProPage");
+            Engine.Advance(1);
+            Shows(Plans + "Mask/List", "6*A6", "5*A5", "4*A4", "3*A3", "2*A2");
+
+            Player.Click(Plans + "Mask/List/5*A5/Delete");
+            Assert.Equal("您确定要删除该方案吗", Player.Message());
+            Ok();
+            Shows(Plans + "Mask/List", "6*A6", "4*A4", "3*A3", "2*A2", "1*A1");
+            Assert.False(Directory.Exists(dirs[4]));
+            Assert.False(UserDataHelper.SelectPlanByName("A5"));
+            Assert.True(Directory.Exists(dirs[3]));
+
+            Player.Click(Plans + "Mask/List/4*A4/Share");
+            Assert.Equal(dirs[3] + "/SceneImage.jpg", ShareSheet.Shared.Last());
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void PlanPavingListShowsEachSurfaceWithItsTilesFromTheCatalogue()
+    {
+        OpenManage();
+        try
+        {
+            File.WriteAllBytes(GlobeClass.GetConventionImage_Path() + "/c1.jpg", Content.Jpg(9, 9, 9));
+            File.WriteAllBytes(GlobeClass.GetPinhuaImage_Path() + "/p1.jpg", Content.Jpg(8, 8, 8));
+            SavePlan("B1", "<xml objectname=\"Floor\" pavingname=\"常规铺贴\" pavingnum=\"c1\" productnames=\"P1$p2\"/>"
+                + "<xml objectname=\"Wall\" pavingname=\"拼花\" pavingnum=\"p1\" productnames=\"X9\"/>");
+            OpenChild("Plan");
+            Shows(Plans + "Mask/List", "1*B1");
+            Player.Click(Plans + "Mask/List/1*B1/Paving");
+            const string P = M + "ContentPanel/Plan/PackagePanel/ScrollView/PavingList/";
+            Player.Until(() => Active(P + "p1") && !Active("UguiWaitingBox"), "the paving list");
+            Assert.False(Active(Plans));
+            Assert.Equal("常规铺贴\nC1", Player.Get<Text>(P + "c1/PavingText").text);
+            Assert.NotNull(Player.Get<RawImage>(P + "c1/PavingImage").texture);
+            Shows(P + "c1/ProductList", "PG-601", "PG-802");
+            Assert.Equal("600X600", Player.Get<Text>(P + "c1/ProductList/PG-601/ProductSize").text);
+            Assert.Equal("抛光砖", Player.Get<Text>(P + "c1/ProductList/PG-601/ProductType").text);
+            Assert.Equal("2", Player.Get<Text>(P + "c1/ProductList/PG-802/Num/Text").text);
+            Assert.True(Active(P + "c1/ProductList/PG-601/Line"));
+            Assert.False(Active(P + "c1/ProductList/PG-802/Line"));
+            Assert.Equal("该产品已经下架", Player.Get<Text>(P + "p1/Message").text);
+
+            Player.Click(P + "c1/ProductList/PG-802/ProductImage");
+            Assert.Equal("产品编号：PG-802        产品尺寸：800X800", Player.Get<Text>("uguiShowProduct/Window/Caption").text);
+            Player.Until(() => Player.Get<Image>("uguiShowProduct/Window/Image").sprite != null, "the big image");
+            Player.Click("uguiShowProduct/Window/Close");
+
+            Player.Click(M + "ContentPanel/Plan/PackagePanel/Back");
+            Assert.True(Active(Plans));
+            Assert.Equal(0, Player.Find("Canvas/UIWindow/Manage").transform.Find("ContentPanel/Plan/PackagePanel/ScrollView/PavingList").childCount);
+        }
+        finally { server.Stop(); }
+    }
 }
