@@ -251,4 +251,92 @@ public class ManageTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string J = M + "ContentPanel/JSQPanel/";
+    static string TextAt(string path) { return Player.Get<Text>(path).text; }
+    static string InputAt(string path) { return Player.Get<InputField>(path).text; }
+
+    [Fact]
+    public void CalculatorCountsFloorTilesFromTheSizesTheComboAndThePrice()
+    {
+        OpenManage();
+        try
+        {
+            Player.Click(M + "Menu/Xilie1/JSQManage");
+            Player.Click(J + "Type/FloorBtn");
+            Assert.False(Active(J + "Wall"));
+            Player.Type(J + "Floor/Length", "4");
+            Player.Type(J + "Floor/Width", "3");
+            Player.Click(J + "Floor/Sumbit");
+            Assert.Equal("请输入地砖长度", Player.Message());
+            Ok();
+
+            Player.Click(J + "Floor/Combox");
+            Player.Click(J + "Floor/Combox/ItemList/600*600");
+            Assert.Equal("600*600", TextAt(J + "Floor/Combox/Text"));
+            Assert.Equal("600", InputAt(J + "Floor/ZhuanLength"));
+            Assert.Equal("600", InputAt(J + "Floor/ZhuanWidth"));
+            Engine.Advance(1);
+            Assert.False(Active(J + "Floor/Combox/ItemList"));
+            Player.Type(J + "Floor/Price", "25.5");
+            Player.Click(J + "Floor/Sumbit");
+            Assert.Equal("34", TextAt(J + "Floor/Sum"));
+            Assert.Equal("867.0", TextAt(J + "Floor/Total"));
+
+            Player.Click(J + "Floor/ZhuanWidth/Add");
+            Assert.Equal("700", InputAt(J + "Floor/ZhuanWidth"));
+            Player.Type(J + "Floor/ZhuanLength", "9950");
+            Player.Click(J + "Floor/ZhuanLength/Add");
+            Assert.Equal("10000", InputAt(J + "Floor/ZhuanLength"));
+            Assert.False(Player.Get<Button>(J + "Floor/ZhuanLength/Add").interactable);
+            Player.Click(J + "Floor/Sumbit");
+            Assert.Equal("砖的长和宽范围在0-1500之间", Player.Message());
+            Ok();
+
+            Player.Click(J + "Floor/Rigest");
+            Assert.Equal("", InputAt(J + "Floor/Length"));
+            Assert.Equal("", InputAt(J + "Floor/ZhuanLength"));
+            Assert.Equal("", TextAt(J + "Floor/Combox/Text"));
+            Assert.Equal("", TextAt(J + "Floor/Sum"));
+            Assert.Equal("", TextAt(J + "Floor/Total"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void CalculatorCountsWallTilesLessDoorsAndWindows()
+    {
+        OpenManage();
+        try
+        {
+            Player.Click(M + "Menu/Xilie1/JSQManage");
+            Player.Type(J + "Wall/Long", "4");
+            Player.Type(J + "Wall/Width", "3");
+            Player.Type(J + "Wall/Height", "2.8");
+            Player.Type(J + "Wall/DoorWidth", "0.9");
+            Player.Type(J + "Wall/DoorHeight", "2");
+            Player.Type(J + "Wall/DoorSum", "1");
+            Player.Click(J + "Wall/Combox");
+            Player.Click(J + "Wall/Combox/ItemList/300*600");
+            Player.Type(J + "Wall/Price", "3");
+            Player.Click(J + "Wall/Sumbit");
+            Assert.Equal("208", TextAt(J + "Wall/Sum"));
+            Assert.Equal("624.0", TextAt(J + "Wall/Total"));
+
+            Player.Type(J + "Wall/WindowWidth", "10");
+            Player.Type(J + "Wall/WindowHeight", "10");
+            Player.Type(J + "Wall/WindowSum", "1");
+            Player.Click(J + "Wall/Sumbit");
+            Assert.Equal("门窗的总面积大于墙砖总面积", Player.Message());
+            Ok();
+
+            Player.Click(J + "Type/FloorBtn");
+            Player.Click(J + "Type/WallBtn");
+            Assert.Equal("", InputAt(J + "Wall/Long"));
+            Assert.Equal("", TextAt(J + "Wall/Sum"));
+            Player.Click(J + "Wall/Sumbit");
+            Assert.Equal("请输入房间长度", Player.Message());
+        }
+        finally { server.Stop(); }
+    }
 }
