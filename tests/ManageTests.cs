@@ -339,4 +339,81 @@ public class ManageTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string U = M + "ContentPanel/UserInformation/Information/";
+
+    [Fact]
+    public void UserInformationEditsNicknameAndSexAndTheAvatarFollows()
+    {
+        OpenManage();
+        try
+        {
+            Assert.Equal("老王", TextAt(U + "ShowInformation/PeopleName/PeopleNameText"));
+            Assert.Equal("13800000000", TextAt(U + "ShowInformation/PhoneNumber/PhoneNumberText"));
+            Player.Click(U + "ShowInformation/Modify");
+            Assert.Equal("老王", InputAt(U + "ModifyInformation/PeopleName/InputField"));
+            Assert.True(Player.Get<Toggle>(U + "ModifyInformation/Sex/1").isOn);
+            Player.Type(U + "ModifyInformation/PeopleName/InputField", "小王");
+            Player.Click(U + "ModifyInformation/Sex/0");
+            Player.Click(U + "ModifyInformation/Sumbit");
+            Player.Until(() => Player.Message() != null, "the reply");
+            Assert.Equal("信息修改成功", Player.Message());
+            Assert.Equal(new[] { "小王", "女", "" }, server.Profiles["tester"]);
+            Ok();
+            Assert.Equal("小王", UserDataHelper.PeopleName);
+            Assert.Equal("女", TextAt(U + "ShowInformation/Sex/SexText"));
+            Assert.Equal("小王", TextAt(U + "ShowInformation/PeopleName/PeopleNameText"));
+            MainMenuController menu = Player.Get<MainMenuController>("Canvas");
+            Assert.Same(menu.IconList[1], menu.IconImage.sprite);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void PhoneNumberChangesOnlyWithTheCodeTheServerSent()
+    {
+        OpenManage();
+        try
+        {
+            const string F = U + "ModifyPhoneNumber/";
+            Player.Click(U + "ShowInformation/ModifyPhone");
+            Player.Click(F + "CoutryCode/Button");
+            Assert.Equal("中国香港 +852", TextAt("CoutryCodeCanvas/Window/Mask/List/HK/Text"));
+            Player.Click("CoutryCodeCanvas/Window/Mask/List/HK");
+            Assert.False(Active("CoutryCodeCanvas"));
+            Assert.Equal("中国香港 +852", TextAt(F + "CoutryCode/Button/Text"));
+
+            Player.Click(F + "Verification/GetCode");
+            Assert.Equal("请填写手机号码", Player.Message());
+            Ok();
+            Player.Type(F + "PhoneNumber/InputField", "91234567");
+            Player.Click(F + "Verification/GetCode");
+            Player.Until(() => server.Sms.Sent.Count == 1 && !Active("UguiWaitingBox"), "the code");
+            Assert.Equal("+85291234567", server.Sms.Sent[0][0]);
+            string code = server.Sms.Sent[0][1];
+            Assert.Equal("60秒后可以重新获取", TextAt(F + "Verification/GetCode/Text"));
+            Assert.False(Player.Get<Button>(F + "Verification/GetCode").interactable);
+
+            Player.Type(F + "Verification/InputField", code == "123456" ? "654321" : "123456");
+            Player.Click(F + "Sumbit");
+            Player.Until(() => Player.Message() != null, "the refusal");
+            Assert.Equal("手机号修改失败", Player.Message());
+            Ok();
+            Player.Type(F + "Verification/InputField", code);
+            Player.Click(F + "Sumbit");
+            Player.Until(() => Player.Message() != null, "the reply");
+            Assert.Equal("手机号码修改成功", Player.Message());
+            Ok();
+            Assert.Equal("91234567", UserDataHelper.PhoneNumber);
+            Assert.Equal("91234567", server.Profiles["tester"][2]);
+            Assert.Equal("91234567", TextAt(U + "ShowInformation/PhoneNumber/PhoneNumberText"));
+
+            Engine.Advance(70);
+            Player.Click(U + "ShowInformation/ModifyPhone");
+            Assert.Equal("点击获取验证码", TextAt(F + "Verification/GetCode/Text"));
+            Assert.True(Player.Get<Button>(F + "Verification/GetCode").interactable);
+            Assert.Equal("", InputAt(F + "PhoneNumber/InputField"));
+        }
+        finally { server.Stop(); }
+    }
 }
