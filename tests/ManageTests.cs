@@ -416,4 +416,98 @@ public class ManageTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string D = M + "ContentPanel/DIYMode/";
+
+    /// <summary>The pattern images of each type, then the pattern library page.</summary>
+    void OpenPatterns()
+    {
+        OpenManage();
+        foreach (string h in new[] { "h1", "h2", "h3" }) File.WriteAllBytes(GlobeClass.GetHuapianImage_Path() + "/" + h + ".jpg", Content.Jpg(1, 2, 3));
+        File.WriteAllBytes(GlobeClass.GetZjbdxImage_Path() + "/z1.jpg", Content.Jpg(1, 2, 3));
+        for (int i = 1; i <= 12; i++) File.WriteAllBytes(GlobeClass.GetConventionImage_Path() + "/c" + i + ".jpg", Content.Jpg(1, 2, 3));
+        File.WriteAllBytes(GlobeClass.GetIrregularImage_Path() + "/i1.jpg", Content.Jpg(1, 2, 3));
+        File.WriteAllBytes(GlobeClass.GetPinhuaImage_Path() + "/p1.jpg", Content.Jpg(1, 2, 3));
+        OpenChild("DIYMode");
+    }
+    /// <summary>Every pattern on the page has its image loaded.</summary>
+    static bool Loaded(string list) { return Slots(list).All(n => Player.Get<RawImage>(list + "/" + n + "/Image").texture != null); }
+    /// <summary>The page shows these patterns, in any order, with their images.</summary>
+    static void ShowsAny(string list, params string[] names)
+    {
+        Player.Until(() => Slots(list).OrderBy(n => n).SequenceEqual(names) && Loaded(list), list + ": " + string.Join(",", names));
+    }
+
+    [Fact]
+    public void PatternLibraryShowsEachTypeAndKeepsMyList()
+    {
+        OpenPatterns();
+        try
+        {
+            ShowsAny(D + "Square/List", "h1", "h2", "h3");
+            Assert.False(Active(D + "Square/List/h1/DeleteBtn"));
+            Player.Click(D + "Square/List/h2/AddBtn");
+            ShowsAny(D + "Square/List", "h1", "h3");
+            Assert.Equal(1, UserDataHelper.GetModeSumByType("Combination-huapian"));
+
+            Player.Click(D + "CombinationMenu/zjbdx");
+            Assert.False(Active(D + "Square"));
+            ShowsAny(D + "Rectangle/List", "z1");
+            Player.Click(D + "ModeType/Convention");
+            Assert.False(Active(D + "CombinationMenu"));
+            Player.Until(() => Slots(D + "Square/List").Length == 8 && Loaded(D + "Square/List"), "a page of 8");
+            Player.Click(D + "Square/NextPage");
+            Engine.Advance(1);
+            Player.Until(() => Slots(D + "Square/List").Length == 4 && Loaded(D + "Square/List"), "the second page");
+            Player.Click(D + "ModeType/Irregular");
+            ShowsAny(D + "Square/List", "i1");
+
+            UserDataHelper.InsertMode("p1", "Pinhua");
+            UserDataHelper.InsertMode("p9", "Pinhua");
+            Player.Click(D + "Set/IsSelect");
+            ShowsAny(D + "Square/List");
+            Player.Click(D + "ModeType/Pinhua");
+            ShowsAny(D + "Square/List", "p1");
+            Assert.False(UserDataHelper.ExistsModeByName("p9"));
+            Player.Click(D + "ModeType/Combination");
+            Player.Click(D + "CombinationMenu/huapian");
+            ShowsAny(D + "Square/List", "h2");
+            Assert.True(Active(D + "Square/List/h2/DeleteBtn"));
+            Assert.False(Active(D + "Square/List/h2/AddBtn"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void PatternsAreRemovedOnlyAboveTenAndAddedOnlyBelowFifty()
+    {
+        OpenPatterns();
+        try
+        {
+            for (int i = 1; i <= 11; i++) UserDataHelper.InsertMode("c" + i, "Convention");
+            Player.Click(D + "ModeType/Convention");
+            Player.Click(D + "Set/IsSelect");
+            Player.Until(() => Slots(D + "Square/List").Length == 8 && Loaded(D + "Square/List"), "my conventions");
+            Player.Click(D + "Square/List/c1/DeleteBtn");
+            Assert.Equal("您确定要删除该模型吗", Player.Message());
+            Ok();
+            Assert.False(UserDataHelper.ExistsModeByName("c1"));
+            Assert.Equal(10, UserDataHelper.GetModeSumByType("Convention"));
+            Player.Until(() => Slots(D + "Square/List").Length == 8 && !Slots(D + "Square/List").Contains("c1"), "the row removed");
+            Player.Click(D + "Square/List/c2/DeleteBtn");
+            Assert.Equal("每个类型最少需要10个以上才可以删除", Player.Message());
+            Ok();
+            Assert.Equal(10, UserDataHelper.GetModeSumByType("Convention"));
+
+            for (int i = 0; i < 50; i++) UserDataHelper.InsertMode("x" + i, "Irregular");
+            Player.Click(D + "Set/All");
+            ShowsAny(D + "Square/List", "c1", "c12");
+            Player.Click(D + "ModeType/Irregular");
+            ShowsAny(D + "Square/List", "i1");
+            Player.Click(D + "Square/List/i1/AddBtn");
+            Assert.Equal("每个类型最多可以添加50个模型，请删除不需要的再添加", Player.Message());
+            Assert.False(UserDataHelper.ExistsModeByName("i1"));
+        }
+        finally { server.Stop(); }
+    }
 }
