@@ -75,16 +75,12 @@ static class Content
   <Prefab path='Prefabs/DIYCanvas'/>
 </GameObject></Scene>";
 
-    /// <summary>The brand catalogue: one series (tid 10) of the given products (cid|title|size), with their images.</summary>
-    public static void Catalogue(params string[] products)
+    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size with an image cid.jpg.</summary>
+    public static void Catalogue(string[] series, params string[] products)
     {
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note><menu tid=\"10\" parentid=\"6\" title=\"抛光砖\"/></note>");
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + string.Concat(products.Select(p => p.Split('|')).Select(p =>
-            "<product cid=\"" + p[0] + "\" parentid=\"10\" title=\"" + p[1] + "\" size=\"" + p[2] + "\" src=\"" + p[0] + "s.jpg\" bigthumb=\"" + p[0] + ".jpg\"/>")) + "</note>");
-        foreach (string[] p in products.Select(p => p.Split('|')))
-        {
-            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + "s.jpg", Jpg(30, 30, 30));
-            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p[0] + ".jpg", Jpg(200, 180, 160, 300));
-        }
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note>" + string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")) + "</note>");
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + string.Concat(products.Select(e => e.Split('|')).Select(p =>
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\" bigthumb=\"" + p[0] + ".jpg\"/>")) + "</note>");
+        foreach (string p in products) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p.Split('|')[0] + ".jpg", Jpg(120, 100, 80));
     }
 }

@@ -17,7 +17,8 @@ public class RoomTests : PlayerTest
         Player.Fresh();
         server = Player.Server();
         Content.TypeClass("all|全部|0", "kt|客厅|0");
-        Content.Catalogue("501|P6001|600X600mm", "502|P8001|800X800mm");
+        Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm", "502|10|P8001|抛光砖|800X800mm");
+        foreach (string cid in new[] { "501", "502" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "30", "0", "5");
         File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", Content.Room), "1")));
         File.WriteAllBytes(GlobeClass.GetBrand_FilePath() + "/DIYLogo.png", new Texture2D(22, 8).EncodeToPNG());

@@ -116,6 +116,8 @@ namespace UnityEngine
 
     public static class Physics
     {
+        /// <summary>The nearest collider on the default raycast layers (all but Ignore Raycast).</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, ~(1 << 2)); }
         /// <summary>The nearest enabled collider of an active object on the mask's layers within the distance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -154,5 +156,13 @@ namespace UnityEngine
             if (Mathf.Abs(l.z) < 1e-6f) return new Vector3(0, 0, l.z);
             return new Vector3((l.x / (l.z * h * aspect) + 1) / 2 * Screen.width, (l.y / (l.z * h) + 1) / 2 * Screen.height, l.z);
         }
+    }
+
+    public class Collider2D : Component { }
+    public struct RaycastHit2D { public Collider2D collider; }
+    public static class Physics2D
+    {
+        /// <summary>No 2D colliders are laid out here, so nothing is hit.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D(); }
     }
 }
