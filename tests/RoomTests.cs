@@ -304,7 +304,7 @@ public class RoomTests : PlayerTest
             Player.Click("HelpCanvas/Window/Close");
 
             Player.Click(UI + "Left/JSQ");
-            Assert.NotNull(Player.Find(UI + "JsqUI"));
+            Assert.NotNull(Player.Find(UI + "JsqUI/JSQPanel/Wall/Combox"));
             Player.Click(UI + "JsqUI/Close");
             Assert.Null(Player.Find(UI + "JsqUI"));
 
