@@ -60,9 +60,9 @@ static class Content
     /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size with an image cid.jpg.</summary>
     public static void Catalogue(string[] series, params string[] products)
     {
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note>" + string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")) + "</note>");
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + string.Concat(products.Select(e => e.Split('|')).Select(p =>
-            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"/>")) + "</note>");
-        foreach (string p in products) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p.Split('|')[0] + ".jpg", Jpg(120, 100, 80));
+        Xml("products_menu.xml", string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")));
+        Xml("products_content.xml", string.Concat(products.Select(e => e.Split('|')).Select(p =>
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"/>")));
+        Uploads(products.Select(p => p.Split('|')[0] + ".jpg").ToArray());
     }
 }

@@ -19,8 +19,7 @@ public class ManageTests : PlayerTest
         Content.Catalogue(new[] { "10|6|瓷砖", "11|10|抛光砖" }, "P1|11|PG-601|抛光砖|600X600", "P2|11|PG-802|抛光砖|800X800", "P3|11|PG-303|抛光砖|300X300");
         UserDataHelper.PeopleName = "老王";
         UserDataHelper.PhoneNumber = "13800000000";
-        LoginController.LoginSuccess("tester", "3", permissions, System.DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss"), "1", loginway);
-        Engine.Frames(3);
+        Player.LoginBehindCheck("tester", permissions, loginway);
         Player.Click("Canvas/Menu/Manage");
         Engine.Advance(1);
     }

@@ -52,11 +52,11 @@ static class Player
     }
 
     /// <summary>Behind the sign-in check: the success path with the test's own account.</summary>
-    public static void LoginBehindCheck(string user = "tester")
+    public static void LoginBehindCheck(string user = "tester", string permissions = "1111", string loginway = "1")
     {
         // The brand's adverts are content a real server fills: none unless the test made them.
         if (!File.Exists(GlobeClass.GetXml_Path() + "/pads.xml")) File.WriteAllText(GlobeClass.GetXml_Path() + "/pads.xml", "<note/>");
-        LoginController.LoginSuccess(user, "3", "1111", DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss"), "1", "1");
+        LoginController.LoginSuccess(user, "3", permissions, DateTime.Now.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss"), "1", loginway);
         Engine.Frames(3);
     }
 
