@@ -384,7 +384,7 @@ public class Pinhua2ChildPosition : MonoBehaviour
         if (RejectController.Init.GetSelectZhuanFengColor() != Color.clear)
         {
             centenzf.GetComponent<Renderer>().material.color = RejectController.Init.GetSelectZhuanFengColor();
-            ZFColorIndex = RejectController.Init.ZhuanfengIndex;
+            ZFColorIndex = RejectController.Init.ZhuanfengColorIndex;
         }
     }
 

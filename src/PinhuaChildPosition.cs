@@ -214,9 +214,7 @@ public class PinhuaChildPosition : MonoBehaviour {
 				}
 				if (RejectController.Init.GetSelectZhuanFengColor() != Color.clear) {
 						centenzf.GetComponent<Renderer> ().material.color = RejectController.Init.GetSelectZhuanFengColor ();
-						// The colour index is taken from ZhuanfengIndex, the same value as the
-						// texture index.
-						ZFColorIndex = RejectController.Init.ZhuanfengIndex;
+						ZFColorIndex = RejectController.Init.ZhuanfengColorIndex;
 				}
 		}
 
