@@ -33,6 +33,12 @@ static class Content
         for (int i = 0; i < names.Length; i++) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + names[i], Jpg((byte)i, 100, 100));
     }
 
+    /// <summary>Images NAME.jpg in the folder, e.g. the pattern images of assetbunldeimages/.</summary>
+    public static void Images(string dir, params string[] names)
+    {
+        foreach (string name in names) File.WriteAllBytes(dir + "/" + name + ".jpg", Jpg(60, 60, 60));
+    }
+
     /// <summary>A scene row, its cover image, and its package on the server (unless version is null there).</summary>
     public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
     {

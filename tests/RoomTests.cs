@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The room editor: a room opened from the scene library, with its design screen.</summary>
-public class RoomTests : PlayerTest
+public partial class RoomTests : PlayerTest
 {
     const string UI = "Room/DIYCanvas/UIWindow/";
     BackendServer server;
