@@ -39,6 +39,16 @@ static class Content
         foreach (string name in names) File.WriteAllBytes(dir + "/" + name + ".jpg", Jpg(60, 60, 60));
     }
 
+    /// <summary>A pattern bundle at path: a zip holding each view as NAME.xml, NAME its root's name.</summary>
+    public static void Patterns(string path, params string[] views)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            foreach (string view in views)
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry(System.Xml.Linq.XElement.Parse(view).Attribute("name").Value + ".xml").Open()))
+                    w.Write(view);
+    }
+
     /// <summary>A scene row, its cover image, and its package on the server (unless version is null there).</summary>
     public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
     {

@@ -33,4 +33,40 @@ public partial class RoomTests
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void IrregularPatternOpensItsWindowCancelClearsItApplyLaysIt()
+    {
+        InRoom();
+        try
+        {
+            Content.Images(GlobeClass.GetIrregularImage_Path(), "yx01", "yx02");
+            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Irregular/irregular",
+                "<GameObject name='yx01'><GameObject name='Zhuan'><MeshRenderer/></GameObject></GameObject>",
+                "<GameObject name='yx02'><Transform localScale='2 1 1'/><GameObject name='Zhuan1'><MeshRenderer/></GameObject><GameObject name='Zhuan2'><MeshRenderer/></GameObject></GameObject>");
+            Choose("501", "P6001");
+            Player.Click(Middle + "Irregular");
+            const string List = Middle + "IrregularPanel/IrregularList/";
+            Player.Until(() => Player.Find(List + "yx02") != null, "the local patterns");
+            Player.Click(List + "yx01");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector2(0, 20), Player.Get<RectTransform>(UI + "IrregularWindows").anchoredPosition);
+            Assert.Equal(PavingMethod.Irregular, TextureController.UserTexture.PavingType);
+            Assert.NotNull(Player.Find("Room/DIYCanvas/PavingCameras/IrregularCamera/yx01"));
+            Player.Click(UI + "IrregularWindows/Cancel");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "IrregularWindows"));
+            Assert.Null(Player.Find("Room/DIYCanvas/PavingCameras/IrregularCamera/yx01"));
+            Assert.Equal(PavingMethod.Conventional, TextureController.UserTexture.PavingType);
+
+            Player.Click(List + "yx02");
+            Assert.Same(TextureController.UserTexture.SelectTexture, Mat("Room/DIYCanvas/PavingCameras/IrregularCamera/yx02/Zhuan2").mainTexture);
+            Player.Click(UI + "IrregularWindows/Apply");
+            Do("tap " + Wall);
+            Material wall = Mat("Room/Wall");
+            Assert.Equal("不规则铺贴@yx02@P6001", wall.mainTexture.name);
+            Assert.Equal(new Vector2(1000 / 1200f, 1000 / 600f), wall.mainTextureScale);
+        }
+        finally { server.Stop(); }
+    }
 }
