@@ -69,4 +69,43 @@ public partial class RoomTests
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void CombinationTypesListTheirPatternsChoosingBuildsOneCancelClearsIt()
+    {
+        InRoom();
+        try
+        {
+            Content.Images(GlobeClass.GetHuapianImage_Path(), "hp01");
+            Content.Images(GlobeClass.GetZjbdxImage_Path(), "zj01");
+            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/combination",
+                "<GameObject name='hp01'><MeshRenderer/></GameObject>", "<GameObject name='zj01'><MeshRenderer/></GameObject>");
+            const string Panel = Middle + "CombinationPanel/", Cameras = "Room/DIYCanvas/PavingCameras/CombinationCamera/";
+            Player.Click(Middle + "Combination");
+            Player.Until(() => Player.Find(Panel + "CombinationUIList/hp01") != null, "the huapian patterns");
+            Assert.Equal(new Vector2(40, 40), Player.Get<GridLayoutGroup>(Panel + "CombinationUIList").cellSize);
+            Player.Click(Panel + "CombinationUIList/hp01");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector2(0, 20), Player.Get<RectTransform>(UI + "CombinationWindows").anchoredPosition);
+            Assert.NotNull(Player.Find(UI + "CombinationWindows/HuapianPanel"));
+            Assert.NotNull(Player.Find(Cameras + "hp01"));
+            Assert.True(CombinationClass.CmbObject.IsChangeTexture);
+
+            Player.Click(Panel + "zjbdx");
+            Player.Until(() => Player.Find(Cameras + "zj01") != null, "the first zjbdx pattern");
+            Assert.Null(Player.Find(Panel + "CombinationUIList/hp01"));
+            Assert.True(Player.Get<Toggle>(Panel + "CombinationUIList/zj01").isOn);
+            Assert.Equal(new Vector2(200, 40), Player.Get<GridLayoutGroup>(Panel + "CombinationUIList").cellSize);
+            Assert.Null(Player.Find(Cameras + "hp01"));
+            Assert.Null(Player.Find(UI + "CombinationWindows/HuapianPanel"));
+            Assert.NotNull(Player.Find(UI + "CombinationWindows/ZjBdxPanel"));
+
+            Player.Click(UI + "CombinationWindows/Cancel");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(Cameras + "zj01"));
+            Assert.Null(Player.Find(UI + "CombinationWindows"));
+            Assert.False(CombinationClass.CmbObject.IsChangeTexture);
+        }
+        finally { server.Stop(); }
+    }
 }
