@@ -1,9 +1,10 @@
 using UnityEngine;
 
-// Build-only placeholders for three classes whose files join the build with later work:
-// PlanController.cs with the room editor, ManageOrderAdmin.cs and ManageOrderController.cs with
-// the order pages. They hold only the members that ManageMenu, PlanPage and ManagePaving name,
-// and no view reaches them yet (no Manage/OrderManage view, no open-plan or new-order button).
+// Build-only placeholders for classes whose files join the build with later work: PlanController.cs,
+// BJQType and CustomerPage.cs with the room editor, Product.cs (ProductInformation) with the product
+// catalogue. They hold only the members that the built files name: PlanController's for ManageMenu and
+// PlanPage; BJQType's type name for a row of the new order, CustomerPage.CustomerData for the customer
+// picker and ProductInformation for the product picker of management, each as its own file has it.
 // Delete each class here when its own file joins the build.
 
 public class PlanController : MonoBehaviour {
@@ -11,11 +12,37 @@ public class PlanController : MonoBehaviour {
     public static string LoadPlanName = string.Empty;
 }
 
-public class ManageOrderAdmin : MonoBehaviour {
-    public void GetOrder(string _state) { }
+public class BJQType : MonoBehaviour {
+    public static string GetTypeString(BMType type) { return type.ToString(); }
+    public static BMType StringToBMType(string type) { return (BMType)System.Enum.Parse(typeof(BMType), type, true); }
 }
 
-public class ManageOrderController : MonoBehaviour {
-    public static ManageOrderController Init;
-    public void SetOrderInformation(string _PlanName, string _Size, string _SceneNumber, string _PlanPath) { }
+public class CustomerPage : MonoBehaviour {
+    public struct CustomerData
+    {
+        public string Id;
+        public string CustomerName;
+        public string CustomerPhone;
+        public string CustomerAddress;
+        public CustomerData(string _id, string _customername, string _customerphone, string _customeraddress)
+        {
+            Id = _id;
+            CustomerName = _customername;
+            CustomerPhone = _customerphone;
+            CustomerAddress = _customeraddress;
+        }
+    }
+}
+
+public struct ProductInformation
+{
+    public string Product_ID;
+    public string Product_Name;
+    public string Product_Path;
+    public ProductInformation(string id, string name, string path)
+    {
+        Product_ID = id;
+        Product_Name = name;
+        Product_Path = path;
+    }
 }

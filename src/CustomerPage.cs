@@ -129,10 +129,10 @@ public class CustomerPage : PageListBase
             {
                 case "1":
                     UguiMessageBox.Show("提示", "删除客户成功");
-                    // The row is removed from the page before the controller list so both stay in
-                    // step; item.name is read after DeleteItem, so it must still hold the Id then.
-                    DeleteItem(item);
+                    // The controller list drops the customer first, while the row's name still
+                    // holds its Id, since DeleteItem fills the row with the next customer.
                     CustomerController.Init.DeleteCustomer(item.name);
+                    DeleteItem(item);
                     break;
                 case "-1":
                     // A "-1" reply without a '*' part would throw here.
@@ -151,8 +151,7 @@ public class CustomerPage : PageListBase
 
     public void UpdateItem(GameObject Item,string cName,string cPhone,string cAddress)
     {
-        // The page's Items index is taken from the row's position under List, so rows must keep
-        // the same order as Items.
+        // GetChildIndex gives the index in Items of the entry the row shows, on any page.
         Items[GetChildIndex(Item, List)] = new CustomerData(Item.name, cName, cPhone, cAddress);
         CustomerController.Init.UpdateCustomer(Item.name, cName, cPhone, cAddress);
     }

@@ -74,13 +74,13 @@ public class ManageCustomerPage : PageListBase
     {
         // Slides the list 900 units left before the next page is filled; Complete runs when the
         // tween ends.
-        List.GetComponent<RectTransform>().DOLocalMoveX(-900, UIController.UIObject.AnimSpeed).OnComplete(() => { Complete(); });
+        List.GetComponent<RectTransform>().DOLocalMoveX(-900, AnimSpeed).OnComplete(() => { Complete(); });
     }
 
     public override void ProPageAnimation(Transform transform, ChangePageAmimationOnCompleteEvent Complete)
     {
         // Mirror of the next-page slide, moving 900 units right.
-        List.GetComponent<RectTransform>().DOLocalMoveX(900, UIController.UIObject.AnimSpeed).OnComplete(() => { Complete(); });
+        List.GetComponent<RectTransform>().DOLocalMoveX(900, AnimSpeed).OnComplete(() => { Complete(); });
     }
 
     public override void SetItem(GameObject ItemObject, object ItemData)
@@ -161,10 +161,11 @@ public class ManageCustomerPage : PageListBase
             {
                 case "1":
                     UguiMessageBox.Show("提示", "删除客户成功");
-                    DeleteItem(item);
                     // Also removed from the controller's full list so a cleared search does not
-                    // bring the row back.
+                    // bring the row back; first, while the row's name still holds its Id, since
+                    // DeleteItem fills the row with the next customer.
                     ManageCustomerController.Init.DeleteCustomer(item.name);
+                    DeleteItem(item);
                     break;
                 case "-1":
                     UguiMessageBox.Show("提示", Relust[1]);

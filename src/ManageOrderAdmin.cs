@@ -295,8 +295,8 @@ public class ManageOrderAdmin : MonoBehaviour {
 
             NumberText.text = "订单编号：" + MOB.OrderNumber;
             TimeText.text = "下单时间：" + MOB.OrderTime;
-            // Shipping code "0" is shown as logistics; any other value is shown as self pickup.
-            WayText.text = "提货方式：" + (MOB.OrderWay == "0" ? "物流" : "自提");
+            // The row has already turned the shipping code into its label (物流 or 自提).
+            WayText.text = "提货方式：" + MOB.OrderWay;
 
             JSSizeText.text = "实际尺寸：" + MOB.JSSize;
             JSTotalText.text = "实际预估价格（不包含其他费用）：" + MOB.JSTotal;

@@ -65,6 +65,7 @@ public class ManageOrderController : MonoBehaviour {
         SceneImage = OrderWindows.FindChild("Product/SceneImage").GetComponent<Image>();
         ProductList = OrderWindows.FindChild("Product/ProductPanel/Viewport/List").GetComponent<RectTransform>();
         ProductScrollRect = OrderWindows.FindChild("Product/ProductPanel").GetComponent<ScrollRect>();
+        DeleteProductSwitch = OrderWindows.FindChild("Product/DeleteProductSwitch").GetComponent<Toggle>();
 
         OtherExpenses = OrderWindows.FindChild("Other/Expenses/ExpensesInputField").GetComponent<InputField>();
         Total = OrderWindows.FindChild("Other/Total/TotalText").GetComponent<Text>();

@@ -93,7 +93,7 @@ public class OrderPage : PageListBase
     {
         UguiMessageBox.Show("提示", "您确定要删除该订单吗？", UguiMessageButtonStyle.OkAndCanel, (UguiMessageButton Ubtn) =>
         {
-            if (Ubtn == UguiMessageButton.OK)
+            if (Ubtn == UguiMessageButton.Ok)
             {
                 StartCoroutine(DeleteNetOrder(Item));
             }

@@ -21,11 +21,11 @@ public class OrderProduct : MonoBehaviour {
 	public event PriceChangeEventHandler PriceChange;
 
 	/// <summary>
-	/// SumInput is never assigned here, so the quantity handlers depend on it being set from
-	/// outside.
+	/// Finds the row's price, quantity and note fields.
 	/// </summary>
 	void Awake(){
 		PriceInput=transform.FindChild ("PriceInputField").GetComponent<InputField>();
+		SumInput=transform.FindChild ("SumInputField").GetComponent<InputField>();
 		NoteInput=transform.FindChild("NoteInputField").GetComponent<InputField>();
 	}
 	public void PriceEndEdit(){

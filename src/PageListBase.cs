@@ -159,10 +159,10 @@ public abstract class PageListBase : MonoBehaviour
             DeleteFirstItem(Item);
     }
 
-    /// <summary>Item 在 parent 子物体中的下标，不是其子物体时返回 -1。</summary>
+    /// <summary>parent 下的槽位 Item 所显示的数据在 Items 中的下标（不只是本页的位置），不是其子物体时返回 -1。</summary>
     public int GetChildIndex(GameObject Item, RectTransform parent)
     {
-        return Item.transform.parent == parent ? Item.transform.GetSiblingIndex() : -1;
+        return Item.transform.parent == parent ? GetIndexInItems(Item) : -1;
     }
 
     //总页数 = ceil(Count / pageItems)，至少 1
