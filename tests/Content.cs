@@ -57,12 +57,12 @@ static class Content
         }
     }
 
-    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size with an image cid.jpg.</summary>
+    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size[|price column] with an image cid.jpg.</summary>
     public static void Catalogue(string[] series, params string[] products)
     {
         File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note>" + string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")) + "</note>");
         File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + string.Concat(products.Select(e => e.Split('|')).Select(p =>
-            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"/>")) + "</note>");
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"" + (p.Length > 5 ? " price=\"" + p[5] + "\"" : "") + "/>")) + "</note>");
         foreach (string p in products) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + p.Split('|')[0] + ".jpg", Jpg(120, 100, 80));
     }
 }

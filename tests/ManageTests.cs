@@ -153,7 +153,7 @@ public class ManageTests : PlayerTest
     const string Plans = M + "ContentPanel/Plan/PlanPanel/";
 
     /// <summary>A saved plan: its userplan row, and its folder with the screenshot and paving.xml.</summary>
-    static string SavePlan(string name, string paving)
+    internal static string SavePlan(string name, string paving)
     {
         UserDataHelper.InsertPlan(name, "A-101", "2024-05-01 10:00");
         string dir = GlobeClass.GetUserPlan_Path() + "/" + name;
@@ -169,12 +169,12 @@ public class ManageTests : PlayerTest
         Player.Click(M + "Menu/Xilie2/UserManage/List/" + name);
         Engine.Frames(3);
     }
-    static string[] Slots(string list)
+    internal static string[] Slots(string list)
     {
         Transform t = Player.Find(list).transform;
         return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name).ToArray();
     }
-    static void Shows(string list, params string[] names)
+    internal static void Shows(string list, params string[] names)
     {
         Player.Until(() => Slots(list).SequenceEqual(names), list + ": " + string.Join(",", names));
         Engine.Frames(3);

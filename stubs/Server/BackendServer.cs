@@ -29,6 +29,17 @@ public class BackendServer
     // Verification id -> coutrycode + tel, code.
     public Dictionary<string, string[]> Verifications = new Dictionary<string, string[]>();
     public Sms Sms = new Sms();
+    // Customers of the users: id, username, name, phone, address.
+    public List<string[]> Customers = new List<string[]>();
+    public int LastCustomerId = 0;
+    // Orders of the users, oldest first, with the scene image and paving.xml they were sent with.
+    public List<Order> Orders = new List<Order>();
+    public int LastOrderId = 0;
+    public class Order
+    {
+        public string Id, Number, Time, User, State = "0", Paid = "0", Products, Shipping, Other, Note, Total, Name, Phone, Address, JsWidth, JsHeight, JsTotal;
+        public byte[] Image, Paving;
+    }
     readonly Random random = new Random();
 
     public readonly object Lock = new object();
@@ -45,6 +56,7 @@ public class BackendServer
         app.MapPost("/front", (Func<HttpContext, Task<IResult>>)server.Handle);
         app.MapGet("/content/{**path}", (string path) => server.ContentFile(path));
         app.MapPost("/auth", (Func<HttpContext, Task<IResult>>)server.CheckVersion);
+        app.MapGet("/orders/{id}/{file}", (string id, string file) => server.OrderFile(id, file));
         app.StartAsync().Wait();
         server.App = app;
         server.Url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/');
@@ -77,6 +89,14 @@ public class BackendServer
                 case "modify": return Modify(form);
                 case "message": return Message(form);
                 case "modifytel": return ModifyTel(form);
+                case "cuslist": return CustomerList(form);
+                case "addcustomer": return AddCustomer(form);
+                case "editcustomer": return EditCustomer(form);
+                case "delcustomer": return DeleteCustomer(form);
+                case "orderadd": return AddOrder(form);
+                case "orderlist": return OrderList(form);
+                case "orderinfo": return OrderInfo(form);
+                case "orderdel": return DeleteOrder(form);
                 default: return Text("-1");
             }
         }
@@ -177,6 +197,110 @@ public class BackendServer
             || sent[0] != form["coutrycode"].ToString() + tel || sent[1] != form["VerificationCode"].ToString()) return Text("-1");
         Profile(name)[2] = tel;
         return Text("1");
+    }
+
+    // An XML element with the attributes given as name, value pairs.
+    static string Element(string name, params string[] attributes)
+    {
+        StringBuilder sb = new StringBuilder("<" + name);
+        for (int i = 0; i < attributes.Length; i += 2)
+            sb.Append(" " + attributes[i] + "=\"" + SecurityElement.Escape(attributes[i + 1] ?? "") + "\"");
+        return sb.Append("/>").ToString();
+    }
+
+    static IResult Note(IEnumerable<string> elements)
+    {
+        return Results.Text("<?xml version=\"1.0\" encoding=\"utf-8\"?><note>" + string.Concat(elements) + "</note>", "text/xml; charset=utf-8");
+    }
+
+    IResult CustomerList(IFormCollection form)
+    {
+        string user = form["username"].ToString();
+        return Note(Customers.Where(c => c[1] == user).Select(c => Element("customer", "id", c[0], "title", c[2], "phone", c[3], "address", c[4])));
+    }
+
+    IResult AddCustomer(IFormCollection form)
+    {
+        string[] c = { (LastCustomerId + 1).ToString(), form["username"].ToString(), form["customername"].ToString(), form["customerphone"].ToString(), form["customeraddress"].ToString() };
+        if (c.Any(v => v == "")) return Text("-1*客户信息不完整");
+        LastCustomerId++;
+        Customers.Add(c);
+        return Text("1");
+    }
+
+    IResult EditCustomer(IFormCollection form)
+    {
+        string[] c = Customers.FirstOrDefault(x => x[0] == form["id"].ToString());
+        string[] values = { form["customername"].ToString(), form["customerphone"].ToString(), form["customeraddress"].ToString() };
+        if (c == null) return Text("-1*客户不存在");
+        if (values.Any(v => v == "")) return Text("-1*客户信息不完整");
+        values.CopyTo(c, 2);
+        return Text("1");
+    }
+
+    IResult DeleteCustomer(IFormCollection form)
+    {
+        return Customers.RemoveAll(c => c[0] == form["cid"].ToString() && c[1] == form["username"].ToString()) > 0 ? Text("1") : Text("-1*客户不存在");
+    }
+
+    // The order with its scene image and paving.xml; answers 1*<order number>. A new order is in state 0.
+    IResult AddOrder(IFormCollection form)
+    {
+        IFormFile image = form.Files["post"], paving = form.Files["paving"];
+        if (form["username"].ToString() == "" || form["pro"].ToString() == "" || image == null || paving == null) return Text("-1*订单信息不完整");
+        Order o = new Order
+        {
+            Id = (++LastOrderId).ToString(), Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), User = form["username"].ToString(),
+            Products = form["pro"].ToString(), Shipping = form["shipping"].ToString(), Other = form["other"].ToString(), Note = form["remaks"].ToString(), Total = form["total"].ToString(),
+            Name = form["sname"].ToString(), Phone = form["stel"].ToString(), Address = form["saddress"].ToString(),
+            JsWidth = form["jswidth"].ToString(), JsHeight = form["jsheight"].ToString(), JsTotal = form["jstotal"].ToString()
+        };
+        o.Number = DateTime.Now.ToString("yyyyMMdd") + o.Id.PadLeft(4, '0');
+        o.Image = Bytes(image);
+        o.Paving = Bytes(paving);
+        Orders.Add(o);
+        return Text("1*" + o.Number);
+    }
+
+    static byte[] Bytes(IFormFile file)
+    {
+        using (MemoryStream ms = new MemoryStream()) { file.CopyTo(ms); return ms.ToArray(); }
+    }
+
+    // The user's orders in a state ("all" for every state) whose number or customer holds the search text, newest first.
+    IResult OrderList(IFormCollection form)
+    {
+        string user = form["username"].ToString(), state = form["state"].ToString(), select = form["select"].ToString();
+        return Note(Orders.Where(o => o.User == user && (state == "all" || o.State == state)
+                && new[] { o.Number, o.Name, o.Phone, o.Address }.Any(v => v.Contains(select))).Reverse()
+            .Select(o => Element("order", "id", o.Id, "orderid", o.Number, "time", o.Time, "total", o.Total, "paid", o.Paid, "state", o.State,
+                "shipping", o.Shipping, "remaks", o.Note, "minthumb", Url + "/orders/" + o.Id + "/minthumb.jpg", "thumb", Url + "/orders/" + o.Id + "/thumb.jpg",
+                "username", o.Name, "phone", o.Phone, "address", o.Address, "jswidth", o.JsWidth, "jsheight", o.JsHeight, "jstotal", o.JsTotal)));
+    }
+
+    // The order's products (number*scene*position*price*note, joined by $), its other fees, note and paving.xml.
+    IResult OrderInfo(IFormCollection form)
+    {
+        Order o = Orders.FirstOrDefault(x => x.Id == form["id"].ToString());
+        if (o == null) return Note(new string[0]);
+        return Note(o.Products.Split('$').Select(p => p.Split('*')).Where(p => p.Length == 5)
+            .Select(p => Element("pro", "proid", p[0], "scene_number", p[1], "position", p[2], "price", p[3], "remaks", p[4]))
+            .Append(Element("xml", "other", o.Other, "remaks", o.Note, "paving", Url + "/orders/" + o.Id + "/paving.xml")));
+    }
+
+    IResult DeleteOrder(IFormCollection form)
+    {
+        return Orders.RemoveAll(o => o.Id == form["id"].ToString() && o.User == form["username"].ToString()) > 0 ? Text("1") : Text("-1*订单不存在");
+    }
+
+    // The scene image (as the big image and its thumbnail) and paving.xml of an order.
+    IResult OrderFile(string id, string file)
+    {
+        Order o;
+        lock (Lock) o = Orders.FirstOrDefault(x => x.Id == id);
+        if (o == null) return Results.NotFound();
+        if (file == "paving.xml") return Results.Bytes(o.Paving, "text/xml");
+        return file == "minthumb.jpg" || file == "thumb.jpg" ? Results.Bytes(o.Image, "image/jpeg") : Results.NotFound();
     }
 
     IResult ContentFile(string path)

@@ -1,5 +1,5 @@
 // Stand-in for the screen and touch: a console that prints the active UI as an indented tree
-// after each command and takes click/toggle/type/tap/wait/quit commands.
+// after each command and takes click/toggle/type/tap/swipe/wait/quit commands.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -79,6 +79,13 @@ namespace UnityEngine
                     Engine.Step(1f / 30f);
                     Input.Release(0);
                     return null;
+                case "swipe":
+                    float dx;
+                    string[] sw = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (sw.Length != 3 || !float.TryParse(sw[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)) return "swipe PATH DX";
+                    if (Find(sw[1]) == null) return "no active object at " + sw[1];
+                    Swipe(Find(sw[1]), dx);
+                    return null;
                 case "click":
                 case "toggle":
                 case "type":
@@ -96,8 +103,18 @@ namespace UnityEngine
                     Click(go);
                     return null;
                 default:
-                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y, wait SECONDS, quit";
+                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y, swipe PATH DX, wait SECONDS, quit";
             }
+        }
+
+        /// <summary>A finger moved sideways over the object by dx: begin drag, drag and end drag, as the event system sends them.</summary>
+        public static void Swipe(GameObject go, float dx)
+        {
+            PointerEventData e = new PointerEventData(EventSystem.current) { pointerPress = go };
+            ExecuteEvents.Execute(go, e, ExecuteEvents.beginDragHandler);
+            e.position = new Vector2(dx, 0);
+            ExecuteEvents.Execute(go, e, ExecuteEvents.dragHandler);
+            ExecuteEvents.Execute(go, e, ExecuteEvents.endDragHandler);
         }
 
         /// <summary>A touch on the object: pointer down, up and click, as the event system sends them.</summary>

@@ -1,0 +1,150 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OrderTests : PlayerTest
+{
+    const string M = "Canvas/UIWindow/Manage/";
+    const string Plan = M + "ContentPanel/Plan/";
+    const string O = Plan + "OrderPanel/";
+    const string Rows = O + "Product/ProductPanel/Viewport/List/";
+    const string Box = "UguiMessageBox/Window/";
+    BackendServer server;
+
+    /// <summary>Behind the check with the catalogue, its scene prices and scene row, and plan B1 saved in that scene.</summary>
+    void SignIn()
+    {
+        Player.Fresh();
+        server = Player.Server();
+        Content.TypeClass("all|全部|0");
+        Content.Catalogue(new[] { "10|6|瓷砖", "11|10|抛光砖" }, "P1|11|PG-601|抛光砖|600X600|a", "P2|11|PG-802|抛光砖|800X800|b",
+            "P3|11|PG-303|抛光砖|300X300|a", "P4|11|PG-404|抛光砖|400X400|a", "P5|11|PG-505|抛光砖|500X500|a", "P6|11|PG-606|抛光砖|600X600|a", "P7|11|PG-707|抛光砖|700X700|a");
+        Content.Xml("sceneprice.xml", "<xml scene_number=\"A-101\" title=\"DJX\" a=\"120.5\" b=\"60\"/><xml scene_number=\"A-101\" title=\"QT\" a=\"10\" b=\"79.5\"/>");
+        Content.Scene(server, "1", "A-101", "1", "1", "0", "1", "1", "0");
+        Player.LoginBehindCheck();
+        ManageTests.SavePlan("B1", "<xml objectname=\"Floor\" pavingname=\"常规铺贴\" pavingnum=\"c1\" productnames=\"P1\" productnumber=\"PG-601\" scenenumber=\"A-101\" modetype=\"DJX\"/>"
+            + "<xml objectname=\"Wall\" pavingname=\"常规铺贴\" pavingnum=\"c2\" productnames=\"P2\" productnumber=\"PG-802\" scenenumber=\"A-101\" modetype=\"qt\"/>");
+        Player.Click("Canvas/Menu/Manage");
+        Engine.Advance(1);
+    }
+
+    /// <summary>The plan list, then the new order from plan B1.</summary>
+    static void OpenOrder()
+    {
+        Player.Click(M + "Menu/Xilie1/UserManage");
+        Engine.Advance(1);
+        Player.Click(M + "Menu/Xilie2/UserManage/List/Plan");
+        ManageTests.Shows(Plan + "PlanPanel/Mask/List", "1*B1");
+        Player.Click(Plan + "PlanPanel/Mask/List/1*B1/Order");
+        Player.Until(() => Active(O) && !Active("UguiWaitingBox"), "the new order");
+    }
+
+    static bool Active(string path) { return Player.Find(path) != null; }
+    static string TextAt(string path) { return Player.Get<Text>(path).text; }
+    static string InputAt(string path) { return Player.Get<InputField>(path).text; }
+    static void Ok() { Player.Click(Box + "Ok"); }
+    static void Reply(string message)
+    {
+        Player.Until(() => Player.Message() != null && !Active("UguiWaitingBox"), message);
+        Assert.Equal(message, Player.Message());
+        Ok();
+    }
+
+    [Fact]
+    public void NewOrderFromASavedPlanPricesItsRowsTakesEditsAndProductsAndIsSent()
+    {
+        SignIn();
+        try
+        {
+            OpenOrder();
+            ManageTests.Shows(Rows, "PG-601", "PG-802");
+            Assert.Equal("A-101\nQT", TextAt(Rows + "PG-802/ModeType"));
+            Assert.Equal("编号：PG-601\n规格：600X600", TextAt(Rows + "PG-601/ProductText"));
+            Assert.Equal("120.5", InputAt(Rows + "PG-601/PriceInputField"));
+            Assert.Equal("79.5", InputAt(Rows + "PG-802/PriceInputField"));
+            Assert.Equal("尺寸：5000X2800mm", TextAt(O + "Product/SizeText"));
+            Assert.Equal("200", TextAt(O + "Other/Total/TotalText"));
+
+            Player.Type(Rows + "PG-802/PriceInputField", "100.456");
+            Assert.Equal("100.45", InputAt(Rows + "PG-802/PriceInputField"));
+            Player.Click(Rows + "PG-601/Add");
+            Player.Click(Rows + "PG-601/Add");
+            Player.Click(Rows + "PG-601/Minus");
+            Assert.Equal("2", InputAt(Rows + "PG-601/SumInputField"));
+            Player.Type(O + "Other/Expenses/ExpensesInputField", "030");
+            Assert.Equal("250.95", TextAt(O + "Other/Total/TotalText"));
+            Player.Type(O + "JSQ/WidthInputField", "1000");
+            Player.Type(O + "JSQ/HeightInputField", "2800");
+            Assert.Equal("44.19", TextAt(O + "JSQ/Total"));
+
+            // The picker: paging keeps the selection; what was added is not offered again.
+            const string A = Plan + "AddProductPanel/";
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows(A + "Products/List", "P1", "P2", "P3", "P4", "P5");
+            Player.Click(A + "Products/List/P3");
+            Player.Click(A + "NextPage");
+            Engine.Advance(1);
+            ManageTests.Shows(A + "Products/List", "P6", "P7");
+            Player.Click(A + "Products/List/P6");
+            Player.Click(A + "ProPage");
+            Engine.Advance(1);
+            ManageTests.Shows(A + "Products/List", "P1", "P2", "P3", "P4", "P5");
+            Assert.True(Player.Get<Toggle>(A + "Products/List/P3").isOn);
+            Player.Click(A + "Add");
+            // The picked products come in the selection's (a Hashtable's) order.
+            Player.Until(() => ManageTests.Slots(Rows).OrderBy(n => n).SequenceEqual(new[] { "P3", "P6", "PG-601", "PG-802" }), "the added rows");
+            Assert.False(Active(A));
+            Assert.Equal("编号：PG-606\n规格：600X600", TextAt(Rows + "P6/ProductText"));
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows(A + "Products/List", "P1", "P2", "P4", "P5", "P7");
+            Player.Click(A + "Close");
+
+            Player.Click(O + "Product/DeleteProductSwitch");
+            Player.Click(Rows + "P3/DeletePanel/DeleteBtn");
+            Assert.Equal("您确定要从列表中删除该产品吗？", Player.Message());
+            Ok();
+            ManageTests.Shows(Rows, "PG-601", "PG-802", "P6");
+            Player.Type(Rows + "P6/PriceInputField", "5");
+            Assert.Equal("255.95", TextAt(O + "Other/Total/TotalText"));
+            Player.Click(O + "Product/DeleteProductSwitch");
+            Assert.False(Active(Rows + "P6/DeletePanel"));
+
+            Player.Click(O + "Sumbit");
+            Assert.Equal("请确定收货信息", Player.Message());
+            Ok();
+            const string E = O + "Other/Address/AddressEditor/";
+            Player.Type(E + "NameInputField", "李四");
+            Player.Type(E + "PhoneInputField", "13900000000");
+            Player.Type(E + "AddressInputField", "上海市");
+            Player.Click(E + "Add");
+            Assert.Equal("是否将信息添加到客户列表？", Player.Message());
+            Player.Click(Box + "Canel");
+            Assert.Equal("姓名：李四    联系电话：13900000000\n地址：上海市", TextAt(O + "Other/Address/AddressInformation/AddressText"));
+            Assert.Empty(server.Customers);
+            Player.Click(O + "Other/Way/1");
+            Player.Type(O + "Other/NoteInputField", "周末送货");
+
+            string album = Player.Data + "-album";
+            System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", album);
+            Player.Click(O + "Product/SaveToPicture");
+            Assert.Equal("您的方案效果图已经保存到相册", Player.Message());
+            Ok();
+            Assert.True(File.Exists(album + "/B1SceneImage.jpg"));
+
+            Player.Click(O + "Sumbit");
+            Player.Until(() => Player.Message() != null, "the order number");
+            BackendServer.Order order = server.Orders.Single();
+            Assert.Equal("订单提交成功。\n订单编号是：" + order.Number, Player.Message());
+            Assert.Equal(new[] { "tester", "0", "1", "30", "周末送货", "255.95", "李四", "13900000000", "上海市", "1000", "2800", "44.19" },
+                new[] { order.User, order.State, order.Shipping, order.Other, order.Note, order.Total, order.Name, order.Phone, order.Address, order.JsWidth, order.JsHeight, order.JsTotal });
+            Assert.StartsWith("PG-601*A-101*DJX*120.5*$PG-802*A-101*QT*100.45*$", order.Products);
+            Assert.Equal(File.ReadAllBytes(GlobeClass.GetUserPlan_Path() + "/B1/paving.xml"), order.Paving);
+            Ok();
+            Assert.False(Active(O));
+            Assert.Equal(0, Player.Find(Plan).transform.Find("OrderPanel/Product/ProductPanel/Viewport/List").childCount);
+        }
+        finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
+    }
+}
