@@ -147,4 +147,72 @@ public class OrderTests : PlayerTest
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
     }
+
+    [Fact]
+    public void CustomersAreAddedPickedEditedBySwipeDeletedAndSearched()
+    {
+        SignIn();
+        try
+        {
+            for (int i = 1; i <= 6; i++) server.Customers.Add(new[] { i.ToString(), "tester", "张" + i, "1380000000" + i, i % 2 == 0 ? "北京市" : "上海市" });
+            server.Customers.Add(new[] { "9", "other", "王五", "13600000000", "北京市" });
+            server.LastCustomerId = 9;
+            OpenOrder();
+            const string E = O + "Other/Address/AddressEditor/";
+            Player.Type(E + "PhoneInputField", "13900000000");
+            Player.Click(E + "Add");
+            Assert.Equal("请输入姓名", Player.Message());
+            Ok();
+            Player.Type(E + "NameInputField", "李四");
+            Player.Type(E + "AddressInputField", "上海市");
+            Player.Click(E + "Add");
+            Ok();
+            Reply("客户添加成功");
+            Assert.Equal(new[] { "10", "tester", "李四", "13900000000", "上海市" }, server.Customers.Last());
+            Player.Click(O + "Other/Address/AddressInformation/Edit");
+
+            const string C = Plan + "CustomerPanel/";
+            const string L = C + "Mask/List/";
+            Player.Click(E + "Customer");
+            ManageTests.Shows(L, "1", "2", "3", "4", "5");
+            Player.Click(C + "NextPage");
+            Engine.Advance(1);
+            ManageTests.Shows(L, "6", "10");
+
+            // Edit on the second page: a swipe opens the row's buttons.
+            ConsoleDriver.Swipe(Player.Find(L + "10"), -100);
+            Engine.Advance(1);
+            Player.Click(L + "10/ButtonPanel/Edit");
+            Assert.Equal("13900000000", InputAt(L + "10/CustomerEdit/PhoneInputField"));
+            Player.Type(L + "10/CustomerEdit/PhoneInputField", "13711112222");
+            Player.Click(L + "10/CustomerEdit/Save");
+            Reply("保存成功");
+            Assert.Equal("13711112222", TextAt(L + "10/CustomerInformation/PhoneText"));
+            Assert.False(Active(L + "10/CustomerEdit"));
+            Assert.Equal("13711112222", server.Customers.Last()[3]);
+            Player.Click(C + "ProPage");
+            Engine.Advance(1);
+            ManageTests.Shows(L, "1", "2", "3", "4", "5");
+
+            ConsoleDriver.Swipe(Player.Find(L + "2"), -100);
+            Engine.Advance(1);
+            Player.Click(L + "2/ButtonPanel/Delete");
+            Reply("删除客户成功");
+            ManageTests.Shows(L, "1", "3", "4", "5", "6");
+            Assert.DoesNotContain(server.Customers, c => c[0] == "2");
+
+            Player.Type(C + "Select", "1371111");
+            ManageTests.Shows(L, "10");
+            Player.Type(C + "Select", "北京");
+            ManageTests.Shows(L, "4", "6");
+            Player.Type(C + "Select", "");
+            ManageTests.Shows(L, "1", "3", "4", "5", "6");
+
+            Player.Click(L + "3/CustomerInformation/Select");
+            Player.Click(C + "Sumbit");
+            Assert.False(Active(C));
+            Assert.Equal("姓名：张3    联系电话：13800000003\n地址：上海市", TextAt(O + "Other/Address/AddressInformation/AddressText"));
+        }
+        finally { server.Stop(); }
+    }
 }
