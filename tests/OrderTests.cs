@@ -215,4 +215,109 @@ public class OrderTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string L = M + "ContentPanel/OrderManage/OrderPanel/";
+    const string D = M + "ContentPanel/OrderManage/OrderInformation/";
+
+    /// <summary>An order of a user on the server, as a new order leaves it there, in a state.</summary>
+    void ServerOrder(string user, string state, string shipping, string name)
+    {
+        string id = (++server.LastOrderId).ToString();
+        server.Orders.Add(new BackendServer.Order
+        {
+            Id = id, Number = "2024050100" + id, Time = "2024-05-01 10:0" + id, User = user, State = state, Shipping = shipping, Name = name, Phone = "1390000000" + id, Address = "上海市",
+            Products = "PG-601*A-101*DJX*120.5*边角$X-9*A-101*QT*3*$PG-802*A-101*QT*79.5*", Other = "30", Note = "周末送货", Total = "233", JsWidth = "1000", JsHeight = "2800", JsTotal = "44.19",
+            Image = Content.Jpg(10, 20, 30), Paving = System.Text.Encoding.UTF8.GetBytes("<note><xml objectname=\"Floor\" pavingname=\"常规铺贴\" pavingnum=\"c1\" productnames=\"P1$P2\"/></note>")
+        });
+    }
+
+    /// <summary>Order management from the menu: all orders, then the state's page.</summary>
+    static void OpenOrders(string state)
+    {
+        Player.Click(M + "Menu/Xilie1/OrderManage");
+        Engine.Advance(1);
+        if (state != "all") Player.Click(M + "Menu/Xilie2/OrderManage/List/" + state + "Order");
+        Player.Until(() => Active(L) && !Active("UguiWaitingBox") && !Active(L + "MessageText"), "the orders");
+    }
+
+    [Fact]
+    public void OrdersAreListedByStateAndSearchInPagesAndOnlySomeStatesCanBeDeleted()
+    {
+        SignIn();
+        try
+        {
+            foreach (string state in new[] { "0", "1", "2", "7", "8" }) ServerOrder("tester", state, state == "2" ? "1" : "0", "张" + state);
+            ServerOrder("other", "0", "0", "王五");
+            OpenOrders("all");
+            Assert.Equal("当前分类：全部订单", TextAt(L + "TypeText"));
+            ManageTests.Shows(L + "Mask/List", "5", "4", "3");
+            Assert.Equal("20240501005", TextAt(L + "Mask/List/5/OrderNumber"));
+            Assert.Equal("订单状态：异常订单", TextAt(L + "Mask/List/5/Information/StateText"));
+            Assert.Equal("提货方式：自提", TextAt(L + "Mask/List/3/Information/WayText"));
+            Assert.Equal("姓名：张7", TextAt(L + "Mask/List/4/Information/CustomerNameText"));
+            Assert.NotNull(Player.Get<Image>(L + "Mask/List/5/OrderImage").sprite);
+            Assert.False(Active(L + "Mask/List/5/Edit/DeleteBtn"));
+            Assert.False(Active(L + "Mask/List/3/Edit/DeleteBtn"));
+            Assert.True(Active(L + "Mask/List/4/Edit/DeleteBtn"));
+            Player.Click(L + "NextPage");
+            Engine.Advance(1);
+            ManageTests.Shows(L + "Mask/List", "2", "1");
+
+            Player.Type(L + "Select", "13900000004");
+            ManageTests.Shows(L + "Mask/List", "4");
+            Player.Click(L + "Mask/List/4/Edit/DeleteBtn");
+            Assert.Equal("您确定要删除该订单吗？", Player.Message());
+            Ok();
+            Reply("删除成功");
+            ManageTests.Shows(L + "Mask/List");
+            Assert.Equal(new[] { "1", "2", "3", "5", "6" }, server.Orders.Select(o => o.Id));
+
+            Player.Click(M + "Menu/Xilie2/OrderManage/List/1Order");
+            Player.Until(() => TextAt(L + "TypeText") == "当前分类：未付款", "the state's page");
+            ManageTests.Shows(L + "Mask/List", "2");
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void OrderDetailShowsItsProductsFeesNoteWayBigImageAndPavingList()
+    {
+        SignIn();
+        try
+        {
+            File.WriteAllBytes(GlobeClass.GetConventionImage_Path() + "/c1.jpg", Content.Jpg(9, 9, 9));
+            ServerOrder("tester", "0", "0", "张三");
+            OpenOrders("0");
+            ManageTests.Shows(L + "Mask/List", "1");
+            Player.Click(L + "Mask/List/1/Edit/InformationBtn");
+            Player.Until(() => !Active("UguiWaitingBox"), "the order's products");
+            Assert.False(Active(L));
+            const string R = D + "OrderPanel/Product/ScrollView/ProductList/";
+            ManageTests.Shows(R, "PG-601", "PG-802");
+            Assert.Equal("A-101\nDJX", TextAt(R + "PG-601/ModeType"));
+            Assert.Equal("120.5", TextAt(R + "PG-601/PeiceText"));
+            Assert.Equal("边角", TextAt(R + "PG-601/NoteText"));
+            Assert.Equal(new[] { "订单编号：20240501001", "提货方式：物流", "其他费用：30", "合计：233", "订单状态：订单确认中", "姓名：张三       联系电话：13900000001", "备注：周末送货", "实际尺寸：1000X2800mm", "实际预估价格（不包含其他费用）：44.19" },
+                new[] { "NumberText", "WayText", "OtherExpensesText", "TotalText", "StateText", "NameAndPhoneText", "NoteText", "SizeText", "JSTotalText" }.Select(t => TextAt(D + "OrderPanel/Other/" + t)));
+            Assert.NotNull(Player.Get<Image>(D + "OrderPanel/Product/SceneImage").sprite);
+
+            Player.Click(D + "OrderPanel/Product/SceneImage");
+            Player.Until(() => Player.Get<Image>("uguiShowProduct/Window/Image").sprite != null, "the big image");
+            Assert.Equal(8, Player.Get<Image>("uguiShowProduct/Window/Image").sprite.texture.width);
+            Player.Click("uguiShowProduct/Window/Close");
+
+            Player.Click(D + "Paving");
+            const string P = M + "ContentPanel/OrderManage/PackagePanel/";
+            Player.Until(() => Active(P) && !Active("UguiWaitingBox"), "the paving list");
+            Assert.False(Active(D));
+            Assert.Equal("常规铺贴\nC1", TextAt(P + "ScrollView/PavingList/c1/PavingText"));
+            ManageTests.Shows(P + "ScrollView/PavingList/c1/ProductList", "PG-601", "PG-802");
+            Player.Click(P + "Back");
+            Assert.True(Active(D));
+            Player.Click(D + "Close");
+            Assert.True(Active(L));
+            Assert.Equal(0, Player.Find(M + "ContentPanel/OrderManage").transform.Find("OrderInformation/OrderPanel/Product/ScrollView/ProductList").childCount);
+        }
+        finally { server.Stop(); }
+    }
 }
