@@ -145,6 +145,13 @@ public class LibraryTests : PlayerTest
             Shows("search", "3");
             Player.Type(Lib + "Top/Search", "");
             Shows("search cleared", "2", "1", "3");
+            Player.Type(Lib + "Top/Search", "B-2");
+            Player.Click(Lib + "Top/Sort/New");
+            Shows("sort change clears the search", "3", "2", "1");
+            Player.Type(Lib + "Top/Search", "B-2");
+            Shows("the same search again", "3");
+            Player.Click(Lib + "Top/Sort/Popularity");
+            Shows("by popularity again", "2", "1", "3");
 
             Player.Click(Lib + "SceneList/List/1/Collection");
             Assert.Contains("id=\"1\"", File.ReadAllText(Application.persistentDataPath + "/User/tester/SceneCollection.xml"));

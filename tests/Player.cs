@@ -40,6 +40,7 @@ static class Player
         UserDataHelper.ExpirationTime = new DateTime();
         PeiZhuanController.SceneType = "0";
         PeiZhuanController.SceneTemp = null;
+        ProductConllection.ConllectionList.Clear();
     }
 
     public static BackendServer Server()

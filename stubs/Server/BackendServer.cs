@@ -21,6 +21,9 @@ public class BackendServer
     // openid, username, sceneid, brandid
     public List<string[]> SceneOpens = new List<string[]>();
     public int LastOpenId = 0;
+    // username|brandid -> favourites: favourite id, product id
+    public Dictionary<string, List<string[]>> Favourites = new Dictionary<string, List<string[]>>();
+    public int LastFavouriteId = 0;
 
     public readonly object Lock = new object();
 
@@ -63,6 +66,8 @@ public class BackendServer
                 case "productclick": return ProductClick(form);
                 case "feedback": return Feedback(form);
                 case "showsceneimage": return ShowSceneImage(form);
+                case "Get_Userfavorite": return GetUserFavorite(form);
+                case "Add_Userfavorite": return AddUserFavorite(form);
                 default: return Text("-1");
             }
         }
@@ -79,13 +84,14 @@ public class BackendServer
         return Text("-1*用户名或密码错误");
     }
 
+    static IResult Note(IEnumerable<string> children)
+    {
+        return Results.Text("<?xml version=\"1.0\" encoding=\"utf-8\"?><note>" + string.Concat(children) + "</note>", "text/xml; charset=utf-8");
+    }
+
     IResult SceneUseList()
     {
-        StringBuilder sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><note>");
-        foreach (KeyValuePair<string, int> pair in SceneUse)
-            sb.Append("<scene id=\"" + SecurityElement.Escape(pair.Key) + "\" usenum=\"" + pair.Value + "\"/>");
-        sb.Append("</note>");
-        return Results.Text(sb.ToString(), "text/xml; charset=utf-8");
+        return Note(SceneUse.Select(pair => "<scene id=\"" + SecurityElement.Escape(pair.Key) + "\" usenum=\"" + pair.Value + "\"/>"));
     }
 
     IResult OpenSceneNum(IFormCollection form)
@@ -118,6 +124,28 @@ public class BackendServer
         string file = ContentPath("sceneimage/" + form["sceneid"].ToString() + ".jpg");
         if (file == null || !File.Exists(file)) return Text("null");
         return Results.Bytes(File.ReadAllBytes(file), "image/jpeg");
+    }
+
+    List<string[]> FavouritesOf(IFormCollection form)
+    {
+        string key = form["username"] + "|" + form["brandid"];
+        if (!Favourites.TryGetValue(key, out List<string[]> list)) Favourites[key] = list = new List<string[]>();
+        return list;
+    }
+
+    IResult GetUserFavorite(IFormCollection form)
+    {
+        return Note(FavouritesOf(form).Select(f => "<favorite id=\"" + f[0] + "\" proid=\"" + SecurityElement.Escape(f[1]) + "\"/>"));
+    }
+
+    IResult AddUserFavorite(IFormCollection form)
+    {
+        List<string[]> list = FavouritesOf(form);
+        string proid = form["proid"].ToString();
+        if (list.Any(f => f[1] == proid)) return Text("-1*该产品已经收藏过了");
+        LastFavouriteId++;
+        list.Add(new string[] { LastFavouriteId.ToString(), proid });
+        return Text("1*" + LastFavouriteId);
     }
 
     IResult ContentFile(string path)

@@ -347,6 +347,21 @@ namespace UnityEngine.UI
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        public float spacing;
+        /// <summary>With a ContentSizeFitter the width fits the active children, as Unity's layout pass has done before a coroutine resumes.</summary>
+        void Update()
+        {
+            if (GetComponent<ContentSizeFitter>() == null) return;
+            RectTransform rt = (RectTransform)transform;
+            float width = padding.left + padding.right - spacing;
+            foreach (Transform child in transform)
+                if (child.gameObject.activeSelf) width += ((RectTransform)child).sizeDelta.x + spacing;
+            rt.sizeDelta = new Vector2(Mathf.Max(0, width), rt.sizeDelta.y);
+        }
+    }
+    public class ContentSizeFitter : UIBehaviour { }
     public class LayoutElement : UIBehaviour
     {
         public float minHeight = -1, preferredWidth = -1, preferredHeight = -1;
