@@ -21,6 +21,18 @@ static class Content
         File.WriteAllText(GlobeClass.GetXml_Path() + "/typeclass.xml", xml);
     }
 
+    /// <summary>A catalogue file of the brand (ncase.xml, vr.xml, pads.xml) holding the entries.</summary>
+    public static void Xml(string file, string entries)
+    {
+        File.WriteAllText(GlobeClass.GetXml_Path() + "/" + file, "<note>" + entries + "</note>");
+    }
+
+    /// <summary>Images of the brand's catalogues, under uploadfile/.</summary>
+    public static void Uploads(params string[] names)
+    {
+        for (int i = 0; i < names.Length; i++) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + names[i], Jpg((byte)i, 100, 100));
+    }
+
     /// <summary>A scene row, its cover image, and its package on the server (unless version is null there).</summary>
     public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
     {
@@ -43,5 +55,14 @@ static class Content
             }
             return ms.ToArray();
         }
+    }
+
+    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size[|price column] with an image cid.jpg.</summary>
+    public static void Catalogue(string[] series, params string[] products)
+    {
+        Xml("products_menu.xml", string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")));
+        Xml("products_content.xml", string.Concat(products.Select(e => e.Split('|')).Select(p =>
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"" + (p.Length > 5 ? " price=\"" + p[5] + "\"" : "") + "/>")));
+        Uploads(products.Select(p => p.Split('|')[0] + ".jpg").ToArray());
     }
 }

@@ -22,24 +22,17 @@ public class ProductTests : PlayerTest
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "50", "0", "1");
         Content.Scene(server, "2", "A-102", "1", "kt", "0", "30", "0", "9");
         Content.Scene(server, "3", "B-201", "1", "ws", "0", "10", "0", "5");
-        string menu = "1079|大板|6 1080|异型|6 1081|马赛克|6 2001|柔光|1079 2002|亮光|1079 2003|哑光|1079 3001|哑光一|2003 3002|哑光二|2003 3003|哑光三|2003 3004|哑光四|2003 3005|哑光五|2003 3006|哑光六|2003";
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note>" + string.Concat(menu.Split(' ').Select(m => m.Split('|'))
-            .Select(m => "<menu tid=\"" + m[0] + "\" title=\"" + m[1] + "\" parentid=\"" + m[2] + "\"/>")) + "</note>");
-        string products = string.Concat(Enumerable.Range(1, 13).Select(i => Product((100 + i).ToString(), "DB-" + i.ToString("000"), "2001", "")))
-            + Product("201", "YX-01", "1080", "") + Product("202", "YX-DB-00", "1080", "");
-        products = products.Replace("cid=\"101\" ", "cid=\"101\" xiaoguo1=\"x1.jpg\" xiaoguo2=\"x2.jpg\" peijian1=\"p1.jpg\" pn1=\"PJ-1\" ps1=\"60x60\" ");
-        File.WriteAllText(GlobeClass.GetXml_Path() + "/products_content.xml", "<note>" + products + "</note>");
-        foreach (string f in new[] { "s.jpg", "b.jpg", "x2.jpg" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + f, Content.Jpg(200, 10, 10));
+        Content.Catalogue("1079|6|大板 1080|6|异型 1081|6|马赛克 2001|1079|柔光 2002|1079|亮光 2003|1079|哑光 3001|2003|哑光一 3002|2003|哑光二 3003|2003|哑光三 3004|2003|哑光四 3005|2003|哑光五 3006|2003|哑光六".Split(' '),
+            Enumerable.Range(101, 13).Select(i => i + "|2001|DB-" + (i - 100).ToString("000") + "||1200x2400").Concat(new[] { "201|1080|YX-01||1200x2400", "202|1080|YX-DB-00||1200x2400" }).ToArray());
+        string content = GlobeClass.GetXml_Path() + "/products_content.xml";
+        File.WriteAllText(content, File.ReadAllText(content).Replace(" src=", " bigthumb=\"b.jpg\" src=")
+            .Replace("cid=\"101\" ", "cid=\"101\" xiaoguo1=\"x1.jpg\" xiaoguo2=\"b.jpg\" peijian1=\"p1.jpg\" pn1=\"PJ-1\" ps1=\"60x60\" "));
+        File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/b.jpg", Content.Jpg(200, 10, 10));
         File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/x1.jpg", Content.Jpg(10, 200, 10));
         File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/p1.jpg", Content.Jpg(10, 10, 200));
         Player.LoginBehindCheck();
         Player.Click("Canvas/Menu/Product");
         Shows(P + "ProductPanel", "柔光's first page", Enumerable.Range(101, 12).Select(i => i.ToString()).ToArray());
-    }
-
-    static string Product(string cid, string title, string parent, string extra)
-    {
-        return "<product cid=\"" + cid + "\" parentid=\"" + parent + "\" title=\"" + title + "\" size=\"1200x2400\" src=\"s.jpg\" bigthumb=\"b.jpg\"" + extra + "/>";
     }
 
     static string[] Tiles(string page)
@@ -106,7 +99,7 @@ public class ProductTests : PlayerTest
             Player.Click(P + "XiLie1/XiLie1List/1081");
             Ok("该系列暂无产品");
 
-            File.WriteAllText(GlobeClass.GetXml_Path() + "/products_menu.xml", "<note><menu tid=\"9\" title=\"x\" parentid=\"0\"/></note>");
+            Content.Xml("products_menu.xml", "<menu tid=\"9\" parentid=\"0\" title=\"x\"/>");
             GlobeClass.UnLoadData();
             Player.Click("Canvas/Menu/PeiZhuan");
             Player.Click("Canvas/Menu/Product");

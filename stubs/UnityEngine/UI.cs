@@ -112,6 +112,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
         public static EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit((PointerEventData)e);
+        public static EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData)e);
+        public static EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
+        public static EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData)e);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -350,10 +353,9 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
         public float spacing;
-        /// <summary>With a ContentSizeFitter the width fits the active children, as Unity's layout pass has done before a coroutine resumes.</summary>
+        /// <summary>The width fits the active children (what src/ reads back), as Unity's layout pass has done before a coroutine resumes.</summary>
         void Update()
         {
-            if (GetComponent<ContentSizeFitter>() == null) return;
             RectTransform rt = (RectTransform)transform;
             float width = padding.left + padding.right - spacing;
             foreach (Transform child in transform)
@@ -361,7 +363,17 @@ namespace UnityEngine.UI
             rt.sizeDelta = new Vector2(Mathf.Max(0, width), rt.sizeDelta.y);
         }
     }
-    public class ContentSizeFitter : UIBehaviour { }
+    /// <summary>Fits its height to its active children's heights (the one fit that src/ reads back).</summary>
+    public class ContentSizeFitter : UIBehaviour
+    {
+        void LateUpdate()
+        {
+            float h = 0;
+            foreach (Transform c in transform) if (c.gameObject.activeSelf) h += ((RectTransform)c).sizeDelta.y;
+            RectTransform rt = (RectTransform)transform;
+            rt.sizeDelta = new Vector2(rt.sizeDelta.x, h);
+        }
+    }
     public class LayoutElement : UIBehaviour
     {
         public float minHeight = -1, preferredWidth = -1, preferredHeight = -1;
