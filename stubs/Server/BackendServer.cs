@@ -41,6 +41,9 @@ public class BackendServer
         public byte[] Image, Paving;
     }
     readonly Random random = new Random();
+    // username|brandid -> favourites: favourite id, product id
+    public Dictionary<string, List<string[]>> Favourites = new Dictionary<string, List<string[]>>();
+    public int LastFavouriteId = 0;
 
     public readonly object Lock = new object();
 
@@ -97,6 +100,8 @@ public class BackendServer
                 case "orderlist": return OrderList(form);
                 case "orderinfo": return OrderInfo(form);
                 case "orderdel": return DeleteOrder(form);
+                case "Get_Userfavorite": return GetUserFavorite(form);
+                case "Add_Userfavorite": return AddUserFavorite(form);
                 default: return Text("-1");
             }
         }
@@ -115,11 +120,7 @@ public class BackendServer
 
     IResult SceneUseList()
     {
-        StringBuilder sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><note>");
-        foreach (KeyValuePair<string, int> pair in SceneUse)
-            sb.Append("<scene id=\"" + SecurityElement.Escape(pair.Key) + "\" usenum=\"" + pair.Value + "\"/>");
-        sb.Append("</note>");
-        return Results.Text(sb.ToString(), "text/xml; charset=utf-8");
+        return Note(SceneUse.Select(pair => Element("scene", "id", pair.Key, "usenum", pair.Value.ToString())));
     }
 
     IResult OpenSceneNum(IFormCollection form)
@@ -301,6 +302,28 @@ public class BackendServer
         if (o == null) return Results.NotFound();
         if (file == "paving.xml") return Results.Bytes(o.Paving, "text/xml");
         return file == "minthumb.jpg" || file == "thumb.jpg" ? Results.Bytes(o.Image, "image/jpeg") : Results.NotFound();
+    }
+
+    List<string[]> FavouritesOf(IFormCollection form)
+    {
+        string key = form["username"] + "|" + form["brandid"];
+        if (!Favourites.TryGetValue(key, out List<string[]> list)) Favourites[key] = list = new List<string[]>();
+        return list;
+    }
+
+    IResult GetUserFavorite(IFormCollection form)
+    {
+        return Note(FavouritesOf(form).Select(f => Element("favorite", "id", f[0], "proid", f[1])));
+    }
+
+    IResult AddUserFavorite(IFormCollection form)
+    {
+        List<string[]> list = FavouritesOf(form);
+        string proid = form["proid"].ToString();
+        if (list.Any(f => f[1] == proid)) return Text("-1*该产品已经收藏过了");
+        LastFavouriteId++;
+        list.Add(new string[] { LastFavouriteId.ToString(), proid });
+        return Text("1*" + LastFavouriteId);
     }
 
     IResult ContentFile(string path)
