@@ -91,12 +91,12 @@ static class Content
   <Prefab path='Prefabs/DIYCanvas'/>
 </GameObject></Scene>";
 
-    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size with an image cid.jpg.</summary>
+    /// <summary>The product catalogue: series tid|parentid|title, products cid|parentid|title|ptitle|size[|price column] with an image cid.jpg.</summary>
     public static void Catalogue(string[] series, params string[] products)
     {
         Xml("products_menu.xml", string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")));
         Xml("products_content.xml", string.Concat(products.Select(e => e.Split('|')).Select(p =>
-            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\" bigthumb=\"" + p[0] + ".jpg\"/>")));
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\" bigthumb=\"" + p[0] + ".jpg\"" + (p.Length > 5 ? " price=\"" + p[5] + "\"" : "") + "/>")));
         Uploads(products.Select(p => p.Split('|')[0] + ".jpg").ToArray());
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the screen and touch: a console that prints the active UI as an indented tree
-// after each command and takes click/toggle/type/tap/drag/wait/quit commands.
+// after each command and takes click/toggle/type/tap/drag/swipe/wait/quit commands.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -74,11 +74,11 @@ namespace UnityEngine
                     return null;
                 case "drag" when parts.Length == 3 && !parts[1].All(c => char.IsDigit(c) || c == '.' || c == '-'):
                     string[] at = parts[2].Split(' ');
-                    float dx, dy;
+                    float tx, ty;
                     GameObject item = Find(parts[1]);
                     if (item == null) return "no active object at " + parts[1];
-                    if (at.Length != 2 || !float.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) || !float.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) return "drag PATH X Y";
-                    DragOut(item, new Vector2(dx, dy));
+                    if (at.Length != 2 || !float.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out tx) || !float.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out ty)) return "drag PATH X Y";
+                    DragOut(item, new Vector2(tx, ty));
                     return null;
                 case "tap":
                 case "drag":
@@ -98,6 +98,13 @@ namespace UnityEngine
                         Engine.Step(1f / 30f);
                     }
                     return null;
+                case "swipe":
+                    float dx;
+                    string[] sw = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (sw.Length != 3 || !float.TryParse(sw[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)) return "swipe PATH DX";
+                    if (Find(sw[1]) == null) return "no active object at " + sw[1];
+                    Swipe(Find(sw[1]), dx);
+                    return null;
                 case "click":
                 case "toggle":
                 case "type":
@@ -115,7 +122,7 @@ namespace UnityEngine
                     Click(go);
                     return null;
                 default:
-                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y [COUNT], drag X1 Y1 X2 Y2, drag PATH X Y, wait SECONDS, quit";
+                    return "commands: click PATH, toggle PATH, type PATH TEXT, tap X Y [COUNT], drag X1 Y1 X2 Y2, drag PATH X Y, swipe PATH DX, wait SECONDS, quit";
             }
         }
 
@@ -137,6 +144,16 @@ namespace UnityEngine
             ExecuteEvents.Execute(go, e, ExecuteEvents.endDragHandler);
             Input.Release(0);
             Engine.Step(1f / 30f);
+        }
+
+        /// <summary>A finger moved sideways over the object by dx: begin drag, drag and end drag, as the event system sends them.</summary>
+        public static void Swipe(GameObject go, float dx)
+        {
+            PointerEventData e = new PointerEventData(EventSystem.current) { pointerPress = go };
+            ExecuteEvents.Execute(go, e, ExecuteEvents.beginDragHandler);
+            e.position = new Vector2(dx, 0);
+            ExecuteEvents.Execute(go, e, ExecuteEvents.dragHandler);
+            ExecuteEvents.Execute(go, e, ExecuteEvents.endDragHandler);
         }
 
         /// <summary>A touch on the object: pointer down, up and click, as the event system sends them.</summary>

@@ -372,6 +372,19 @@ namespace UnityEngine.UI
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        public float spacing;
+        /// <summary>The width fits the active children (what src/ reads back), as Unity's layout pass has done before a coroutine resumes.</summary>
+        void Update()
+        {
+            RectTransform rt = (RectTransform)transform;
+            float width = padding.left + padding.right - spacing;
+            foreach (Transform child in transform)
+                if (child.gameObject.activeSelf) width += ((RectTransform)child).sizeDelta.x + spacing;
+            rt.sizeDelta = new Vector2(Mathf.Max(0, width), rt.sizeDelta.y);
+        }
+    }
     /// <summary>Fits its height to its active children's heights (the one fit that src/ reads back).</summary>
     public class ContentSizeFitter : UIBehaviour
     {
