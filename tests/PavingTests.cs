@@ -108,4 +108,70 @@ public partial class RoomTests
         }
         finally { server.Stop(); }
     }
+
+    /// <summary>A one-border pinhua 3 m square: corners 0.5 m, border strips, centre and its grout layer, blank art.</summary>
+    static readonly string Ph01 = "<GameObject name='ph01'><BoxCollider/><PinhuaTypeObject/><PinhuaChildPosition w='3' h='3' Zhuanjiao='blank' Bodaxian='blank' Huapian='blank'/>"
+        + string.Concat("leftup rightup leftbottom rightbottom centenup centenbottom centenleft centenright".Split(' ').Select(n => "<GameObject name='" + n + "'><Transform localScale='0.5 0.01 0.5'/><MeshRenderer/></GameObject>"))
+        + "<GameObject name='centen'><MeshRenderer/></GameObject><GameObject name='centenzf'><MeshRenderer/></GameObject></GameObject>";
+
+    [Fact]
+    public void PinhuaIsLaidInTheRoomEditedOnDoubleTapAndKeepsItsGroutSizeAndColour()
+    {
+        InRoom();
+        try
+        {
+            Content.Images(GlobeClass.GetPinhuaImage_Path(), "ph01");
+            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/pinhua", Ph01);
+            Player.Click(UI + "Bottom/BottomList/RejectButton");
+            Player.Click(UI + "RejectWindows/ZhuanfengSize/2");
+            Player.Click(UI + "RejectWindows/ZhuanfengColor/1");
+            Choose("501", "P6001");
+            Player.Click(Middle + "Pinhua");
+            Player.Until(() => Player.Find(Middle + "PinhuaPanel/PinhuaUIList/ph01") != null, "the pinhua list");
+            Player.Click(Middle + "PinhuaPanel/PinhuaUIList/ph01");
+            Engine.Advance(0.5f);
+            const string Window = UI + "PinhuaWindows/";
+            Assert.Equal(new Vector2(0, 20), Player.Get<RectTransform>(UI + "PinhuaWindows").anchoredPosition);
+            PinhuaChildPosition preview = Player.Get<PinhuaChildPosition>("Room/DIYCanvas/PavingCameras/PinhuaObject/ph01");
+            Assert.Equal("P6001", preview.Huapian.name);
+            Do("tap " + Floor);
+            Assert.Null(Mat("Room/Floor").mainTexture);
+            Player.Click(Window + "Apply");
+            Engine.Advance(0.5f);
+            Assert.Equal(new Vector3(0, 0, 1.5f), Player.Find("Room/ph01").transform.position);
+
+            Do("tap " + Floor + " 2");
+            Engine.Advance(0.5f);
+            Assert.NotNull(Player.Find(Window + "Apply"));
+            Choose("502", "P8001");
+            Engine.Frames(1);
+            Player.Click(Window + "Pieces/Zhuanjiao");
+            Choose("501", "P6001");
+            Engine.Frames(1);
+            Assert.Equal("P8001", preview.Huapian.name);
+            Assert.Equal("P6001", preview.Zhuanjiao.name);
+            Assert.Equal("P6001", Player.Get<PinhuaChildPosition>("Room/ph01").Huapian.name);
+            Player.Click(Window + "Apply");
+            PinhuaChildPosition laid = Player.Get<PinhuaChildPosition>("Room/ph01");
+            Assert.Equal("P8001", laid.Huapian.name);
+            Material grout = laid.transform.Find("centenzf").GetComponent<MeshRenderer>().material;
+            Assert.Same(RejectController.Init.ZhuanfengList[2], grout.mainTexture);
+            Assert.Equal(RejectController.Init.ZhuanfengColor[1], grout.color);
+            Assert.Equal(1, laid.ZFColorIndex);
+
+            Engine.Advance(0.5f);
+            Do("tap " + Floor + " 2");
+            Player.Click(Window + "Cancel");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "PinhuaWindows"));
+            Assert.False(PinhuaController.UserController.IsChangeTexture);
+            Choose("502", "P8001");
+            Assert.Equal("P6001", preview.Zhuanjiao.name);
+            Do("tap " + Floor + " 2");
+            Player.Click(Window + "Delete");
+            Assert.Null(Player.Find("Room/ph01"));
+            Assert.Null(PinhuaController.UserController.UIPinhua);
+        }
+        finally { server.Stop(); }
+    }
 }
