@@ -34,16 +34,21 @@ public partial class RoomTests
         finally { server.Stop(); }
     }
 
+    static void IrregularPatterns()
+    {
+        Content.Images(GlobeClass.GetIrregularImage_Path(), "yx01", "yx02");
+        Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Irregular/irregular",
+            "<GameObject name='yx01'><GameObject name='Zhuan'><MeshRenderer/></GameObject></GameObject>",
+            "<GameObject name='yx02'><Transform localScale='2 1 1'/><GameObject name='Zhuan1'><MeshRenderer/></GameObject><GameObject name='Zhuan2'><MeshRenderer/></GameObject></GameObject>");
+    }
+
     [Fact]
     public void IrregularPatternOpensItsWindowCancelClearsItApplyLaysIt()
     {
         InRoom();
         try
         {
-            Content.Images(GlobeClass.GetIrregularImage_Path(), "yx01", "yx02");
-            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Irregular/irregular",
-                "<GameObject name='yx01'><GameObject name='Zhuan'><MeshRenderer/></GameObject></GameObject>",
-                "<GameObject name='yx02'><Transform localScale='2 1 1'/><GameObject name='Zhuan1'><MeshRenderer/></GameObject><GameObject name='Zhuan2'><MeshRenderer/></GameObject></GameObject>");
+            IrregularPatterns();
             Choose("501", "P6001");
             Player.Click(Middle + "Irregular");
             const string List = Middle + "IrregularPanel/IrregularList/";
@@ -171,6 +176,74 @@ public partial class RoomTests
             Player.Click(Window + "Delete");
             Assert.Null(Player.Find("Room/ph01"));
             Assert.Null(PinhuaController.UserController.UIPinhua);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void CropSizesTurnsZoomsKeepsTheFrameInsideAndAppliesTheCut()
+    {
+        InRoom();
+        try
+        {
+            Texture2D image = new Texture2D(400, 200);
+            image.SetPixels(Enumerable.Range(0, 400 * 200).Select(i => i % 400 < 200 ? Color.black : Color.red).ToArray());
+            File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/502.jpg", image.EncodeToJPG(100));
+            IrregularPatterns();
+            Choose("502", "P8001");
+            Player.Click(Middle + "Irregular");
+            Player.Until(() => Player.Find(Middle + "IrregularPanel/IrregularList/yx01") != null, "the patterns");
+            Player.Click(Middle + "IrregularPanel/IrregularList/yx01");
+            Player.Click(UI + "IrregularWindows/Apply");
+            Engine.Advance(0.5f);
+
+            const string Cut = UI + "CutWindows/";
+            Player.Click(UI + "Bottom/BottomList/CutButton");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "IrregularWindows"));
+            Text size = Player.Get<Text>(Cut + "ProductSize");
+            RectTransform area = Player.Get<RectTransform>(Cut + "Product/Area");
+            Assert.Equal("400x200(1)", size.text);
+            Assert.Equal(new Vector2(300, 150), area.sizeDelta);
+            Player.Click(Cut + "WidthMinus");
+            Player.Click(Cut + "HeightMinus");
+            Assert.Equal("300", Player.Get<InputField>(Cut + "Width").text);
+            Assert.Equal(new Vector2(225, 75), area.sizeDelta);
+            Player.Click(Cut + "WidthAdd");
+            Player.Click(Cut + "WidthAdd");
+            Assert.Equal("400", Player.Get<InputField>(Cut + "Width").text);
+            Assert.False(Player.Get<Button>(Cut + "WidthAdd").interactable);
+
+            Player.Click(Cut + "RightRotation");
+            Assert.Equal("200x400(1)", size.text);
+            Player.Click(Cut + "LeftRotation");
+            Player.Click(Cut + "Enlarge");
+            Assert.Equal("800x400(2)", size.text);
+            Player.Click(Cut + "Narrow");
+            Assert.Equal("400x200(1)", size.text);
+
+            Player.Type(Cut + "Width", "200");
+            Player.Type(Cut + "Height", "100");
+            Assert.Equal(new Vector2(150, 75), area.sizeDelta);
+            area.anchoredPosition = new Vector2(500, 500);
+            Player.Get<ScrollRect>(Cut + "Product").normalizedPosition = Vector2.one;
+            Assert.Equal(new Vector2(75, 37.5f), area.anchoredPosition);
+            Player.Click(Cut + "Apply");
+            Engine.Advance(0.5f);
+            Texture2D cut = TextureController.UserTexture.SelectTexture;
+            Assert.Equal("P8001", cut.name);
+            Assert.Equal(new Vector2(200, 100), new Vector2(cut.width, cut.height));
+            Assert.True(cut.GetPixel(100, 50).r > 0.9f && cut.GetPixel(100, 50).g < 0.1f);
+            Assert.False(Player.Get<Toggle>(UI + "Bottom/BottomList/CutButton").isOn);
+            Assert.NotNull(Player.Find(UI + "IrregularWindows/Apply"));
+            Assert.Same(cut, Mat("Room/DIYCanvas/PavingCameras/IrregularCamera/yx01/Zhuan").mainTexture);
+
+            Player.Click(UI + "Bottom/BottomList/CutButton");
+            Player.Click(Cut + "Cancel");
+            Engine.Advance(0.5f);
+            Assert.Null(Player.Find(UI + "CutWindows"));
+            Assert.Null(CutController.UserCut.Product.GetComponent<RawImage>().texture);
+            Assert.Same(cut, TextureController.UserTexture.SelectTexture);
         }
         finally { server.Stop(); }
     }
