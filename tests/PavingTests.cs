@@ -247,4 +247,61 @@ public partial class RoomTests
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void PhotoAppliedFromTheCropToolIsUploadedAsMyProductAndCameraShotsAreScaledDown()
+    {
+        InRoom();
+        string photo = Player.Data + "/photo.jpg", shot = Player.Data + "/shot.jpg";
+        File.WriteAllBytes(photo, new Texture2D(120, 80).EncodeToJPG());
+        File.WriteAllBytes(shot, new Texture2D(1600, 400).EncodeToJPG());
+        System.Environment.SetEnvironmentVariable("ALBUM_IMAGE", photo);
+        System.Environment.SetEnvironmentVariable("CAMERA_IMAGE", shot);
+        try
+        {
+            const string Size = UI + "CutWindows/ProductSize";
+            Player.Click(UI + "Bottom/BottomList/Camera");
+            Player.Until(() => Player.Find(Size) != null && Player.Get<Text>(Size).text == "1024x256(1)", "the camera shot in the crop tool");
+            Player.Click(UI + "CutWindows/Cancel");
+            Engine.Advance(0.5f);
+
+            Player.Click(UI + "Bottom/BottomList/Photo");
+            Player.Until(() => Player.Find(Size) != null && Player.Get<Text>(Size).text == "120x80(1)", "the photo in the crop tool");
+            Player.Click(UI + "CutWindows/Apply");
+            Assert.Equal("是否需要上传到‘自定义产品’栏目中？", Player.Message());
+            Player.Click("UguiMessageBox/Window/Ok");
+            string mine = UI + "ProductPanel/Product/XilieList/utester";
+            Player.Until(() => Player.Find(mine) != null, "my products' series");
+            Assert.Equal("tester", server.UserProducts.Single().User);
+            Assert.Equal("120X80mm", server.UserProducts.Single().Size);
+            string folder = GlobeClass.GetApp_FilePath() + "/user/tester/";
+            Assert.True(File.Exists(folder + "1.jpg") && File.Exists(folder + "1_s.jpg"));
+            Assert.Contains("title='ZDY0001'", File.ReadAllText(folder + "products_content.xml"));
+            Assert.Equal("1", TextureController.UserTexture.SelectTexture.name);
+            Player.Click(mine);
+            Player.Until(() => Player.Find(Grid + "1") != null, "my product");
+            Assert.Equal("ZDY0001", Player.Get<Text>(Grid + "1/MainPanel/ProductName").text);
+
+            server.ProductQuota = 1;
+            Player.Click(UI + "Bottom/BottomList/Photo");
+            Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
+            Player.Click(UI + "CutWindows/Apply");
+            Player.Click("UguiMessageBox/Window/Ok");
+            Player.Until(() => Player.Message() == "上传数量已超过上限，请删除一部分再重新上传！", "the quota message");
+            Player.Click("UguiMessageBox/Window/Ok");
+            Assert.Single(server.UserProducts);
+
+            UserDataHelper.Permissions = "1011";
+            Player.Click(UI + "Bottom/BottomList/Photo");
+            Assert.Equal("您的账号没有该功能权限，是否获取权限？", Player.Message());
+            Player.Click("UguiMessageBox/Window/Ok");
+            Assert.Equal(GlobeClass.UpdateUrl, Application.OpenedUrls.Last());
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("ALBUM_IMAGE", null);
+            System.Environment.SetEnvironmentVariable("CAMERA_IMAGE", null);
+            server.Stop();
+        }
+    }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the ElicitIce image picker plug-in (the device's photo album and camera). There is no
-// album or camera here: setting ALBUM_IMAGE names the image file that a pick returns (none set: an
-// empty path, as on cancel), and SaveImage copies a file into the folder of setting ALBUM_FOLDER (default ./album).
+// album or camera here: setting ALBUM_IMAGE names the image file that a pick returns, CAMERA_IMAGE the
+// one that a camera shot returns (none set: an empty path, as on cancel), and SaveImage copies a file into the folder of setting ALBUM_FOLDER (default ./album).
 // It is built into Assembly-CSharp, beside the project's own ElicitIce.ImageResultFunc that it calls.
 using System;
 using System.IO;
@@ -23,10 +23,10 @@ namespace ElicitIce
 
     public class ImagePicker : MonoBehaviour
     {
-        /// <summary>The album's answer: the path of the picked image, or an empty string.</summary>
+        /// <summary>The album's or, in camera mode (1), the camera's answer: the path of the image, or an empty string.</summary>
         public void StartImagePicker(ImagePickerData data, GameObject target, ImageResultFunc callback)
         {
-            string image = Environment.GetEnvironmentVariable("ALBUM_IMAGE");
+            string image = Environment.GetEnvironmentVariable(data.mode == 1 ? "CAMERA_IMAGE" : "ALBUM_IMAGE");
             callback(string.IsNullOrEmpty(image) ? string.Empty : Path.GetFullPath(image));
         }
 

@@ -45,6 +45,17 @@ public class BackendServer
     public Dictionary<string, List<string[]>> Favourites = new Dictionary<string, List<string[]>>();
     public int LastFavouriteId = 0;
 
+    // Products the users made from photos, with their big and small images.
+    public List<UserProduct> UserProducts = new List<UserProduct>();
+    public int LastProductId = 0;
+    // How many products a user may upload.
+    public int ProductQuota = 20;
+    public class UserProduct
+    {
+        public string Id, User, Title, Size, BigFile, ThumbFile;
+        public byte[] Big, Thumb;
+    }
+
     public readonly object Lock = new object();
 
     public static BackendServer Start(int port, string contentDir)
@@ -60,6 +71,7 @@ public class BackendServer
         app.MapGet("/content/{**path}", (string path) => server.ContentFile(path));
         app.MapPost("/auth", (Func<HttpContext, Task<IResult>>)server.CheckVersion);
         app.MapGet("/orders/{id}/{file}", (string id, string file) => server.OrderFile(id, file));
+        app.MapGet("/user/{user}/{file}", (string user, string file) => server.UserProductFile(user, file));
         app.StartAsync().Wait();
         server.App = app;
         server.Url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First().TrimEnd('/');
@@ -102,6 +114,7 @@ public class BackendServer
                 case "orderdel": return DeleteOrder(form);
                 case "Get_Userfavorite": return GetUserFavorite(form);
                 case "Add_Userfavorite": return AddUserFavorite(form);
+                case "saveproduct": return SaveProduct(form);
                 default: return Text("-1");
             }
         }
@@ -302,6 +315,27 @@ public class BackendServer
         if (o == null) return Results.NotFound();
         if (file == "paving.xml") return Results.Bytes(o.Paving, "text/xml");
         return file == "minthumb.jpg" || file == "thumb.jpg" ? Results.Bytes(o.Image, "image/jpeg") : Results.NotFound();
+    }
+
+    // A product of the user's own from a photo: answers id*title*bigFile*thumbFile, the files served at /user/<user>/<file>; -2 past the quota.
+    IResult SaveProduct(IFormCollection form)
+    {
+        IFormFile big = form.Files["thumb"], thumb = form.Files["minthumb"];
+        string user = form["name"].ToString();
+        if (user == "" || big == null || thumb == null) return Text("-1");
+        if (UserProducts.Count(p => p.User == user) >= ProductQuota) return Text("-2");
+        string id = (++LastProductId).ToString();
+        UserProduct product = new UserProduct { Id = id, User = user, Title = "ZDY" + id.PadLeft(4, '0'), Size = form["size"].ToString(), BigFile = id + ".jpg", ThumbFile = id + "_s.jpg", Big = Bytes(big), Thumb = Bytes(thumb) };
+        UserProducts.Add(product);
+        return Text(string.Join("*", product.Id, product.Title, product.BigFile, product.ThumbFile));
+    }
+
+    IResult UserProductFile(string user, string file)
+    {
+        UserProduct p;
+        lock (Lock) p = UserProducts.FirstOrDefault(x => x.User == user && (x.BigFile == file || x.ThumbFile == file));
+        if (p == null) return Results.NotFound();
+        return Results.Bytes(file == p.BigFile ? p.Big : p.Thumb, "image/jpeg");
     }
 
     List<string[]> FavouritesOf(IFormCollection form)

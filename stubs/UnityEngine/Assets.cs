@@ -59,6 +59,7 @@ namespace UnityEngine
             for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
         }
         public void SetPixels32(Color32[] colors) { m_Pixels = (Color32[])colors.Clone(); }
+        public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
         public Color GetPixelBilinear(float u, float v)
         {
             float x = u * m_Width - .5f, y = v * m_Height - .5f;
@@ -124,15 +125,22 @@ namespace UnityEngine
     }
 
     public struct WebCamDevice { public string name; }
-    /// <summary>No camera here: there are no devices, and a camera texture would show blank pixels.</summary>
+    /// <summary>
+    /// The device camera: none, unless setting CAMERA_IMAGE names an image file; then one camera whose
+    /// frames hold that image's pixels.
+    /// </summary>
     public class WebCamTexture : Texture
     {
-        public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+        static string Image { get { string f = Environment.GetEnvironmentVariable("CAMERA_IMAGE"); return string.IsNullOrEmpty(f) || !File.Exists(f) ? null : f; } }
+        public static WebCamDevice[] devices { get { return Image == null ? new WebCamDevice[0] : new[] { new WebCamDevice { name = "Camera" } }; } }
         public bool isPlaying { get; private set; }
-        public WebCamTexture(string deviceName) { name = deviceName; width = 640; height = 480; }
-        public void Play() { isPlaying = true; }
+        readonly Texture2D m_Frame = new Texture2D(640, 480);
+        public WebCamTexture(string deviceName) { name = deviceName; }
+        public override int width { get { return m_Frame.width; } set { } }
+        public override int height { get { return m_Frame.height; } set { } }
+        public void Play() { isPlaying = true; if (Image != null) m_Frame.LoadImage(File.ReadAllBytes(Image)); }
         public void Stop() { isPlaying = false; }
-        public Color32[] GetPixels32() { return new Color32[width * height]; }
+        public Color32[] GetPixels32() { return m_Frame.GetPixels32(); }
     }
 
     public sealed class Sprite : Object
