@@ -33,18 +33,10 @@ public class ScanQRcode : MonoBehaviour {
     }
 
     IEnumerator ScanQR() {
-        ZXing.BarcodeReaderGeneric Reader = new ZXing.BarcodeReaderGeneric();
+        ZXing.BarcodeReader Reader = new ZXing.BarcodeReader();
         while (true) {
             yield return new WaitForSeconds(0.2f);
-            Color32[] Pixels = CameraTexture.GetPixels32();
-            byte[] Bytes = new byte[Pixels.Length * 4];
-            for (int i = 0; i < Pixels.Length; i++) {
-                Bytes[i * 4] = Pixels[i].r;
-                Bytes[i * 4 + 1] = Pixels[i].g;
-                Bytes[i * 4 + 2] = Pixels[i].b;
-                Bytes[i * 4 + 3] = Pixels[i].a;
-            }
-            ZXing.Result Result = Reader.Decode(new ZXing.RGBLuminanceSource(Bytes, CameraTexture.width, CameraTexture.height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32));
+            ZXing.Result Result = Reader.Decode(CameraTexture.GetPixels32(), CameraTexture.width, CameraTexture.height);
             if (Result != null) {
                 ResultText = Result.Text;
                 StopScanQR();

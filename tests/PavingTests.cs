@@ -304,4 +304,46 @@ public partial class RoomTests
             server.Stop();
         }
     }
+
+    [Fact]
+    public void QRScanReadsTheCodeTheCameraSeesAndCancelStopsTheCamera()
+    {
+        InRoom();
+        string plain = Player.Data + "/wall.jpg", code = Player.Data + "/code.png";
+        File.WriteAllBytes(plain, Content.Jpg(200, 200, 200, 64));
+        ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 200, Height = 200 } };
+        Texture2D qr = new Texture2D(200, 200);
+        qr.SetPixels32(writer.Write("P6001"));
+        File.WriteAllBytes(code, qr.EncodeToPNG());
+        try
+        {
+            const string QR = UI + "Bottom/BottomList/QRButton";
+            Player.Click(QR);
+            Assert.Equal("您的设备没有摄像头，无法开启二维码扫描功能", Player.Message());
+            Assert.False(Player.Get<Toggle>(QR).isOn);
+            Player.Click("UguiMessageBox/Window/Ok");
+
+            System.Environment.SetEnvironmentVariable("CAMERA_IMAGE", plain);
+            Player.Click(QR);
+            Engine.Advance(1);
+            WebCamTexture camera = (WebCamTexture)Player.Get<RawImage>(UI + "QRWindows/CameraImage").texture;
+            Assert.True(camera.isPlaying);
+            Assert.Equal(string.Empty, ScanQRcode.UserQR.ResultText);
+            Player.Click(UI + "QRWindows/Cancel");
+            Engine.Advance(0.5f);
+            Assert.False(camera.isPlaying);
+            Assert.False(Player.Get<Toggle>(QR).isOn);
+
+            System.Environment.SetEnvironmentVariable("CAMERA_IMAGE", code);
+            Player.Click(QR);
+            Engine.Advance(1);
+            Assert.Equal("P6001", ScanQRcode.UserQR.ResultText);
+            Assert.False(((WebCamTexture)Player.Get<RawImage>(UI + "QRWindows/CameraImage").texture).isPlaying);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("CAMERA_IMAGE", null);
+            server.Stop();
+        }
+    }
 }

@@ -1,5 +1,5 @@
 // Adapter for ZXing's Unity form: a BarcodeWriter whose Write gives Color32[] (black modules on white),
-// over the real ZXing.Net writer.
+// and a BarcodeReader that decodes Color32[] camera pixels, over the real ZXing.Net writer and reader.
 using ZXing.Common;
 using ZXing.Rendering;
 using UnityEngine;
@@ -9,6 +9,23 @@ namespace ZXing
     public class BarcodeWriter : BarcodeWriter<Color32[]>
     {
         public BarcodeWriter() { Renderer = new Color32Renderer(); }
+    }
+
+    public class BarcodeReader : BarcodeReaderGeneric
+    {
+        /// <summary>Pixels as Unity gives them, rows from the bottom up.</summary>
+        public Result Decode(Color32[] rawColor32, int width, int height)
+        {
+            byte[] rgba = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = rawColor32[(height - 1 - y) * width + x];
+                    int o = (y * width + x) * 4;
+                    rgba[o] = c.r; rgba[o + 1] = c.g; rgba[o + 2] = c.b; rgba[o + 3] = c.a;
+                }
+            return Decode(rgba, width, height, RGBLuminanceSource.BitmapFormat.RGBA32);
+        }
     }
 
     /// <summary>One pixel a matrix cell, row by row.</summary>
