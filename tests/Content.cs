@@ -80,7 +80,7 @@ static class Content
     {
         Xml("products_menu.xml", string.Concat(series.Select(e => e.Split('|')).Select(p => "<xml tid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\"/>")));
         Xml("products_content.xml", string.Concat(products.Select(e => e.Split('|')).Select(p =>
-            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\" bigthumb=\"" + p[0] + ".jpg\"" + (p.Length > 5 ? " price=\"" + p[5] + "\"" : "") + "/>")));
+            "<xml cid=\"" + p[0] + "\" parentid=\"" + p[1] + "\" title=\"" + p[2] + "\" ptitle=\"" + p[3] + "\" size=\"" + p[4] + "\" src=\"" + p[0] + ".jpg\" puthumb=\"" + p[0] + ".jpg\"" + (p.Length > 5 ? " price=\"" + p[5] + "\"" : "") + "/>")));
         Uploads(products.Select(p => p.Split('|')[0] + ".jpg").ToArray());
     }
 }

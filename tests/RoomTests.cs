@@ -18,6 +18,8 @@ public class RoomTests : PlayerTest
         server = Player.Server();
         Content.TypeClass("all|全部|0", "kt|客厅|0");
         Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm", "502|10|P8001|抛光砖|800X800mm");
+        string catalogue = GlobeClass.GetXml_Path() + "/products_content.xml";
+        File.WriteAllText(catalogue, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(catalogue), "src=\"(\\d+).jpg\"", "bigthumb=\"$1.jpg\" src=\"$1.jpg\""));
         foreach (string cid in new[] { "501", "502" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "30", "0", "5");
         File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", Content.Room), "1")));
