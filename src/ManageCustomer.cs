@@ -150,6 +150,13 @@ public class ManageCustomer :MonoBehaviour , IDragHandler, IEventSystemHandler, 
             UguiMessageBox.Show("提示", "请输入姓名");
         }
     }
+    /// <summary>
+    /// The saved row's customer in its page's list (the design screen's Customer rows have their own page).
+    /// </summary>
+    protected virtual void UpdateItem(string cName, string cPhone, string cAddress)
+    {
+        transform.parent.parent.GetComponent<ManageCustomerPage>().UpdateItem(this.gameObject, cName, cPhone, cAddress);
+    }
     private IEnumerator SaveNetwork(string Id, string cName, string cPhone, string cAddress)
     {
         UguiWaitingBox.Show("保存中...");
@@ -178,7 +185,7 @@ public class ManageCustomer :MonoBehaviour , IDragHandler, IEventSystemHandler, 
                     NameText.text = cName;
                     PhoneText.text = cPhone;
                     AddressText.text = cAddress;
-                    transform.parent.parent.GetComponent<ManageCustomerPage>().UpdateItem(this.gameObject, cName, cPhone, cAddress);
+                    UpdateItem(cName, cPhone, cAddress);
                     EndEdit_Click();
                     break;
                 case "-1":

@@ -287,19 +287,19 @@ public class PlanController : MonoBehaviour
 				foreach (XmlNode node in GlobeClass.ProductNodes)
 					{
 						// Products are matched by their catalogue title against the surface's
-						// texture name, and only the first match is recorded.
-						if(node.Attributes["title"].Value==go.GetComponent<MeshRenderer>().material.mainTexture.name)//第一条
+						// texture products, and only the first match is recorded.
+						if(System.Array.IndexOf (TextureProducts (go.GetComponent<MeshRenderer>().material.mainTexture.name), node.Attributes["title"].Value) >= 0)//第一条
 				        {
 							// In this mode the scene number comes from the object's own name
 							// prefix, so "ab_wall" records "AB".
 							if (ModeStaticClass.ModeClass.IsPSB) {
 							contentText = contentText + "<xml  scenenumber='" + go.name.Split('_') [0].ToUpper () + "'" +
 								" modetype='" + go.GetComponent<BJQType> ().Type + "'" + 
-								" productnumber='" + go.GetComponent<MeshRenderer> ().material.mainTexture.name + "'/>";
+								" productnumber='" + node.Attributes["title"].Value + "'" + PavingAttributes (go.name, go.GetComponent<MeshRenderer> ().material.mainTexture.name) + "/>";
 							} else {
 							contentText = contentText + "<xml  scenenumber='" + GlobeClass.OpenSceneName + "'" +
 							" modetype='" + go.GetComponent<BJQType> ().Type + "'" + 
-							" productnumber='" + go.GetComponent<MeshRenderer> ().material.mainTexture.name + "'/>";
+							" productnumber='" + node.Attributes["title"].Value + "'" + PavingAttributes (go.name, go.GetComponent<MeshRenderer> ().material.mainTexture.name) + "/>";
 							}
 
 								break;
@@ -310,6 +310,31 @@ public class PlanController : MonoBehaviour
 		xmlString = xmlString.Replace ("content", contentText);
 		File.WriteAllText(DirPath+"/paving.xml", xmlString);
 
+	}
+
+	/// <summary>
+	/// The products of a texture: a paving texture is named paving@pattern@products joined by '$',
+	/// a product's own texture by its title.
+	/// </summary>
+	static string[] TextureProducts(string TextureName)
+	{
+		string[] name = TextureName.Split ('@');
+		return name [name.Length - 1].Split ('$');
+	}
+
+	/// <summary>
+	/// What the paving lists read from paving.xml: the object, the paving name and pattern, and the
+	/// cids of its products joined by '$'.
+	/// </summary>
+	static string PavingAttributes(string ObjectName, string TextureName)
+	{
+		string[] name = TextureName.Split ('@');
+		List<string> cids = new List<string> ();
+		foreach (XmlNode node in GlobeClass.ProductNodes) {
+			if (System.Array.IndexOf (TextureProducts (TextureName), node.Attributes ["title"].Value) >= 0)
+				cids.Add (node.Attributes ["cid"].Value);
+		}
+		return " objectname='" + ObjectName + "' pavingname='" + (name.Length > 2 ? name [0] : string.Empty) + "' pavingnum='" + (name.Length > 2 ? name [1] : string.Empty) + "' productnames='" + string.Join ("$", cids.ToArray ()) + "'";
 	}
 
 	/// <summary>

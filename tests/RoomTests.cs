@@ -8,21 +8,21 @@ using Xunit;
 /// <summary>The room editor: a room opened from the scene library, with its design screen.</summary>
 public class RoomTests : PlayerTest
 {
-    const string UI = "Room/DIYCanvas/UIWindow/";
-    BackendServer server;
+    internal const string UI = "Room/DIYCanvas/UIWindow/";
+    internal BackendServer server;
 
     /// <summary>Signed in behind the check with a catalogue of two tiles, then the downloaded room A-101 opened from the library.</summary>
-    void InRoom()
+    internal void InRoom(string room = Content.Room)
     {
         Player.Fresh();
         server = Player.Server();
         Content.TypeClass("all|全部|0", "kt|客厅|0");
-        Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm", "502|10|P8001|抛光砖|800X800mm");
+        Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm|a", "502|10|P8001|抛光砖|800X800mm|a");
         string catalogue = GlobeClass.GetXml_Path() + "/products_content.xml";
         File.WriteAllText(catalogue, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(catalogue), "src=\"(\\d+).jpg\"", "bigthumb=\"$1.jpg\" src=\"$1.jpg\""));
         foreach (string cid in new[] { "501", "502" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "30", "0", "5");
-        File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", Content.Room), "1")));
+        File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", room), "1")));
         File.WriteAllBytes(GlobeClass.GetBrand_FilePath() + "/DIYLogo.png", new Texture2D(22, 8).EncodeToPNG());
         Player.LoginBehindCheck();
         Player.Until(() => Player.Find("Canvas/UIWindow/PeiZhuan/SceneList/List/1") != null, "the scene tile");
@@ -56,16 +56,16 @@ public class RoomTests : PlayerTest
         finally { server.Stop(); }
     }
 
-    const string Grid = UI + "ProductPanel/Product/ScrollView/GridList/";
-    const string Wall = "512 384", Floor = "512 10";
+    internal const string Grid = UI + "ProductPanel/Product/ScrollView/GridList/";
+    internal const string Wall = "512 384", Floor = "512 10";
 
-    static void Choose(string cid, string title)
+    internal static void Choose(string cid, string title)
     {
         Player.Until(() => Player.Find(Grid + cid) != null, "the product " + cid);
         Player.Click(Grid + cid);
         Player.Until(() => TextureController.UserTexture.SelectTextureName == title, "the selected product");
     }
-    static void Do(string command) { Assert.Null(ConsoleDriver.Execute(command)); Engine.Frames(2); }
+    internal static void Do(string command) { Assert.Null(ConsoleDriver.Execute(command)); Engine.Frames(2); }
 
     [Fact]
     public void ChosenProductPavesTheTappedSurfaceWithTilingFromSizesAndUndoesOneStep()
