@@ -61,4 +61,57 @@ public class PlanTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    const string Plans = "Canvas/UIWindow/Manage/ContentPanel/Plan/PlanPanel/Mask/List/";
+
+    /// <summary>Back in the library, management's plan list with the plans of the userplan table.</summary>
+    static void PlanList(params string[] rows)
+    {
+        Player.Click(UI + "Left/Back");
+        Player.Click("Canvas/Menu/Manage");
+        Engine.Advance(1);
+        Player.Click("Canvas/UIWindow/Manage/Menu/Xilie1/UserManage");
+        Engine.Advance(1);
+        Player.Click("Canvas/UIWindow/Manage/Menu/Xilie2/UserManage/List/Plan");
+        ManageTests.Shows(Plans.TrimEnd('/'), rows);
+    }
+
+    [Fact]
+    public void OpenedPlanRestoresItsRoomOrSaysWhyNot()
+    {
+        PavedRoom();
+        try
+        {
+            Player.Click(UI + "Left/ChangeModel");
+            RoomTests.Do("tap " + RoomTests.Wall);
+            Player.Find("Room/Product0").transform.localPosition = new Vector3(0.5f, 1.5f, 2.9f);
+            TextureController.UserTexture.Index = 3;
+            string plan = Path.GetFileName(Save());
+            Player.Click(O + "Close");
+            UserDataHelper.InsertPlan("B2", "B-202", "2024-05-01 10:00");
+            UserDataHelper.InsertPlan("B3", "A-101", "2024-05-01 10:00");
+            Directory.CreateDirectory(GlobeClass.GetUserPlan_Path() + "/B3");
+            File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B3/plan.xml", "<note><scenenumber>A-101</scenenumber><version content='3.0'/></note>");
+            PlanList("3*B3", "2*B2", "1*" + plan);
+            Player.Click(Plans + "2*B2/Open");
+            Assert.Equal("您尚未下载该方案所需的场景，请去下载", Player.Message());
+            Player.Click(Box + "Ok");
+
+            File.Copy(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", GlobeClass.GetScene_Path() + "/A-101.unity3d");
+            Player.Click(Plans + "1*" + plan + "/Open");
+            Player.Until(() => Player.Find("Room/Product0") != null && Player.Find("UguiWaitingBox") == null, "the restored room");
+            Assert.Equal("A-101", Player.ActiveScene);
+            Assert.Equal("P6001", Player.Get<MeshRenderer>("Room/Wall").material.mainTexture.name);
+            Assert.Equal("常规铺贴@1@P8001", Player.Get<MeshRenderer>("Room/Floor").material.mainTexture.name);
+            Assert.Equal(new Vector3(0.5f, 1.5f, 2.9f), Player.Find("Room/Product0").transform.localPosition);
+            Assert.Equal("P8001", Player.Find("Room/Product0/Zhuan").GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Equal(3, TextureController.UserTexture.Index);
+
+            Player.Click(UI + "Left/Back");
+            Player.Click(Plans + "3*B3/Open");
+            Player.Until(() => Player.Message() != null, "the message");
+            Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", Player.Message());
+        }
+        finally { server.Stop(); }
+    }
 }
