@@ -26,6 +26,7 @@ public class PlanTests : PlayerTest
         RoomTests.Do("tap " + RoomTests.Wall);
         RoomTests.Choose("502", "P8001");
         RoomTests.Do("tap " + RoomTests.Floor);
+        Player.Until(() => Player.Get<MeshRenderer>("Room/Floor").material.mainTexture != null && Player.Get<MeshRenderer>("Room/Wall").material.mainTexture != null, "the paved room");
     }
 
     /// <summary>The room saved as a plan: the order form opens on it. Returns the plan folder.</summary>
@@ -113,5 +114,81 @@ public class PlanTests : PlayerTest
             Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", Player.Message());
         }
         finally { server.Stop(); }
+    }
+
+    static string TextAt(string path) { return Player.Get<Text>(path).text; }
+    static void Reply(string message)
+    {
+        Player.Until(() => Player.Message() != null && Player.Find("UguiWaitingBox") == null, message);
+        Assert.Equal(message, Player.Message());
+        Player.Click(Box + "Ok");
+    }
+
+    [Fact]
+    public void OrderFromTheRoomIsEditedAndSent()
+    {
+        PavedRoom();
+        string album = Player.Data + "-album";
+        System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", album);
+        try
+        {
+            string plan = Path.GetFileName(Save());
+            ManageTests.Shows(Rows, "P8001", "P6001");
+            Assert.Equal("A-101\nQT", TextAt(Rows + "P6001/ModeType"));
+            Assert.Equal("尺寸：5000X2800mm", TextAt(O + "Product/SizeText"));
+            Player.Click(Rows + "P8001/Add");
+            Player.Type(O + "Other/Expenses/ExpensesInputField", "10");
+            Assert.Equal("130.5", TextAt(O + "Other/Total/TotalText"));
+            Player.Type(O + "JSQ/WidthInputField", "5000");
+            Player.Type(O + "JSQ/HeightInputField", "2800");
+            Assert.Equal("120.50", TextAt(O + "JSQ/Total"));
+            Player.Click(O + "Other/Way/1");
+
+            const string A = "Room/DIYCanvas/OrderUI/AddProductPanel/";
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows(A + "Products/List", "503");
+            Player.Click(A + "Products/List/503");
+            Player.Click(A + "Add");
+            ManageTests.Shows(Rows, "P8001", "P6001", "503");
+            Player.Click(O + "Product/DeleteProductSwitch");
+            Player.Click(Rows + "P6001/DeletePanel/DeleteBtn");
+            Player.Click(Box + "Ok");
+            ManageTests.Shows(Rows, "P8001", "503");
+
+            const string E = O + "Other/Address/AddressEditor/";
+            Player.Type(E + "NameInputField", "李四");
+            Player.Type(E + "PhoneInputField", "13900000000");
+            Player.Click(E + "Add");
+            Assert.Equal("请输入地址", Player.Message());
+            Player.Click(Box + "Ok");
+            Player.Type(E + "AddressInputField", "上海市");
+            Player.Click(E + "Add");
+            Player.Click(Box + "Ok");
+            Reply("客户添加成功");
+            Assert.Equal(new[] { "1", "tester", "李四", "13900000000", "上海市" }, server.Customers.Single());
+
+            Player.Click(O + "Product/SaveToPicture");
+            Reply("您的方案效果图已经保存到相册");
+            Assert.True(File.Exists(album + "/" + plan + "SceneImage.jpg"));
+
+            File.WriteAllBytes(GlobeClass.GetConventionImage_Path() + "/1.jpg", Content.Jpg(9, 9, 9));
+            Player.Click(O + "Product/Paving");
+            const string P = "Room/DIYCanvas/OrderUI/PackagePanel/ScrollView/PavingList/";
+            Player.Until(() => Player.Find(P + "1") != null && Player.Find("UguiWaitingBox") == null, "the paving list");
+            Assert.Equal("常规铺贴\n1", TextAt(P + "1/PavingText"));
+            ManageTests.Shows(P + "1/ProductList", "P8001");
+            Player.Click("Room/DIYCanvas/OrderUI/PackagePanel/Back");
+
+            Player.Click(O + "Sumbit");
+            Player.Until(() => Player.Message() != null, "the order number");
+            BackendServer.Order order = server.Orders.Single();
+            Assert.Equal("订单提交成功。\n订单编号是：" + order.Number, Player.Message());
+            Assert.Equal(new[] { "tester", "1", "10", "50", "李四", "5000", "2800", "120.50" }, new[] { order.User, order.Shipping, order.Other, order.Total, order.Name, order.JsWidth, order.JsHeight, order.JsTotal });
+            Assert.StartsWith("P8001*A-101*DJX*40*$", order.Products);
+            Player.Click(Box + "Ok");
+            Assert.Null(Player.Find(O));
+            Assert.NotNull(Player.Find(UI + "Left"));
+        }
+        finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
     }
 }

@@ -17,10 +17,10 @@ public class RoomTests : PlayerTest
         Player.Fresh();
         server = Player.Server();
         Content.TypeClass("all|全部|0", "kt|客厅|0");
-        Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm|a", "502|10|P8001|抛光砖|800X800mm|a");
+        Content.Catalogue(new[] { "10|6|抛光砖" }, "501|10|P6001|抛光砖|600X600mm|a", "502|10|P8001|抛光砖|800X800mm|a", "503|10|P3001|抛光砖|300X300mm|a");
         string catalogue = GlobeClass.GetXml_Path() + "/products_content.xml";
         File.WriteAllText(catalogue, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(catalogue), "src=\"(\\d+).jpg\"", "bigthumb=\"$1.jpg\" src=\"$1.jpg\""));
-        foreach (string cid in new[] { "501", "502" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
+        foreach (string cid in new[] { "501", "502", "503" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "30", "0", "5");
         File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", room), "1")));
         File.WriteAllBytes(GlobeClass.GetBrand_FilePath() + "/DIYLogo.png", new Texture2D(22, 8).EncodeToPNG());
