@@ -191,4 +191,38 @@ public class PlanTests : PlayerTest
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
     }
+
+    [Fact]
+    public void RoomOrderCustomerIsPickedFromTheServerListAfterSearchEditAndDelete()
+    {
+        PavedRoom();
+        try
+        {
+            server.Customers.Add(new[] { "1", "tester", "张一", "13800000001", "上海市" });
+            server.Customers.Add(new[] { "2", "tester", "张二", "13800000002", "北京市" });
+            server.LastCustomerId = 2;
+            Save();
+            const string C = "Room/DIYCanvas/OrderUI/CustomerPanel/", L = C + "Mask/List/";
+            Player.Click(O + "Other/Address/AddressEditor/Customer");
+            ManageTests.Shows(L, "1", "2");
+            ConsoleDriver.Swipe(Player.Find(L + "1"), -100);
+            Engine.Advance(1);
+            Player.Click(L + "1/ButtonPanel/Edit");
+            Player.Type(L + "1/CustomerEdit/AddressInputField", "杭州市");
+            Player.Click(L + "1/CustomerEdit/Save");
+            Reply("保存成功");
+            Assert.Equal("杭州市", server.Customers[0][4]);
+            ConsoleDriver.Swipe(Player.Find(L + "2"), -100);
+            Engine.Advance(1);
+            Player.Click(L + "2/ButtonPanel/Delete");
+            Reply("删除客户成功");
+            ManageTests.Shows(L, "1");
+            Player.Type(C + "Select", "杭州");
+            ManageTests.Shows(L, "1");
+            Player.Click(L + "1/CustomerInformation/Select");
+            Player.Click(C + "Sumbit");
+            Assert.Equal("姓名：张一    联系电话：13800000001\n地址：杭州市", TextAt(O + "Other/Address/AddressInformation/AddressText"));
+        }
+        finally { server.Stop(); }
+    }
 }
