@@ -225,4 +225,69 @@ public class PlanTests : PlayerTest
         }
         finally { server.Stop(); }
     }
+
+    [Fact]
+    public void RoomIsPushedToAnInvitedVRUserWhoseStateIsRefreshed()
+    {
+        PavedRoom();
+        try
+        {
+            server.VRUsers.Add(new[] { "1", "tester", "王五", "+8613600000000", "111111", "0" });
+            const string B = UI + "Bottom/BottomList/SaveVRButton", V = UI + "VRGameObject/VRPanel/", L = V + "UserList/List/";
+            Player.Click(B);
+            Engine.Advance(1);
+            ManageTests.Shows(L.TrimEnd('/'), "1");
+            Assert.Equal(new[] { "姓名：王五", "邀请码：111111", "离线" }, new[] { "NameText", "Password", "StateText" }.Select(t => TextAt(L + "1/" + t)));
+            server.VRUsers[0][5] = "1";
+            Engine.Advance(31);
+            Player.Until(() => TextAt(L + "1/StateText") == "在线", "the online state");
+
+            Player.Type(V + "AddUser/PhonenumberInputField", "85212345");
+            Player.Click(V + "AddUser/Add");
+            Assert.Equal("请输入姓名", Player.Message());
+            Player.Click(Box + "Ok");
+            Player.Type(V + "AddUser/NameInputField", "赵六");
+            Player.Click(V + "AddUser/CoutryCode");
+            Player.Click("CoutryCodeCanvas/Window/Mask/List/HK");
+            Player.Click(V + "AddUser/Add");
+            ManageTests.Shows(L.TrimEnd('/'), "1", "2");
+            Assert.Equal("+85285212345", server.VRUsers[1][3]);
+            Assert.Equal(server.VRUsers[1][4], server.Sms.Sent.Last()[1]);
+
+            Player.Click(L + "2/Select");
+            Player.Click(V + "Resend");
+            Reply("邀请码发送成功");
+            Assert.Equal(2, server.Sms.Sent.Count);
+            Player.Click(V + "Push");
+            Reply("提交成功！");
+            Assert.Equal("A-101", server.VRPlanScenes["2"]);
+            XmlDocument paving = new XmlDocument();
+            paving.LoadXml(System.Text.Encoding.UTF8.GetString(server.VRPlans["2"]["paving.xml"]));
+            Assert.Equal("cg1P8001.jpg", paving.SelectSingleNode("note/xml[@modename='Floor']/@texturename").Value);
+            Assert.True(new Texture2D(2, 2).LoadImage(server.VRPlans["2"]["cg1P8001.jpg"]));
+
+            Player.Get<Toggle>(B).isOn = false;
+            Engine.Advance(1);
+            Assert.Null(Player.Find(UI + "VRGameObject"));
+            Assert.Null(Player.Find(L + "1"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void PushToVRWithoutThePermissionOffersIt()
+    {
+        RoomTests room = new RoomTests();
+        room.InRoom();
+        try
+        {
+            UserDataHelper.Permissions = "1110";
+            Player.Click(UI + "Bottom/BottomList/SaveVRButton");
+            Assert.Equal("您的账号没有该功能权限，是否获取权限？", Player.Message());
+            Player.Click(Box + "Ok");
+            Assert.Equal(GlobeClass.UpdateUrl, Application.OpenedUrls.Last());
+            Assert.False(Player.Get<Toggle>(UI + "Bottom/BottomList/SaveVRButton").isOn);
+        }
+        finally { room.server.Stop(); }
+    }
 }

@@ -45,6 +45,12 @@ public class BackendServer
     public Dictionary<string, List<string[]>> Favourites = new Dictionary<string, List<string[]>>();
     public int LastFavouriteId = 0;
 
+    // VR users invited by the users: id, username, name, coutrycode + tel, invitation code, online ("0"/"1").
+    public List<string[]> VRUsers = new List<string[]>();
+    // VR user id -> the files of the plan last pushed to that VR user (file name -> bytes), and its scene.
+    public Dictionary<string, Dictionary<string, byte[]>> VRPlans = new Dictionary<string, Dictionary<string, byte[]>>();
+    public Dictionary<string, string> VRPlanScenes = new Dictionary<string, string>();
+
     public readonly object Lock = new object();
 
     public static BackendServer Start(int port, string contentDir)
@@ -102,6 +108,11 @@ public class BackendServer
                 case "orderdel": return DeleteOrder(form);
                 case "Get_Userfavorite": return GetUserFavorite(form);
                 case "Add_Userfavorite": return AddUserFavorite(form);
+                case "vrlist": return VRList(form, "id", "name", "tel", "password", "online");
+                case "vronline": return VRList(form, "id", "online");
+                case "vr_reg": return AddVRUser(form);
+                case "vr_resend": return ResendVRCode(form);
+                case "saveplanvr": return SaveVRPlan(form);
                 default: return Text("-1");
             }
         }
@@ -242,6 +253,43 @@ public class BackendServer
     IResult DeleteCustomer(IFormCollection form)
     {
         return Customers.RemoveAll(c => c[0] == form["cid"].ToString() && c[1] == form["username"].ToString()) > 0 ? Text("1") : Text("-1*客户不存在");
+    }
+
+    // The user's VR users with the asked attributes (id name tel password online).
+    IResult VRList(IFormCollection form, params string[] attributes)
+    {
+        string user = form["username"].ToString();
+        Dictionary<string, int> column = new Dictionary<string, int> { { "id", 0 }, { "name", 2 }, { "tel", 3 }, { "password", 4 }, { "online", 5 } };
+        return Note(VRUsers.Where(v => v[1] == user).Select(v => Element("user", attributes.SelectMany(a => new[] { a, v[column[a]] }).ToArray())));
+    }
+
+    // A new VR user: the invitation code goes to the phone by SMS.
+    IResult AddVRUser(IFormCollection form)
+    {
+        string[] v = { (VRUsers.Count + 1).ToString(), form["username"].ToString(), form["name"].ToString(), form["coutrycode"].ToString() + form["tel"].ToString(), random.Next(100000, 1000000).ToString(), "0" };
+        if (form["username"].ToString() == "" || v[2] == "" || form["tel"].ToString() == "") return Text("-1*信息不完整");
+        if (VRUsers.Any(x => x[3] == v[3])) return Text("-1*该手机号码已经邀请");
+        VRUsers.Add(v);
+        Sms.Send(v[3], v[4]);
+        return Text("1");
+    }
+
+    IResult ResendVRCode(IFormCollection form)
+    {
+        string[] v = VRUsers.FirstOrDefault(x => x[0] == form["userid"].ToString());
+        if (v == null) return Text("-1*用户不存在");
+        Sms.Send(v[3], v[4]);
+        return Text("1");
+    }
+
+    // The pushed room's files (post[i], each under its file name) for the VR user.
+    IResult SaveVRPlan(IFormCollection form)
+    {
+        string id = form["userid"].ToString();
+        if (!VRUsers.Any(x => x[0] == id) || form.Files.Count == 0) return Text("-1");
+        VRPlans[id] = form.Files.ToDictionary(f => f.FileName, f => Bytes(f));
+        VRPlanScenes[id] = form["scenename"].ToString();
+        return Text("1");
     }
 
     // The order with its scene image and paving.xml; answers 1*<order number>. A new order is in state 0.
