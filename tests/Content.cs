@@ -53,7 +53,7 @@ static class Content
     public static void Scene(BackendServer server, string id, string number, string version, string space, string istour, string area, string free, string clicks)
     {
         DataHelper.CreateAllSceneDataBase();
-        new DataHelper().InsertScene(id, number, "scene/" + id + ".jpg", version, "5000X2800mm", space, "", "", server.Url + "/content/" + number + ".pkg", "scene/" + number + ".scene", istour, clicks, area, free);
+        new DataHelper().InsertScene(id, number, "scene/" + id + ".jpg", version, "5000X2800mm", space, "", "", server.Url + "/content/" + number + ".pkg", "scene/" + number + ".unity3d", istour, clicks, area, free);
         File.WriteAllBytes(GlobeClass.GetScene_Path() + "/" + id + ".jpg", Jpg(90, 90, 90));
         File.WriteAllBytes(Path.Combine(server.ContentDir, number + ".pkg"), Bundle(number));
     }

@@ -162,7 +162,7 @@ public class LibraryTests : PlayerTest
             Assert.DoesNotContain("id=\"1\"", File.ReadAllText(Application.persistentDataPath + "/User/tester/SceneCollection.xml"));
             Player.Click(Lib + "Top/Collection");
 
-            File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-102.scene", new byte[4]);
+            File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-102.unity3d", new byte[4]);
             Player.Click(Lib + "Top/LoadClass/DownLoad");
             Shows("downloaded", "2");
         }
@@ -213,7 +213,7 @@ public class LibraryTests : PlayerTest
         finally { server.Stop(); }
     }
 
-    static string Downloaded(string number) { return GlobeClass.GetApp_FilePath() + "/scene/" + number + ".scene"; }
+    static string Downloaded(string number) { return GlobeClass.GetApp_FilePath() + "/scene/" + number + ".unity3d"; }
 
     [Fact]
     public void DownloadQueueFetchesPackagesRequeuesFailuresAndDeletes()

@@ -98,7 +98,6 @@ public class PlanTests : PlayerTest
             Assert.Equal("您尚未下载该方案所需的场景，请去下载", Player.Message());
             Player.Click(Box + "Ok");
 
-            File.Copy(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", GlobeClass.GetScene_Path() + "/A-101.unity3d");
             Player.Click(Plans + "1*" + plan + "/Open");
             Player.Until(() => Player.Find("Room/Product0") != null && Player.Find("UguiWaitingBox") == null, "the restored room");
             Assert.Equal("A-101", Player.ActiveScene);
@@ -266,7 +265,7 @@ public class PlanTests : PlayerTest
             Assert.Equal("cg1P8001.jpg", paving.SelectSingleNode("note/xml[@modename='Floor']/@texturename").Value);
             Assert.True(new Texture2D(2, 2).LoadImage(server.VRPlans["2"]["cg1P8001.jpg"]));
 
-            Player.Get<Toggle>(B).isOn = false;
+            Player.Click(V + "Close");
             Engine.Advance(1);
             Assert.Null(Player.Find(UI + "VRGameObject"));
             Assert.Null(Player.Find(L + "1"));

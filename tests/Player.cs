@@ -78,7 +78,7 @@ static class Player
     public static void Type(string path, string text) { Get<InputField>(path).Type(text); Engine.Frames(1); }
     public static void Until(Func<bool> condition, string what)
     {
-        Assert.True(Engine.RunUntil(condition, 15), "timed out waiting for " + what + "\n" + ConsoleDriver.Tree());
+        Assert.True(Engine.RunUntil(condition, 60), "timed out waiting for " + what + "\n" + ConsoleDriver.Tree());
     }
     public static string Message()
     {

@@ -219,7 +219,7 @@ public class ProductTests : PlayerTest
         finally { server.Stop(); }
     }
 
-    static string Downloaded(string number) { return GlobeClass.GetApp_FilePath() + "/scene/" + number + ".scene"; }
+    static string Downloaded(string number) { return GlobeClass.GetApp_FilePath() + "/scene/" + number + ".unity3d"; }
 
     void ScenePanelOfALargePanel()
     {

@@ -22,7 +22,7 @@ public partial class RoomTests : PlayerTest
         File.WriteAllText(catalogue, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(catalogue), "src=\"(\\d+).jpg\"", "bigthumb=\"$1.jpg\" src=\"$1.jpg\""));
         foreach (string cid in new[] { "501", "502", "503" }) File.WriteAllBytes(GlobeClass.GetProduct_Path() + "/" + cid + ".jpg", Content.Jpg(200, 180, 160, 300));
         Content.Scene(server, "1", "A-101", "1", "kt", "1", "30", "0", "5");
-        File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.scene", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", room), "1")));
+        File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-101.unity3d", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", room), "1")));
         File.WriteAllBytes(GlobeClass.GetBrand_FilePath() + "/DIYLogo.png", new Texture2D(22, 8).EncodeToPNG());
         Player.LoginBehindCheck();
         Player.Until(() => Player.Find("Canvas/UIWindow/PeiZhuan/SceneList/List/1") != null, "the scene tile");
