@@ -107,7 +107,6 @@ public class PinhuaController : MonoBehaviour {
         PinhuaMode.name = UIPinhua.name;
         PinhuaMode.layer = LayerMask.NameToLayer("Pinhua");
         PinhuaMode.tag = "pinhua";
-        PinhuaMode.transform.SetParent(ModeStaticClass.ModeClass.transform.parent, false);
         PinhuaMode.transform.position = Position;
         PinhuaMode.transform.rotation = Rotation;
         if (PinhuaMode.GetComponent<PinhuaChildPosition>() != null) {

@@ -115,9 +115,23 @@ public partial class RoomTests
     }
 
     /// <summary>A one-border pinhua 3 m square: corners 0.5 m, border strips, centre and its grout layer, blank art.</summary>
-    static readonly string Ph01 = "<GameObject name='ph01'><BoxCollider/><PinhuaTypeObject/><PinhuaChildPosition w='3' h='3' Zhuanjiao='blank' Bodaxian='blank' Huapian='blank'/>"
+    internal static readonly string Ph01 = "<GameObject name='ph01'><BoxCollider/><PinhuaTypeObject/><PinhuaChildPosition w='3' h='3' Zhuanjiao='blank' Bodaxian='blank' Huapian='blank'/>"
         + string.Concat("leftup rightup leftbottom rightbottom centenup centenbottom centenleft centenright".Split(' ').Select(n => "<GameObject name='" + n + "'><Transform localScale='0.5 0.01 0.5'/><MeshRenderer/></GameObject>"))
         + "<GameObject name='centen'><MeshRenderer/></GameObject><GameObject name='centenzf'><MeshRenderer/></GameObject></GameObject>";
+
+    /// <summary>Grout size 2 and colour 1 chosen, then the pinhua ph01 of the pinhua list opened in its window.</summary>
+    internal static void OpenPinhua()
+    {
+        Content.Images(GlobeClass.GetPinhuaImage_Path(), "ph01");
+        Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/pinhua", Ph01);
+        Player.Click(UI + "Bottom/BottomList/RejectButton");
+        Player.Click(UI + "RejectWindows/ZhuanfengSize/2");
+        Player.Click(UI + "RejectWindows/ZhuanfengColor/1");
+        Player.Click(Middle + "Pinhua");
+        Player.Until(() => Player.Find(Middle + "PinhuaPanel/PinhuaUIList/ph01") != null, "the pinhua list");
+        Player.Click(Middle + "PinhuaPanel/PinhuaUIList/ph01");
+        Engine.Advance(0.5f);
+    }
 
     [Fact]
     public void PinhuaIsLaidInTheRoomEditedOnDoubleTapAndKeepsItsGroutSizeAndColour()
@@ -125,16 +139,8 @@ public partial class RoomTests
         InRoom();
         try
         {
-            Content.Images(GlobeClass.GetPinhuaImage_Path(), "ph01");
-            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/pinhua", Ph01);
-            Player.Click(UI + "Bottom/BottomList/RejectButton");
-            Player.Click(UI + "RejectWindows/ZhuanfengSize/2");
-            Player.Click(UI + "RejectWindows/ZhuanfengColor/1");
             Choose("501", "P6001");
-            Player.Click(Middle + "Pinhua");
-            Player.Until(() => Player.Find(Middle + "PinhuaPanel/PinhuaUIList/ph01") != null, "the pinhua list");
-            Player.Click(Middle + "PinhuaPanel/PinhuaUIList/ph01");
-            Engine.Advance(0.5f);
+            OpenPinhua();
             const string Window = UI + "PinhuaWindows/";
             Assert.Equal(new Vector2(0, 20), Player.Get<RectTransform>(UI + "PinhuaWindows").anchoredPosition);
             PinhuaChildPosition preview = Player.Get<PinhuaChildPosition>("Room/DIYCanvas/PavingCameras/PinhuaObject/ph01");
@@ -143,7 +149,7 @@ public partial class RoomTests
             Assert.Null(Mat("Room/Floor").mainTexture);
             Player.Click(Window + "Apply");
             Engine.Advance(0.5f);
-            Assert.Equal(new Vector3(0, 0, 1.5f), Player.Find("Room/ph01").transform.position);
+            Assert.Equal(new Vector3(0, 0, 1.5f), Player.Find("ph01").transform.position);
 
             Do("tap " + Floor + " 2");
             Engine.Advance(0.5f);
@@ -155,9 +161,9 @@ public partial class RoomTests
             Engine.Frames(1);
             Assert.Equal("P8001", preview.Huapian.name);
             Assert.Equal("P6001", preview.Zhuanjiao.name);
-            Assert.Equal("P6001", Player.Get<PinhuaChildPosition>("Room/ph01").Huapian.name);
+            Assert.Equal("P6001", Player.Get<PinhuaChildPosition>("ph01").Huapian.name);
             Player.Click(Window + "Apply");
-            PinhuaChildPosition laid = Player.Get<PinhuaChildPosition>("Room/ph01");
+            PinhuaChildPosition laid = Player.Get<PinhuaChildPosition>("ph01");
             Assert.Equal("P8001", laid.Huapian.name);
             Material grout = laid.transform.Find("centenzf").GetComponent<MeshRenderer>().material;
             Assert.Same(RejectController.Init.ZhuanfengList[2], grout.mainTexture);
@@ -174,7 +180,7 @@ public partial class RoomTests
             Assert.Equal("P6001", preview.Zhuanjiao.name);
             Do("tap " + Floor + " 2");
             Player.Click(Window + "Delete");
-            Assert.Null(Player.Find("Room/ph01"));
+            Assert.Null(Player.Find("ph01"));
             Assert.Null(PinhuaController.UserController.UIPinhua);
         }
         finally { server.Stop(); }
