@@ -307,6 +307,16 @@ public class PlanController : MonoBehaviour
 				   }
 			}
 		}
+		//拼花：拼花@拼花名@各部件的产品
+		if (PinhuaController.UserController.PinhuaMode != null) {
+			GameObject Pinhua = PinhuaController.UserController.PinhuaMode;
+			string Pieces = string.Empty;
+			foreach (MeshRenderer Piece in Pinhua.GetComponentsInChildren<MeshRenderer> (true))
+				foreach (Material PieceMaterial in Piece.materials)
+					if (PieceMaterial.mainTexture != null)
+						Pieces += "$" + string.Join ("$", TextureProducts (PieceMaterial.mainTexture.name));
+			contentText = contentText + "<xml  scenenumber='" + GlobeClass.OpenSceneName + "' modetype='' productnumber=''" + PavingAttributes (Pinhua.name, "拼花@" + Pinhua.name + "@" + Pieces) + "/>";
+		}
 		xmlString = xmlString.Replace ("content", contentText);
 		File.WriteAllText(DirPath+"/paving.xml", xmlString);
 

@@ -83,11 +83,17 @@ public class PlanTests : PlayerTest
         PavedRoom();
         try
         {
+            RoomTests.OpenPinhua();
+            RoomTests.Choose("501", "P6001");
+            Engine.Frames(1);
+            Player.Click(UI + "PinhuaWindows/Apply");
+            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/ph01", RoomTests.Ph01);
             Player.Click(UI + "Left/ChangeModel");
             RoomTests.Do("tap " + RoomTests.Wall);
             Player.Find("Room/Product0").transform.localPosition = new Vector3(0.5f, 1.5f, 2.9f);
             TextureController.UserTexture.Index = 3;
             string plan = Path.GetFileName(Save());
+            Assert.Contains("objectname='ph01' pavingname='拼花' pavingnum='ph01' productnames='501$502'", File.ReadAllText(GlobeClass.GetUserPlan_Path() + "/" + plan + "/paving.xml"));
             Player.Click(O + "Close");
             UserDataHelper.InsertPlan("B2", "B-202", "2024-05-01 10:00");
             UserDataHelper.InsertPlan("B3", "A-101", "2024-05-01 10:00");
@@ -104,8 +110,14 @@ public class PlanTests : PlayerTest
             Assert.Equal("P6001", Player.Get<MeshRenderer>("Room/Wall").material.mainTexture.name);
             Assert.Equal("常规铺贴@1@P8001", Player.Get<MeshRenderer>("Room/Floor").material.mainTexture.name);
             Assert.Equal(new Vector3(0.5f, 1.5f, 2.9f), Player.Find("Room/Product0").transform.localPosition);
-            Assert.Equal("P8001", Player.Find("Room/Product0/Zhuan").GetComponent<MeshRenderer>().material.mainTexture.name);
+            Assert.Equal("P6001", Player.Find("Room/Product0/Zhuan").GetComponent<MeshRenderer>().material.mainTexture.name);
             Assert.Equal(3, TextureController.UserTexture.Index);
+            PinhuaChildPosition pinhua = PinhuaController.UserController.PinhuaMode.GetComponent<PinhuaChildPosition>();
+            Assert.Equal(new Vector3(0, 0, 1.5f), pinhua.transform.position);
+            Assert.Equal(new[] { "P8001", "P8001", "P6001" }, new[] { "leftup", "centenup", "centen" }.Select(p => pinhua.transform.Find(p).GetComponent<MeshRenderer>().material.mainTexture.name));
+            Material grout = pinhua.transform.Find("centenzf").GetComponent<MeshRenderer>().material;
+            Assert.Same(RejectController.Init.ZhuanfengList[2], grout.mainTexture);
+            Assert.Equal(RejectController.Init.ZhuanfengColor[1], grout.color);
 
             Player.Click(UI + "Left/Back");
             Player.Click(Plans + "3*B3/Open");
