@@ -216,7 +216,7 @@ public class OrderTests : PlayerTest
         finally { server.Stop(); }
     }
 
-    const string L = M + "ContentPanel/OrderManage/OrderPanel/";
+    internal const string L = M + "ContentPanel/OrderManage/OrderPanel/";
     const string D = M + "ContentPanel/OrderManage/OrderInformation/";
 
     /// <summary>An order of a user on the server, as a new order leaves it there, in a state.</summary>
@@ -232,7 +232,7 @@ public class OrderTests : PlayerTest
     }
 
     /// <summary>Order management from the menu: all orders, then the state's page.</summary>
-    static void OpenOrders(string state)
+    internal static void OpenOrders(string state)
     {
         Player.Click(M + "Menu/Xilie1/OrderManage");
         Engine.Advance(1);

@@ -65,12 +65,18 @@ public class PlanTests : PlayerTest
 
     const string Plans = "Canvas/UIWindow/Manage/ContentPanel/Plan/PlanPanel/Mask/List/";
 
-    /// <summary>Back in the library, management's plan list with the plans of the userplan table.</summary>
-    static void PlanList(params string[] rows)
+    /// <summary>Back in the library, management opened from its menu.</summary>
+    static void Manage()
     {
         Player.Click(UI + "Left/Back");
         Player.Click("Canvas/Menu/Manage");
         Engine.Advance(1);
+    }
+
+    /// <summary>Management's plan list with the plans of the userplan table.</summary>
+    static void PlanList(params string[] rows)
+    {
+        Manage();
         Player.Click("Canvas/UIWindow/Manage/Menu/Xilie1/UserManage");
         Engine.Advance(1);
         Player.Click("Canvas/UIWindow/Manage/Menu/Xilie2/UserManage/List/Plan");
@@ -199,6 +205,10 @@ public class PlanTests : PlayerTest
             Player.Click(Box + "Ok");
             Assert.Null(Player.Find(O));
             Assert.NotNull(Player.Find(UI + "Left"));
+            Manage();
+            OrderTests.OpenOrders("all");
+            ManageTests.Shows(OrderTests.L + "Mask/List", order.Id);
+            Assert.Equal(order.Number, TextAt(OrderTests.L + "Mask/List/" + order.Id + "/OrderNumber"));
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
     }
