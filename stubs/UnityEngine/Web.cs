@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW, WWWForm and UnityWebRequest: real requests over HttpClient for http,
-// plain file reads for file://, finished in the background and awaited by coroutines.
+// plain file reads for file:// (done at once, as a local read takes no frames), http finished in the
+// background and awaited by coroutines.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,7 +56,8 @@ namespace UnityEngine
         {
             this.url = url;
             Interlocked.Increment(ref s_Pending);
-            Task.Run(() => Fetch(post));
+            if (url.StartsWith("file://")) Fetch(post).Wait();
+            else Task.Run(() => Fetch(post));
         }
         async Task Fetch(HttpContent post)
         {
@@ -125,7 +127,8 @@ namespace UnityEngine.Networking
         {
             m_Op = new UnityWebRequestAsyncOperation { webRequest = this, m_Done = false };
             Interlocked.Increment(ref WWW.s_Pending);
-            Task.Run(Fetch);
+            if (url.StartsWith("file://")) Fetch().Wait();
+            else Task.Run(Fetch);
             return m_Op;
         }
         async Task Fetch()
