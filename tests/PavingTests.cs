@@ -289,6 +289,7 @@ public partial class RoomTests
             Assert.Equal("ZDY0001", Player.Get<Text>(Grid + "1/MainPanel/ProductName").text);
 
             server.ProductQuota = 1;
+            Engine.Advance(0.5f);
             Player.Click(UI + "Bottom/BottomList/Photo");
             Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
             Player.Click(UI + "CutWindows/Apply");
