@@ -339,9 +339,10 @@ public class PlanController : MonoBehaviour
 	static string PavingAttributes(string ObjectName, string TextureName)
 	{
 		string[] name = TextureName.Split ('@');
+		string[] products = TextureProducts (TextureName);
 		List<string> cids = new List<string> ();
 		foreach (XmlNode node in GlobeClass.ProductNodes) {
-			if (System.Array.IndexOf (TextureProducts (TextureName), node.Attributes ["title"].Value) >= 0)
+			if (System.Array.IndexOf (products, node.Attributes ["title"].Value) >= 0)
 				cids.Add (node.Attributes ["cid"].Value);
 		}
 		return " objectname='" + ObjectName + "' pavingname='" + (name.Length > 2 ? name [0] : string.Empty) + "' pavingnum='" + (name.Length > 2 ? name [1] : string.Empty) + "' productnames='" + string.Join ("$", cids.ToArray ()) + "'";

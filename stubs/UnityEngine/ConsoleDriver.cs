@@ -100,10 +100,10 @@ namespace UnityEngine
                     return null;
                 case "swipe":
                     float dx;
-                    string[] sw = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (sw.Length != 3 || !float.TryParse(sw[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)) return "swipe PATH DX";
-                    if (Find(sw[1]) == null) return "no active object at " + sw[1];
-                    Swipe(Find(sw[1]), dx);
+                    if (parts.Length != 3 || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)) return "swipe PATH DX";
+                    GameObject row = Find(parts[1]);
+                    if (row == null) return "no active object at " + parts[1];
+                    Swipe(row, dx);
                     return null;
                 case "click":
                 case "toggle":
