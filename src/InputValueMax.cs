@@ -21,7 +21,7 @@ public class InputValueMax : MonoBehaviour {
 		// Runs every frame, so values set by AddSum or MinusSum are clamped on the next frame.
 		AddButton.interactable = MinusButton.interactable = true;
 			if(TextBox.text != string.Empty){
-				// int.Parse throws on text that is not an integer.
+				// The field's content type (integer number) keeps text that int.Parse can't read out.
 				if(int.Parse(TextBox.text) >= 10000){
 					TextBox.text = "10000";
 					AddButton.interactable = false;

@@ -86,8 +86,8 @@ public class JSQController : MonoBehaviour
                 {
                     if (floorzhuanWidth.text != string.Empty)
                     {
-                        // float.Parse throws on text that is not a number. Only empty fields are
-                        // caught by the checks above.
+                        // The fields' content type (number) keeps text that float.Parse can't read out;
+                        // empty fields are caught by the checks above.
                         float height = float.Parse(floorHeight.text);//房间长度
                         float width = float.Parse(floorWidth.text);//房间的宽度
                         float zhuanheight = float.Parse(floorzhuanHeight.text);//砖的长度

@@ -264,7 +264,8 @@ public class ManageTests : PlayerTest
             Player.Click(M + "Menu/Xilie1/JSQManage");
             Player.Click(J + "Type/FloorBtn");
             Assert.False(Active(J + "Wall"));
-            Player.Type(J + "Floor/Length", "4");
+            Player.Type(J + "Floor/Length", "4m");
+            Assert.Equal("4", InputAt(J + "Floor/Length"));
             Player.Type(J + "Floor/Width", "3");
             Player.Click(J + "Floor/Sumbit");
             Assert.Equal("请输入地砖长度", Player.Message());
@@ -284,6 +285,9 @@ public class ManageTests : PlayerTest
 
             Player.Click(J + "Floor/ZhuanWidth/Add");
             Assert.Equal("700", InputAt(J + "Floor/ZhuanWidth"));
+            Player.Type(J + "Floor/ZhuanLength", "598.5");
+            Engine.Frames(2);
+            Assert.Equal("5985", InputAt(J + "Floor/ZhuanLength"));
             Player.Type(J + "Floor/ZhuanLength", "9950");
             Player.Click(J + "Floor/ZhuanLength/Add");
             Assert.Equal("10000", InputAt(J + "Floor/ZhuanLength"));

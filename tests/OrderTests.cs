@@ -208,6 +208,9 @@ public class OrderTests : PlayerTest
             Player.Type(C + "Select", "");
             ManageTests.Shows(L, "1", "3", "4", "5", "6");
 
+            Player.Click(C + "Sumbit");
+            Assert.Equal("请选择一个客户", Player.Message());
+            Ok();
             Player.Click(L + "3/CustomerInformation/Select");
             Player.Click(C + "Sumbit");
             Assert.False(Active(C));

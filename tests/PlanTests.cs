@@ -226,6 +226,9 @@ public class PlanTests : PlayerTest
             const string C = "Room/DIYCanvas/OrderUI/CustomerPanel/", L = C + "Mask/List/";
             Player.Click(O + "Other/Address/AddressEditor/Customer");
             ManageTests.Shows(L, "1", "2");
+            Player.Click(C + "Sumbit");
+            Assert.Equal("请选择一个客户", Player.Message());
+            Player.Click(Box + "Ok");
             ConsoleDriver.Swipe(Player.Find(L + "1"), -100);
             Engine.Advance(1);
             Player.Click(L + "1/ButtonPanel/Edit");

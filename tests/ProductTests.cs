@@ -147,9 +147,14 @@ public class ProductTests : PlayerTest
             Assert.Equal(0, Hue());
 
             Texture2D qr = (Texture2D)Player.Get<RawImage>(P + "ProductContent/QrCodeImage").texture;
-            byte[] gray = qr.GetPixels(0, 0, qr.width, qr.height).Select(c => (byte)(c.r * 255)).ToArray();
+            // The texture's rows go from the bottom up: read top first, the code stands upright as ZXing draws it.
+            Color[] rows = qr.GetPixels(0, 0, qr.width, qr.height);
+            byte[] gray = Enumerable.Range(0, rows.Length).Select(i => (byte)(rows[(qr.height - 1 - i / qr.width) * qr.width + i % qr.width].r * 255)).ToArray();
             ZXing.Result link = new ZXing.BarcodeReaderGeneric().Decode(gray, qr.width, qr.height, ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
             Assert.Equal(server.Url + "/front/?a=product&id=101", link.Text);
+            ZXing.Common.BitMatrix upright = new ZXing.QrCode.QRCodeWriter().encode(link.Text, ZXing.BarcodeFormat.QR_CODE, qr.width, qr.height,
+                new System.Collections.Generic.Dictionary<ZXing.EncodeHintType, object> { { ZXing.EncodeHintType.CHARACTER_SET, "UTF-8" } });
+            Assert.True(Enumerable.Range(0, gray.Length).All(i => upright[i % qr.width, i / qr.width] == (gray[i] < 128)), "the QR code is upside down");
 
             Player.Click(P + "ProductContent/ButtonList/List/xiaoguo1");
             Assert.Equal(1, Hue());

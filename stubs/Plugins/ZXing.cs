@@ -28,7 +28,7 @@ namespace ZXing
         }
     }
 
-    /// <summary>One pixel a matrix cell, row by row.</summary>
+    /// <summary>One pixel a matrix cell, rows from the bottom up, as Texture2D.SetPixels32 takes them.</summary>
     public class Color32Renderer : IBarcodeRenderer<Color32[]>
     {
         public Color32[] Render(BitMatrix matrix, BarcodeFormat format, string content) { return Render(matrix, format, content, null); }
@@ -37,7 +37,7 @@ namespace ZXing
             Color32[] pixels = new Color32[matrix.Width * matrix.Height];
             for (int y = 0; y < matrix.Height; y++)
                 for (int x = 0; x < matrix.Width; x++)
-                    pixels[y * matrix.Width + x] = matrix[x, y] ? new Color32(0, 0, 0, 255) : new Color32(255, 255, 255, 255);
+                    pixels[(matrix.Height - 1 - y) * matrix.Width + x] = matrix[x, y] ? new Color32(0, 0, 0, 255) : new Color32(255, 255, 255, 255);
             return pixels;
         }
     }

@@ -266,7 +266,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType { Standard, Password = 7 }
+        public enum ContentType { Standard, IntegerNumber = 2, DecimalNumber = 3, Password = 7 }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = string.Empty;
@@ -292,7 +292,16 @@ namespace UnityEngine.UI
             }
         }
         /// <summary>What a user's typing does: the text changes, then editing ends.</summary>
-        public void Type(string value) { isFocused = true; text = value; isFocused = false; m_OnEndEdit.Invoke(m_Text); }
+        public void Type(string value) { isFocused = true; text = Keyboard(value); isFocused = false; m_OnEndEdit.Invoke(m_Text); }
+        /// <summary>The characters a number field's keyboard lets through: digits, a leading '-', one '.' in a decimal.</summary>
+        string Keyboard(string value)
+        {
+            if (m_ContentType != ContentType.IntegerNumber && m_ContentType != ContentType.DecimalNumber) return value;
+            System.Text.StringBuilder kept = new System.Text.StringBuilder();
+            foreach (char c in value ?? string.Empty)
+                if (char.IsDigit(c) || (c == '-' && kept.Length == 0) || (c == '.' && m_ContentType == ContentType.DecimalNumber && !kept.ToString().Contains('.'))) kept.Append(c);
+            return kept.ToString();
+        }
         public void ActivateInputField() { isFocused = true; }
         public void OnPointerClick(PointerEventData e) { ActivateInputField(); }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene and prefab files: builds GameObject trees from the plain XML views
-// described in DESIGN.md (GameObject elements, component elements, fields and events as attributes).
+// described in README's "Views" section (GameObject elements, component elements, fields and events as attributes).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +52,9 @@ namespace UnityEngine
                 Type t = FindType(c.Name.LocalName);
                 if (t == null) throw new FormatException("Unknown component " + c.Name.LocalName + " on " + go.name);
                 Component comp = typeof(Transform).IsAssignableFrom(t) ? go.transform : go.AddComponent(t);
+                // Unity serializes a string field that the view leaves unset as "", not null.
+                foreach (FieldInfo f in Instantiator.SerializedFields(t))
+                    if (f.FieldType == typeof(string) && f.GetValue(comp) == null) f.SetValue(comp, "");
                 pending.Add(new KeyValuePair<Component, XElement>(comp, c));
             }
             return go;
