@@ -39,6 +39,12 @@ public class VRImageTests : PlayerTest
 
         Player.Type(V + "Top/Search", "BR");
         Shows("search", "20");
+        Player.Click(V + "Left/XiLie1List/w");
+        Player.Click(V + "Left/XiLie1List/k");
+        Shows("another category", "1", "2", "3", "4", "5", "6", "7", "8");
+        Player.Get<InputField>(V + "Top/Search").text = "B"; // a key taken back, then typed again
+        Player.Type(V + "Top/Search", "BR");
+        Shows("the same search again", "20");
         Player.Type(V + "Top/Search", "");
         Shows("the category again", "1", "2", "3", "4", "5", "6", "7", "8");
         Player.Type(V + "Top/Search", "nothing");
