@@ -43,7 +43,7 @@ public class IrregularController : MonoBehaviour {
     }
 
     /// <summary>
-    /// 把选中的产品贴到图案上
+    /// 把选中的产品贴到图案上；已拍下的铺贴纹理随之重拍
     /// </summary>
     public void SetTexture() {
         if (IrMode == null || TextureController.UserTexture.SelectTexture == null)
@@ -54,6 +54,8 @@ public class IrregularController : MonoBehaviour {
         }
         Width = Mathf.FloorToInt(TextureController.UserTexture.width * IrMode.transform.localScale.x);
         Height = Mathf.FloorToInt(TextureController.UserTexture.height * IrMode.transform.localScale.y);
+        if (IrregularTexture != null)
+            GetIrregularTexture();
     }
 
     public void ClearIrregular() {

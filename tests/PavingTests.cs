@@ -71,6 +71,10 @@ public partial class RoomTests
             Material wall = Mat("Room/Wall");
             Assert.Equal("不规则铺贴@yx02@P6001", wall.mainTexture.name);
             Assert.Equal(new Vector2(1000 / 1200f, 1000 / 600f), wall.mainTextureScale);
+            Choose("502", "P8001");
+            Do("tap " + Wall);
+            Assert.Equal("不规则铺贴@yx02@P8001", Mat("Room/Wall").mainTexture.name);
+            Assert.Equal(new Vector2(1000 / 1600f, 1000 / 800f), Mat("Room/Wall").mainTextureScale);
         }
         finally { server.Stop(); }
     }
