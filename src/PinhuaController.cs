@@ -51,7 +51,7 @@ public class PinhuaController : MonoBehaviour {
     }
 
     /// <summary>
-    /// 生成拼花预览，各部件先贴上选中的产品
+    /// 生成拼花预览，各部件先贴上选中的产品，砖缝取砖缝面板选中的大小和颜色
     /// </summary>
     public void CreatPinHua(string ModeName) {
         if (UIPinhua != null)
@@ -61,6 +61,14 @@ public class PinhuaController : MonoBehaviour {
             return;
         foreach (string Piece in new string[] { "Zhuanjiao", "Bodaxian", "Bodaxian2", "Huapian" })
             SetPiece(UIPinhua, Piece, TextureController.UserTexture.SelectTexture);
+        if (UIPinhua.GetComponent<PinhuaChildPosition>() != null) {
+            UIPinhua.GetComponent<PinhuaChildPosition>().ZFIndex = RejectController.Init.ZhuanfengIndex;
+            UIPinhua.GetComponent<PinhuaChildPosition>().ZFColorIndex = RejectController.Init.ZhuanfengColorIndex;
+        }
+        if (UIPinhua.GetComponent<Pinhua2ChildPosition>() != null) {
+            UIPinhua.GetComponent<Pinhua2ChildPosition>().ZFIndex = RejectController.Init.ZhuanfengIndex;
+            UIPinhua.GetComponent<Pinhua2ChildPosition>().ZFColorIndex = RejectController.Init.ZhuanfengColorIndex;
+        }
         InitializePinhua(UIPinhua);
     }
 

@@ -154,6 +154,7 @@ public partial class RoomTests
             Player.Click(Window + "Apply");
             Engine.Advance(0.5f);
             Assert.Equal(new Vector3(0, 0, 1.5f), Player.Find("ph01").transform.position);
+            Assert.Equal(new[] { 2, 1 }, new[] { Player.Get<PinhuaChildPosition>("ph01").ZFIndex, Player.Get<PinhuaChildPosition>("ph01").ZFColorIndex });
 
             Do("tap " + Floor + " 2");
             Engine.Advance(0.5f);
