@@ -71,6 +71,10 @@ public partial class RoomTests
             Material wall = Mat("Room/Wall");
             Assert.Equal("不规则铺贴@yx02@P6001", wall.mainTexture.name);
             Assert.Equal(new Vector2(1000 / 1200f, 1000 / 600f), wall.mainTextureScale);
+            Choose("502", "P8001");
+            Do("tap " + Wall);
+            Assert.Equal("不规则铺贴@yx02@P8001", Mat("Room/Wall").mainTexture.name);
+            Assert.Equal(new Vector2(1000 / 1600f, 1000 / 800f), Mat("Room/Wall").mainTextureScale);
         }
         finally { server.Stop(); }
     }
@@ -150,6 +154,7 @@ public partial class RoomTests
             Player.Click(Window + "Apply");
             Engine.Advance(0.5f);
             Assert.Equal(new Vector3(0, 0, 1.5f), Player.Find("ph01").transform.position);
+            Assert.Equal(new[] { 2, 1 }, new[] { Player.Get<PinhuaChildPosition>("ph01").ZFIndex, Player.Get<PinhuaChildPosition>("ph01").ZFColorIndex });
 
             Do("tap " + Floor + " 2");
             Engine.Advance(0.5f);
