@@ -624,7 +624,7 @@ public class PlanController : MonoBehaviour
 			
         CreatPlanXml(Dirpath);
         //插入数据库
-        UserDataHelper.InsertPlan(PlanName, GlobeClass.OpenSceneName, time.ToString("yyyy-MM-dd hh:mm"));
+        UserDataHelper.InsertPlan(PlanName, GlobeClass.OpenSceneName, time.ToString("yyyy-MM-dd HH:mm"));
 		OrderController.Init.SetOrderInformation (PlanName, Dirpath);
     }
 

@@ -260,8 +260,7 @@ public class PlanPage : PageListBase
                 }
                 else
                 {
-                    // The waiting box stays open on this path; only the load-error branch closes
-                    // it.
+                    UguiWaitingBox.Close();
                     UguiMessageBox.Show("提示", "该场景文件已经更新，无法还原方案！");
                 }
             }

@@ -56,6 +56,8 @@ public class PlanTests : PlayerTest
             Assert.Equal(new[] { "A-101", "DJX", "P8001", "常规铺贴", "1", "502" }, names.Select(a => paving.SelectSingleNode("note/xml[@objectname='Floor']").Attributes[a].Value));
             Assert.Equal(new[] { "A-101", "QT", "P6001", "", "", "501" }, names.Select(a => paving.SelectSingleNode("note/xml[@objectname='Wall']").Attributes[a].Value));
             Assert.Equal(Path.GetFileName(dir), UserDataHelper.GetPlan().Rows[0]["plan_name"]);
+            System.DateTime saved = System.DateTime.ParseExact((string)UserDataHelper.GetPlan().Rows[0]["plan_time"], "yyyy-MM-dd HH:mm", null);
+            Assert.True(System.Math.Abs((System.DateTime.Now - saved).TotalMinutes) < 2, "the plan's time on the 24-hour clock");
             Assert.Null(Player.Find(UI + "Left"));
             Assert.Equal("80.5", Player.Get<InputField>(Rows + "P6001/PriceInputField").text);
             Assert.Equal("40", Player.Get<InputField>(Rows + "P8001/PriceInputField").text);
@@ -109,6 +111,16 @@ public class PlanTests : PlayerTest
             Player.Click(Plans + "2*B2/Open");
             Assert.Equal("您尚未下载该方案所需的场景，请去下载", Player.Message());
             Player.Click(Box + "Ok");
+
+            string sceneFile = GlobeClass.GetApp_FilePath() + "/scene/A-101.unity3d";
+            byte[] current = File.ReadAllBytes(sceneFile);
+            File.WriteAllBytes(sceneFile, PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", Room), "0")));
+            Player.Click(Plans + "1*" + plan + "/Open");
+            Player.Until(() => Player.Message() != null, "the message");
+            Assert.Equal("该场景文件已经更新，无法还原方案！", Player.Message());
+            Assert.Null(Player.Find("UguiWaitingBox"));
+            Player.Click(Box + "Ok");
+            File.WriteAllBytes(sceneFile, current);
 
             Player.Click(Plans + "1*" + plan + "/Open");
             Player.Until(() => Player.Find("Room/Product0") != null && Player.Find("UguiWaitingBox") == null, "the restored room");
