@@ -20,9 +20,6 @@ public abstract class PageListBase : MonoBehaviour
     private bool isInited;
     private bool isTurning;
 
-    public int PageIndex { get { return pageIndex; } }
-    public int PageSum { get { return pageSum; } }
-
     protected virtual void Awake() { InitList(); }
 
     /// <summary>只执行一次（Awake，或更早的 SetItems/ClearItems）：自适应屏幕，收集槽位（不够时复制第一个）并清空。</summary>

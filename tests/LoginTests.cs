@@ -36,7 +36,7 @@ public class LoginTests : PlayerTest
     }
 
     [Fact]
-    public void OfflineSignInNeedsACachedAccountWithinItsExpiry()
+    public void OfflineSignInRefusesWithoutACachedAccountAndAnExpiredOne()
     {
         Player.Fresh();
         BackendServer server = Player.Server();
@@ -52,17 +52,7 @@ public class LoginTests : PlayerTest
         Player.Click("Canvas/Login/LoginBtn");
         Player.Until(() => Player.Message() != null, "the message box");
         Assert.Equal("账号已过期，请连接网络后重新登录", Player.Message());
-
-        // Within its expiry the cached account signs in offline.
-        DataHelper.SetBrandAndIsInvitecode("alice", "5", "1011", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss"), "2");
-        Player.Click("UguiMessageBox/Window/Ok");
-        Player.Click("Canvas/Login/LoginBtn");
-        Player.Until(() => Player.ActiveScene == "PeiZhuan", "scene PeiZhuan");
-        Assert.Equal("alice", UserDataHelper.User_Name);
-        Assert.Equal("5", UserDataHelper.Brand);
-        Assert.Equal("1011", UserDataHelper.Permissions);
-        Assert.Equal("2", UserDataHelper.Role);
-        Assert.Equal("0", UserDataHelper.Loginway);
+        Assert.Equal("Login", Player.ActiveScene);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+// Replacement for the app's PHP backend, its host: runs BackendServer on SERVER_PORT, serving the content folder SERVER_CONTENT.
 public class Program
 {
     public static void Main(string[] args)

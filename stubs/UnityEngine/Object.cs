@@ -252,7 +252,6 @@ namespace UnityEngine
         }
         public Transform FindChild(string path) { return Find(path); }
         public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true); }
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
         public void SetSiblingIndex(int i)
         {
             if (m_Parent == null) return;
