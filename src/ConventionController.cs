@@ -56,13 +56,14 @@ public class ConventionController : MonoBehaviour {
     }
 
     /// <summary>
-    /// 常规相机拍下的铺贴纹理，名为 常规铺贴@铺贴方式@产品
+    /// 常规相机拍下的铺贴纹理，名为 常规铺贴@铺贴方式@产品（选中的是组合时用组合的名字）
     /// </summary>
     public Texture2D CreatConventionTexture() {
         if (TextureController.UserTexture.SelectTexture == null)
             return null;
         ConventionTexture = GlobeClass.RenderCamera(PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>());
-        ConventionTexture.name = GlobeClass.PavingTextureName("常规铺贴", CvMode);
+        string Name = TextureController.UserTexture.SelectTextureName;
+        ConventionTexture.name = Name.Split('@')[0] == "组合铺贴" ? Name : GlobeClass.PavingTextureName("常规铺贴", CvMode);
         return ConventionTexture;
     }
 }
