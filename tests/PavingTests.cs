@@ -78,13 +78,14 @@ public partial class RoomTests
     [Fact]
     public void CombinationTypesListTheirPatternsChoosingBuildsOneCancelClearsIt()
     {
-        InRoom();
+        InRoom(PlanTests.Room);
         try
         {
             Content.Images(GlobeClass.GetHuapianImage_Path(), "hp01");
             Content.Images(GlobeClass.GetZjbdxImage_Path(), "zj01");
             Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/combination",
-                "<GameObject name='hp01'><MeshRenderer/></GameObject>", "<GameObject name='zj01'><MeshRenderer/></GameObject>");
+                "<GameObject name='hp01'><Transform localScale='2 1 1'/><GameObject name='Zhuan'><MeshRenderer/></GameObject><GameObject name='Huapian'><MeshRenderer/></GameObject></GameObject>",
+                "<GameObject name='zj01'><GameObject name='Zhuanjiao'><MeshRenderer/></GameObject><GameObject name='Bodaxian'><MeshRenderer/></GameObject></GameObject>");
             const string Panel = Middle + "CombinationPanel/", Cameras = "Room/DIYCanvas/PavingCameras/CombinationCamera/";
             Player.Click(Middle + "Combination");
             Player.Until(() => Player.Find(Panel + "CombinationUIList/hp01") != null, "the huapian patterns");
@@ -95,6 +96,15 @@ public partial class RoomTests
             Assert.NotNull(Player.Find(UI + "CombinationWindows/HuapianPanel"));
             Assert.NotNull(Player.Find(Cameras + "hp01"));
             Assert.True(CombinationClass.CmbObject.IsChangeTexture);
+            Player.Click(Grid + "501");
+            Player.Until(() => TextureController.UserTexture.SelectTextureName == "组合铺贴@hp01@P6001", "the combination");
+            Player.Click(UI + "CombinationWindows/HuapianPanel/Huapian");
+            Player.Click(Grid + "502");
+            Player.Until(() => TextureController.UserTexture.SelectTextureName == "组合铺贴@hp01@P6001$P8001", "the second piece");
+            Do("tap " + Floor);
+            Material floor = Mat("Room/Floor");
+            Assert.Equal("组合铺贴@hp01@P6001$P8001", floor.mainTexture.name);
+            Assert.Equal(new Vector2(1000 / 1600f, 1000 / 800f), floor.mainTextureScale);
 
             Player.Click(Panel + "zjbdx");
             Player.Until(() => Player.Find(Cameras + "zj01") != null, "the first zjbdx pattern");
@@ -110,6 +120,11 @@ public partial class RoomTests
             Assert.Null(Player.Find(Cameras + "zj01"));
             Assert.Null(Player.Find(UI + "CombinationWindows"));
             Assert.False(CombinationClass.CmbObject.IsChangeTexture);
+            Do("tap " + Wall);
+            Assert.Equal("P8001", Mat("Room/Wall").mainTexture.name);
+            Content.Xml("sceneprice.xml", "");
+            string dir = PlanTests.Save();
+            Assert.Contains("objectname='Floor' pavingname='组合铺贴' pavingnum='hp01' productnames='501$502'", File.ReadAllText(dir + "/paving.xml"));
         }
         finally { server.Stop(); }
     }

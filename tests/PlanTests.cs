@@ -11,7 +11,7 @@ public class PlanTests : PlayerTest
     const string UI = RoomTests.UI, O = "Room/DIYCanvas/OrderUI/OrderPanel/", Rows = O + "Product/ProductPanel/Viewport/List/";
     const string Box = "UguiMessageBox/Window/";
     /// <summary>The test room with typed surfaces (wall QT, floor DJX) and no bare models, not a style room.</summary>
-    static readonly string Room = System.Text.RegularExpressions.Regex.Replace(Content.Room, "<GameObject name='BJK00.*", "").Replace("IsPSB='true'", "IsPSB='false'")
+    internal static readonly string Room = System.Text.RegularExpressions.Regex.Replace(Content.Room, "<GameObject name='BJK00.*", "").Replace("IsPSB='true'", "IsPSB='false'")
         .Replace("<BoxCollider size='1 1 0'/>", "<BoxCollider size='1 1 0'/><BJQType Type='QT'/>").Replace("<BoxCollider size='1 0 1'/>", "<BoxCollider size='1 0 1'/><BJQType Type='DJX'/>");
     BackendServer server;
 
@@ -30,7 +30,7 @@ public class PlanTests : PlayerTest
     }
 
     /// <summary>The room saved as a plan: the order form opens on it. Returns the plan folder.</summary>
-    static string Save()
+    internal static string Save()
     {
         Player.Click(UI + "Left/SavePlan");
         Player.Until(() => Player.Find(O) != null && Player.Find("UguiWaitingBox") == null, "the order form");
