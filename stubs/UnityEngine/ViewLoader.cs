@@ -202,12 +202,13 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // The built-in layers, then the project's own, as its layer settings number them in every run.
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "House", "Pinhua" };
         public static int NameToLayer(string name)
         {
             int i = Array.IndexOf(s_Names, name);
             int n;
-            return i >= 0 ? i : int.TryParse(name, out n) ? n : 8 + Math.Abs(name.GetHashCode() % 24);
+            return i >= 0 ? i : int.TryParse(name, out n) ? n : -1;
         }
     }
 }
