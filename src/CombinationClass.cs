@@ -29,14 +29,14 @@ public class CombinationClass : MonoBehaviour {
     }
 
     /// <summary>
-    /// 组合窗口打开时，新选的产品换到所选的部件上，重新拍下组合
+    /// 组合窗口打开时，新选的产品换到所选的部件上，重新拍下组合；窗口被别的铺贴窗口换下隐藏时不动选中的产品
     /// </summary>
     void Update() {
         if (TextureController.UserTexture.SelectTexture == PieceTexture)
             return;
         PieceTexture = ProductTexture = TextureController.UserTexture.SelectTexture;
         ProductSizes[ProductTexture.name] = new Vector2(TextureController.UserTexture.width, TextureController.UserTexture.height);
-        if (CmbMode != null && IsChangeTexture)
+        if (CmbMode != null && IsChangeTexture && ComBinationObject.parent.gameObject.activeInHierarchy)
             SetPiece(PieceName());
     }
 

@@ -110,6 +110,13 @@ public partial class RoomTests
             Assert.Equal("组合铺贴@hp01@P6001$P8001", floor.mainTexture.name);
             Assert.Equal(new Vector2(1000 / 1600f, 1000 / 800f), floor.mainTextureScale);
 
+            OpenPinhua();
+            Choose("503", "P3001");
+            Engine.Frames(2);
+            Assert.Equal("P3001", TextureController.UserTexture.SelectTextureName);
+            Assert.Equal("P3001", Player.Get<PinhuaChildPosition>("Room/DIYCanvas/PavingCameras/PinhuaObject/ph01").Huapian.name);
+            Player.Click(UI + "PinhuaWindows/Cancel");
+            Player.Click(Middle + "Combination");
             Player.Click(Panel + "zjbdx");
             Player.Until(() => Player.Find(Cameras + "zj01") != null, "the first zjbdx pattern");
             Assert.Null(Player.Find(Panel + "CombinationUIList/hp01"));
@@ -125,7 +132,7 @@ public partial class RoomTests
             Assert.Null(Player.Find(UI + "CombinationWindows"));
             Assert.False(CombinationClass.CmbObject.IsChangeTexture);
             Do("tap " + Wall);
-            Assert.Equal("P8001", Mat("Room/Wall").mainTexture.name);
+            Assert.Equal("P3001", Mat("Room/Wall").mainTexture.name);
             Content.Xml("sceneprice.xml", "");
             string dir = PlanTests.Save();
             Assert.Contains("objectname='Floor' pavingname='组合铺贴' pavingnum='hp01' productnames='501$502'", File.ReadAllText(dir + "/paving.xml"));
