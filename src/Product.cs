@@ -176,8 +176,11 @@ public class Product : MonoBehaviour
                 XiLiePid = Tog.name;                
                 CreatXiLie2(Tog.name, Tog.transform.FindChild("Label").GetComponent<Text>().text);
                 // A series with sub-series starts by showing the products of its first leaf
-                // sub-series.
-                StartCoroutine(GetProduct(GetChildMenu(Tog.name)));
+                // sub-series, under that sub-series' name.
+                string leaf = GetChildMenu(Tog.name);
+                foreach (XmlNode node in GlobeClass.ProductMenuNodes)
+                    if (node.Attributes["tid"].Value == leaf) XilieName = node.Attributes["title"].Value;
+                StartCoroutine(GetProduct(leaf));
             }
         }
         else

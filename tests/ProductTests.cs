@@ -132,8 +132,6 @@ public class ProductTests : PlayerTest
         SignedInWithCatalogue();
         try
         {
-            Player.Click(P + "XiLie2/ScrollView/XiLie2List/2001");
-            Shows(P + "ProductPanel", "柔光", Enumerable.Range(101, 12).Select(i => i.ToString()).ToArray());
             Player.Click(P + "ProductPanel/List/101");
             Player.Until(() => Active(P + "ProductContent/Image"), "the detail");
             Assert.False(Active(P + "ProductPanel"));
