@@ -192,16 +192,18 @@ public class Pinhua2ChildPosition : MonoBehaviour
 
 
         //计算大转焊大线上
+        // The middle strip repeats once per 0.8 along the length it gets below: a third of the
+        // centre width under 2.4, else the width less the two 0.8 ends (the larger of the two).
         if (PinhuaController.UserController.DaZhuanBoDaXian)
         {
-            x = centenupcenten.localScale.x / 0.8f;
+            x = Mathf.Max(centen.localScale.x / 3, centen.localScale.x - 1.6f) / 0.8f;
             // Strip thickness tiling follows the same 150 px rule as the corners, based on the
             // Bodaxian texture height.
             y = 150f / Bodaxian.height * GlobeClass.PinhuaScale();
         }
         else
         {
-            x = centenupcenten.localScale.x / 0.8f;
+            x = Mathf.Max(centen.localScale.x / 3, centen.localScale.x - 1.6f) / 0.8f;
             y = 1;
         }
 
@@ -261,14 +263,15 @@ public class Pinhua2ChildPosition : MonoBehaviour
             centenbottomright.localScale = new Vector3(0.8f, centenbottomright.localScale.y, centenbottomright.localScale.z);
             centenbottomright.GetComponent<Renderer>().material.mainTextureScale = new Vector2(1, y);
         }
+        // The side middle strips likewise, by the centre depth.
         if (PinhuaController.UserController.DaZhuanBoDaXian)
         {
-            x = centenleftcenten.localScale.x / 0.8f;
+            x = Mathf.Max(centen.localScale.z / 3, centen.localScale.z - 1.6f) / 0.8f;
             y = 150f / Bodaxian.height * GlobeClass.PinhuaScale();
         }
         else
         {
-            x = centenleftcenten.localScale.x / 0.8f;
+            x = Mathf.Max(centen.localScale.z / 3, centen.localScale.z - 1.6f) / 0.8f;
             y = 1;
         }
         // Same split as the top and bottom strips, but driven by the centre depth (z), because

@@ -145,18 +145,45 @@ public partial class RoomTests
         + string.Concat("leftup rightup leftbottom rightbottom centenup centenbottom centenleft centenright".Split(' ').Select(n => "<GameObject name='" + n + "'><Transform localScale='0.5 0.01 0.5'/><MeshRenderer/></GameObject>"))
         + "<GameObject name='centen'><MeshRenderer/></GameObject><GameObject name='centenzf'><MeshRenderer/></GameObject></GameObject>";
 
-    /// <summary>Grout size 2 and colour 1 chosen, then the pinhua ph01 of the pinhua list opened in its window.</summary>
-    internal static void OpenPinhua()
+    /// <summary>A two-border pinhua 3 m by 2.1 m: corners, end and middle strips 0.5 m long, centre and its grout layer, blank art.</summary>
+    static readonly string Ph02 = "<GameObject name='ph02'><BoxCollider/><PinhuaTypeObject/><Pinhua2ChildPosition w='3' h='2.1' Zhuanjiao='blank' Bodaxian='blank' Bodaxian2='blank' Huapian='blank'/>"
+        + string.Concat("leftup rightup leftbottom rightbottom centenupleft centenupcenten centenupright centenbottomleft centenbottomcenten centenbottomright centenleftup centenleftcenten centenleftbottom centenrightup centenrightcenten centenrightbottom".Split(' ').Select(n => "<GameObject name='" + n + "'><Transform localScale='0.5 0.01 0.5'/><MeshRenderer/></GameObject>"))
+        + "<GameObject name='centen'><MeshRenderer/></GameObject><GameObject name='centenzf'><MeshRenderer/></GameObject></GameObject>";
+
+    /// <summary>Grout size 2 and colour 1 chosen, then the pinhua ph01 (or the one given) of the pinhua list opened in its window.</summary>
+    internal static void OpenPinhua(string name = "ph01", string pattern = null)
     {
-        Content.Images(GlobeClass.GetPinhuaImage_Path(), "ph01");
-        Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/pinhua", Ph01);
+        Content.Images(GlobeClass.GetPinhuaImage_Path(), name);
+        Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/Combination/pinhua", pattern ?? Ph01);
         Player.Click(UI + "Bottom/BottomList/RejectButton");
         Player.Click(UI + "RejectWindows/ZhuanfengSize/2");
         Player.Click(UI + "RejectWindows/ZhuanfengColor/1");
         Player.Click(Middle + "Pinhua");
-        Player.Until(() => Player.Find(Middle + "PinhuaPanel/PinhuaUIList/ph01") != null, "the pinhua list");
-        Player.Click(Middle + "PinhuaPanel/PinhuaUIList/ph01");
+        Player.Until(() => Player.Find(Middle + "PinhuaPanel/PinhuaUIList/" + name) != null, "the pinhua list");
+        Player.Click(Middle + "PinhuaPanel/PinhuaUIList/" + name);
         Engine.Advance(0.5f);
+    }
+
+    [Fact]
+    public void TwoBorderPinhuaTilesItsMiddleStripsByTheirNewLengthAndKeepsItsGroutColour()
+    {
+        InRoom();
+        try
+        {
+            Choose("501", "P6001");
+            OpenPinhua("ph02", Ph02);
+            Pinhua2ChildPosition preview = Player.Get<Pinhua2ChildPosition>("Room/DIYCanvas/PavingCameras/PinhuaObject/ph02");
+            // 3 m wide: the middle strips take 3 - 1.6 = 1.4 m; 2.1 m deep: the side strips are thirds of 0.7 m.
+            Assert.Equal(1.4f / 0.8f, preview.centenupcenten.GetComponent<MeshRenderer>().material.mainTextureScale.x, 4);
+            Assert.Equal(1.4f / 0.8f, preview.centenbottomcenten.GetComponent<MeshRenderer>().material.mainTextureScale.x, 4);
+            Assert.Equal(0.7f / 0.8f, preview.centenleftcenten.GetComponent<MeshRenderer>().material.mainTextureScale.x, 4);
+            Assert.Equal(0.7f / 0.8f, preview.centenrightcenten.GetComponent<MeshRenderer>().material.mainTextureScale.x, 4);
+            Choose("502", "P8001");
+            Engine.Frames(1);
+            Assert.Equal("P8001", preview.Huapian.name);
+            Assert.Equal(new[] { 2, 1 }, new[] { preview.ZFIndex, preview.ZFColorIndex });
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]
