@@ -381,7 +381,9 @@ public class TextureController : MonoBehaviour {
                                 if (PM == ProductModel.Look)
                                 {
                                     float _temp = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
-                                    if (hit.collider.gameObject.tag == "floor")
+                                    // The dragged surface picks the offset rule, also while the
+                                    // pointer passes over another surface.
+                                    if (MoveGO.tag == "floor")
                                     {
                                         if (OldMovePosition == Vector3.zero)
                                         {

@@ -138,6 +138,9 @@ public partial class RoomTests : PlayerTest
             Do("drag 512 384 600 384");
             Material wall = Mat("Room/Wall"), floor = Mat("Room/Floor");
             Assert.True(wall.mainTextureOffset.x < -1 && wall.mainTextureOffset.y == 0, wall.mainTextureOffset.ToString());
+            Vector2 moved = wall.mainTextureOffset;
+            Do("drag 512 384 512 10");
+            Assert.True(wall.mainTextureOffset.x == moved.x && wall.mainTextureOffset.y > 1, "the wall dragged down onto the floor: " + wall.mainTextureOffset);
             Do("drag 512 10 512 30");
             Assert.True(floor.mainTextureOffset.y > 0.1f && Mathf.Abs(floor.mainTextureOffset.x) < 1e-4f, floor.mainTextureOffset.ToString());
             Assert.Equal(floor.mainTextureOffset, floor.GetTextureOffset("_ZhuanFeng"));
