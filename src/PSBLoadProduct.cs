@@ -75,7 +75,9 @@ public class PSBLoadProduct : MonoBehaviour {
 			// A selected toggle is made non-interactive so it cannot be clicked again; turning it
 			// off restores it.
 			Tog.interactable=false;
-			StartCoroutine (LoadProduct (Tog.name));//加载选中的系列下的所有产品
+			// A series still loading is stopped, so its products do not join the new list.
+			StopCoroutine ("LoadProduct");
+			StartCoroutine ("LoadProduct", Tog.name);//加载选中的系列下的所有产品
 					} else {
 			Tog.interactable=true;
 		}
@@ -105,13 +107,15 @@ public class PSBLoadProduct : MonoBehaviour {
 					go.GetComponent<Toggle> ().interactable = false;
 				}
 				go.GetComponent<Toggle> ().group = ProductList.GetComponent<ToggleGroup> ();//设置包装点击菜单的toggle组
+				// Placed in the list before its thumbnail loads, so a load stopped by another series
+				// leaves nothing outside the list that the next ClearList would miss.
+				go.transform.SetParent (ProductList,false);//设置包装生成在产品的显示列表下
 				//加载包装缩略图
 				LoadTexture=new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path()+"/"+node.Attributes ["thumb"].Value));
 				yield return LoadTexture;
 				if(string.IsNullOrEmpty(LoadTexture.error)){
 					go.transform.FindChild ("ProductImage").GetComponent<Image> ().sprite = GlobeClass.CreatSprite (LoadTexture.texture,100,100);
 				}
-				go.transform.SetParent (ProductList,false);//设置包装生成在产品的显示列表下
 				go.GetComponent<ToggleValueChange>().ValueChange+=Product_Click;//包装响应切换事件
 			}
 		}
