@@ -68,18 +68,17 @@ public class OpenPhotoAlbum : MonoBehaviour
         {
             WWW LoadTexture = new WWW("file://" + result);
             yield return LoadTexture;
-            if (string.IsNullOrEmpty(LoadTexture.error))
+            // Each read of texture makes a new texture, so it is read once.
+            Texture2D Photo = string.IsNullOrEmpty(LoadTexture.error) ? LoadTexture.texture : null;
+            LoadTexture.Dispose();
+            // A load error, no texture or no callback shows the message.
+            if (Photo != null && PhotoAlbumCellBack != null)
             {
-                // The message is shown only when the load succeeds but there is no texture or
-                // callback; load errors show nothing.
-                if (LoadTexture.texture != null && PhotoAlbumCellBack != null)
-                {
-                    PhotoAlbumCellBack(LoadTexture.texture);
-                }
-                else
-                {
-                    UguiMessageBox.Show("提示", "获取文件失败");
-                }
+                PhotoAlbumCellBack(Photo);
+            }
+            else
+            {
+                UguiMessageBox.Show("提示", "获取文件失败");
             }
         }
     }

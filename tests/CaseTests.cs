@@ -113,6 +113,11 @@ public class CaseTests : PlayerTest
             Player.Click(C + "Location/CasePanel/AddImage");
             Engine.Frames(3);
             Assert.Null(Player.Find(C + "AddImageWindow"));
+            Environment.SetEnvironmentVariable("ALBUM_IMAGE", album + ".gone");
+            Player.Click(C + "Location/CasePanel/AddImage");
+            Assert.Equal("获取文件失败", Player.Message());
+            Player.Click("UguiMessageBox/Window/Ok");
+            Assert.Null(Player.Find(C + "AddImageWindow"));
 
             Environment.SetEnvironmentVariable("ALBUM_IMAGE", album);
             Player.Click(C + "Location/CasePanel/AddImage");
