@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using System.Security;
 using UnityEngine.UI;
 using System.Xml;
 
@@ -324,15 +325,19 @@ public class CutController : MonoBehaviour {
 						xmlDoc.Save(dirPath+"/products_content.xml");
 					}else{
 						string xmlText = @"<?xml version=""1.0"" encoding=""UTF-8"" ?><note>content</note>";
-						// Values here are concatenated into single-quoted attributes without
-						// escaping, unlike the XmlElement branch.
-						string content = "<xml src='"+Rulest[3]+"' puthumb='"+Rulest[2]+"' parentid='"+GlobeClass.UserProductPid+"' cid='"+Rulest[0]+"' title='"+Rulest[1]+"' ptitle='自定义产品' size='"+BigTexture.width.ToString()+"X"+BigTexture.height.ToString()+"mm' />";
+						// The server's values are escaped for the single-quoted attributes, as the
+						// XmlElement branch does.
+						string content = "<xml src='"+SecurityElement.Escape(Rulest[3])+"' puthumb='"+SecurityElement.Escape(Rulest[2])+"' parentid='"+GlobeClass.UserProductPid+"' cid='"+SecurityElement.Escape(Rulest[0])+"' title='"+SecurityElement.Escape(Rulest[1])+"' ptitle='自定义产品' size='"+BigTexture.width.ToString()+"X"+BigTexture.height.ToString()+"mm' />";
 						File.WriteAllText(dirPath+"/products_content.xml",xmlText.Replace("content",content));
 					}
 					GlobeClass.ResetProductContent();
 					LoadProduct.LoadProductObject.GetComponent<LoadProduct>().RefreshUserProduct();
+				}else{
+					UguiMessageBox.Show("提示","图片上传失败！");
 				}
 			}
+		}else{
+			UguiMessageBox.Show("提示","图片上传失败！");
 		}
 		// Runs on every outcome, including failed uploads or network errors, so the cropped image
 		// is always applied; on failure the texture keeps its previous name.

@@ -351,6 +351,15 @@ public partial class RoomTests
             Player.Until(() => Player.Message() == "上传数量已超过上限，请删除一部分再重新上传！", "the quota message");
             Player.Click("UguiMessageBox/Window/Ok");
             Assert.Single(server.UserProducts);
+            LoginController.NetworkApi = "http://127.0.0.1:1/front/?m=api";
+            Engine.Advance(0.5f);
+            Player.Click(UI + "Bottom/BottomList/Photo");
+            Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
+            Player.Click(UI + "CutWindows/Apply");
+            Player.Click("UguiMessageBox/Window/Ok");
+            Player.Until(() => Player.Message() == "图片上传失败！", "the upload failure");
+            Player.Click("UguiMessageBox/Window/Ok");
+            LoginController.NetworkApi = server.Api;
 
             UserDataHelper.Permissions = "1011";
             Player.Click(UI + "Bottom/BottomList/Photo");
