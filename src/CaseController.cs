@@ -483,7 +483,7 @@ public class CaseController : MonoBehaviour {
 
                     string oldname = string.Empty;
                     string newname = string.Empty;
-                    // RGB24 images are saved as JPG at quality 100, and RGBA32 or ARGB32 as PNG so
+                    // RGB24 images are saved as JPG at quality 100, and any other format as PNG so
                     // alpha is kept. The "min" file is the preview sprite's texture and the "Big"
                     // file is the original.
                     if (OpenTexture.format == TextureFormat.RGB24)
@@ -495,7 +495,7 @@ public class CaseController : MonoBehaviour {
                         oldname = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
                         newname = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
                     }
-                    else if (OpenTexture.format == TextureFormat.RGBA32 || OpenTexture.format == TextureFormat.ARGB32)
+                    else
                     {
                         OldData = LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite.texture.EncodeToPNG();
                         NewData = OpenTexture.EncodeToPNG();
@@ -503,8 +503,6 @@ public class CaseController : MonoBehaviour {
                         oldname = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
                         newname = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
                     }
-                    // Any other texture format leaves the data null and the names empty when these
-                    // writes run.
                     File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + oldname, OldData);
                     File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + newname, NewData);
                     string XmlPath = GetXmlPath();
