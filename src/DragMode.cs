@@ -210,11 +210,13 @@ public class DragMode : MonoBehaviour
                 {
                     if (hit.collider.name == name)
                     {
-                        // The first release on the tile only arms double-click detection. Later
-                        // releases within 0.18 s of the previous one open the settings.
+                        // The first release on the tile only arms double-click detection and
+                        // records its time. Later releases within 0.18 s of the previous one open
+                        // the settings.
                         if (!IsDown)
                         {
                             IsDown = true;
+                            TempTime = Time.time;
                         }
                         else
                         {
