@@ -71,14 +71,17 @@ public class LoadPhothAndCamera : MonoBehaviour {
 		if (!string.IsNullOrEmpty (result)) {
 			WWW loadtexture = new WWW ("file://" + result);
 			yield return loadtexture;
-			if (string.IsNullOrEmpty (loadtexture.error) && loadtexture.texture != null) {
-				loadtexture.texture.anisoLevel = 16;
-				loadtexture.texture.filterMode = FilterMode.Trilinear;
+			// Each read of texture makes a new texture, so it is read once and the settings stay on it.
+			Texture2D Photo = string.IsNullOrEmpty (loadtexture.error) ? loadtexture.texture : null;
+			loadtexture.Dispose ();
+			if (Photo != null) {
+				Photo.anisoLevel = 16;
+				Photo.filterMode = FilterMode.Trilinear;
 				// The cut toggle is switched on and IsFromPhoto set before GetProduct, so the
 				// later crop offers an upload.
 				CutButton.isOn = true;
 				CutController.IsFromPhoto = true;
-				CutController.UserCut.GetProduct (loadtexture.texture);
+				CutController.UserCut.GetProduct (Photo);
 				Resources.UnloadUnusedAssets ();
 			}
 		}
@@ -148,6 +151,7 @@ public class LoadPhothAndCamera : MonoBehaviour {
 				CutController.UserCut.GetProduct(LoadTexture);
 				Resources.UnloadUnusedAssets();
 			}
+			loadtexture.Dispose ();
 			// Closes the waiting box even when loading fails.
 			UguiWaitingBox.Close ();
 		}
