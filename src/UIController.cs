@@ -140,8 +140,12 @@ public class UIController : MonoBehaviour
         {
             if (Tog.isOn)
             {
+                // Turning the selection off clears IsSelect in its handler, so it is kept to be
+                // restored.
+                Toggle Select = IsSelect;
                 if (IsSelect != null)
                     IsSelect.isOn = false;
+                IsSelect = Select;
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = true;
                 // targetGraphic is switched so the toggle's tint transitions apply to whichever
                 // child image is visible.
@@ -264,8 +268,13 @@ public class UIController : MonoBehaviour
         if (DragMode.ModeBase != null)
         {
             Slider WidthSlider = SetCreatWindows.transform.FindChild("ProductSet/WidthSlider").GetComponent<Slider>();
-            // float.Parse throws on empty or non-numeric text.
-            float NewWidthSlider = float.Parse(TextBox.text);
+            // Empty or non-numeric text is put back to the slider's width.
+            float NewWidthSlider;
+            if (!float.TryParse(TextBox.text, out NewWidthSlider))
+            {
+                NewWidthSlider = WidthSlider.value;
+                TextBox.text = NewWidthSlider.ToString();
+            }
             // Clamps to the slider range and writes the clamped value back to the field. For
             // example, with a range of 0.5 to 3, an input of 5 becomes 3.
             if (NewWidthSlider > WidthSlider.maxValue)
@@ -961,7 +970,8 @@ public class UIController : MonoBehaviour
             {
                 WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(temp.FullName));
                 yield return LoadAsset;
-                if (string.IsNullOrEmpty(LoadAsset.error))
+                // The other list of this folder may have added it while this one waited.
+                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(temp.Name))
                 {
                     TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
                 }
@@ -1246,7 +1256,8 @@ public class UIController : MonoBehaviour
             {
                 WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(temp.FullName));
                 yield return LoadAsset;
-                if (string.IsNullOrEmpty(LoadAsset.error))
+                // The other list of this folder may have added it while this one waited.
+                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(temp.Name))
                 {
                     TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
                 }
