@@ -170,14 +170,14 @@ public class OrderController : MonoBehaviour
     }
 
     /// <summary>
-    /// The button's parent name is matched against the product titles. Rows added by cid will only
-    /// match if the cid happens to equal a title.
+    /// The row's product number is matched against the product titles, for rows from the plan and
+    /// rows added by cid alike.
     /// </summary>
     private void ShowProduct(Button Btn)
     {
         foreach (XmlNode node in GlobeClass.ProductNodes)
         {
-            if (node.Attributes["title"].Value == Btn.transform.parent.name)
+            if (node.Attributes["title"].Value == Btn.transform.parent.GetComponent<OrderProduct>().ProductNumber)
             {
                 //获取产品的编号和尺寸
                 string Numbar = node.Attributes["title"].Value;
@@ -698,8 +698,8 @@ public class OrderController : MonoBehaviour
         for (int i = 0; i < ProductList.childCount; i++)
         {
             // Row names are the product identifiers: titles for rows from the plan, cid values for
-            // rows added later. Hashtable.Add throws if two rows share a name.
-            SProduct.Add(ProductList.GetChild(i).name, null);
+            // rows added later. Two rows may share a name (one product on two surfaces).
+            SProduct[ProductList.GetChild(i).name] = null;
         }
 
         AddProductController.Init.Show(SProduct);
@@ -732,6 +732,7 @@ public class OrderController : MonoBehaviour
                     // price comes only from what OrderProduct holds or what the user enters.
                     GameObject go = Instantiate(Resources.Load("Order/OrderProductBase")) as GameObject;
                     go.name = ProductId;
+                    go.GetComponent<OrderProduct>().ProductNumber = node.Attributes["title"].Value;
                     //添加到列表
                     go.transform.SetParent(ProductList, false);
 

@@ -29,11 +29,11 @@ public class OrderProduct : MonoBehaviour {
 		NoteInput=transform.FindChild("NoteInputField").GetComponent<InputField>();
 	}
 	public void PriceEndEdit(){
-		if (PriceInput.text == string.Empty) {
+		// Empty text, or text that is not a number such as a lone "." or "-", becomes "0".
+		if (!float.TryParse (PriceInput.text, out Price)) {
 			PriceInput.text="0";
 			Price=0;
 		}
-		// float.Parse throws on text that is not a number, such as a lone "." or "-".
 		Price = float.Parse (PriceInput.text);
 		if (PriceChange != null) {
 			PriceChange();
@@ -52,12 +52,13 @@ public class OrderProduct : MonoBehaviour {
 		if(PriceInput.text.Length>1 && PriceInput.text.Substring(0,1)=="0" && PriceInput.text.Substring(1,1)!="."){
 			PriceInput.text=PriceInput.text.Remove(0,1);
 		}
-		Price = float.Parse (PriceInput.text);
+		// Text not yet a number while typing (empty, "." or "-") counts as 0.
+		float.TryParse (PriceInput.text, out Price);
 	}
 
 	public void SumEndEdit(){
-		// Empty or "0" quantity is reset to 1, so a committed quantity is at least 1.
-		if (SumInput.text == string.Empty || SumInput.text=="0") {
+		// An empty, unreadable or below-1 quantity is reset to 1, so a committed quantity is at least 1.
+		if (!int.TryParse (SumInput.text, out Sum) || Sum < 1) {
 			SumInput.text="1";
 			Sum=1;
 		}
@@ -91,8 +92,8 @@ public class OrderProduct : MonoBehaviour {
 	}
 
 	public void NoteEndEdit(){
-		// Asterisks are stripped from notes.
-		NoteInput.text = NoteInput.text.Replace("*",string.Empty);
+		// Asterisks and dollar signs, the order's field and product separators, are stripped from notes.
+		NoteInput.text = NoteInput.text.Replace("*",string.Empty).Replace("$",string.Empty);
 		Note = NoteInput.text;
 	}
 }

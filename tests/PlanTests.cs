@@ -183,6 +183,16 @@ public class PlanTests : PlayerTest
             Player.Click(Rows + "P6001/DeletePanel/DeleteBtn");
             Player.Click(Box + "Ok");
             ManageTests.Shows(Rows, "P8001", "503");
+            Player.Click(Rows + "503/ProductImage");
+            Player.Until(() => Player.Find("uguiShowProduct") != null, "the product's preview");
+            Assert.Equal("产品编号：P3001        产品尺寸：300X300mm", TextAt("uguiShowProduct/Window/Caption"));
+            Player.Click("uguiShowProduct/Window/Close");
+            Player.Type(Rows + "503/PriceInputField", ".");
+            Assert.Equal("0", Player.Get<InputField>(Rows + "503/PriceInputField").text);
+            Player.Type(Rows + "503/SumInputField", "-");
+            Player.Type(Rows + "503/SumInputField", "-3");
+            Assert.Equal("1", Player.Get<InputField>(Rows + "503/SumInputField").text);
+            Player.Type(Rows + "503/NoteInputField", "边角$*料");
 
             const string E = O + "Other/Address/AddressEditor/";
             Player.Type(E + "NameInputField", "李四");
@@ -213,7 +223,7 @@ public class PlanTests : PlayerTest
             BackendServer.Order order = server.Orders.Single();
             Assert.Equal("订单提交成功。\n订单编号是：" + order.Number, Player.Message());
             Assert.Equal(new[] { "tester", "1", "10", "50", "李四", "5000", "2800", "120.50" }, new[] { order.User, order.Shipping, order.Other, order.Total, order.Name, order.JsWidth, order.JsHeight, order.JsTotal });
-            Assert.StartsWith("P8001*A-101*DJX*40*$", order.Products);
+            Assert.Equal("P8001*A-101*DJX*40*$P3001***0*边角料", order.Products);
             Player.Click(Box + "Ok");
             Assert.Null(Player.Find(O));
             Assert.NotNull(Player.Find(UI + "Left"));
@@ -223,6 +233,28 @@ public class PlanTests : PlayerTest
             Assert.Equal(order.Number, TextAt(OrderTests.L + "Mask/List/" + order.Id + "/OrderNumber"));
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
+    }
+
+    [Fact]
+    public void OrderOfAProductOnTwoSurfacesStillOffersMoreProducts()
+    {
+        RoomTests room = new RoomTests();
+        room.InRoom(Room);
+        server = room.server;
+        try
+        {
+            Content.Xml("sceneprice.xml", "");
+            RoomTests.Choose("502", "P8001");
+            RoomTests.Do("tap " + RoomTests.Wall);
+            RoomTests.Choose("502", "P8001");
+            RoomTests.Do("tap " + RoomTests.Floor);
+            Player.Until(() => Player.Get<MeshRenderer>("Room/Floor").material.mainTexture != null && Player.Get<MeshRenderer>("Room/Wall").material.mainTexture != null, "the paved room");
+            Save();
+            ManageTests.Shows(Rows, "P8001", "P8001");
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows("Room/DIYCanvas/OrderUI/AddProductPanel/Products/List", "501", "503");
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]
