@@ -867,6 +867,7 @@ public class PlanController : MonoBehaviour
 											PinhuaController.UserController.PinhuaMode = pinhua;
 										} else {
 											Destroy (PinhuaController.UserController.PinhuaMode);
+											PinhuaController.UserController.PinhuaMode = pinhua;
 										}
 
 										//加载贴图	
@@ -944,6 +945,7 @@ public class PlanController : MonoBehaviour
 											PinhuaController.UserController.PinhuaMode = pinhua;
 										} else {
 											Destroy (PinhuaController.UserController.PinhuaMode);
+											PinhuaController.UserController.PinhuaMode = pinhua;
 										}
 
 										if (node.Attributes ["zhuanjiao"] != null) {
@@ -1040,6 +1042,7 @@ public class PlanController : MonoBehaviour
 											PinhuaController.UserController.PinhuaMode = pinhua;
 										} else {
 											Destroy (PinhuaController.UserController.PinhuaMode);
+											PinhuaController.UserController.PinhuaMode = pinhua;
 										}
 										for (int i = 0; i < pinhua.GetComponent<MeshRenderer> ().materials.Length; i++) {
 											if (node.Attributes ["texture-" + i.ToString ()] != null) {
@@ -1091,6 +1094,11 @@ public class PlanController : MonoBehaviour
                 UguiWaitingBox.Close();
                 UguiMessageBox.Show("提示", "由于系统功能更新，您当前的方案已经不可用！");
             }
+        }
+        else
+        {
+            UguiWaitingBox.Close();
+            UguiMessageBox.Show("提示", LoadXml.error);
         }
         // The auto-load flags are cleared whether the load succeeded or failed, so Start never
         // retries the same plan.

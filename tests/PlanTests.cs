@@ -105,9 +105,10 @@ public class PlanTests : PlayerTest
             Player.Click(O + "Close");
             UserDataHelper.InsertPlan("B2", "B-202", "2024-05-01 10:00");
             UserDataHelper.InsertPlan("B3", "A-101", "2024-05-01 10:00");
+            UserDataHelper.InsertPlan("B4", "A-101", "2024-05-01 10:00");
             Directory.CreateDirectory(GlobeClass.GetUserPlan_Path() + "/B3");
             File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B3/plan.xml", "<note><scenenumber>A-101</scenenumber><version content='3.0'/></note>");
-            PlanList("3*B3", "2*B2", "1*" + plan);
+            PlanList("4*B4", "3*B3", "2*B2", "1*" + plan);
             Player.Click(Plans + "2*B2/Open");
             Assert.Equal("您尚未下载该方案所需的场景，请去下载", Player.Message());
             Player.Click(Box + "Ok");
@@ -141,6 +142,12 @@ public class PlanTests : PlayerTest
             Player.Click(Plans + "3*B3/Open");
             Player.Until(() => Player.Message() != null, "the message");
             Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", Player.Message());
+            Player.Click(Box + "Ok");
+
+            Player.Click(UI + "Left/Back");
+            Player.Click(Plans + "4*B4/Open");
+            Player.Until(() => Player.Message() != null, "the message of a plan without its plan.xml");
+            Assert.Null(Player.Find("UguiWaitingBox"));
         }
         finally { server.Stop(); }
     }
