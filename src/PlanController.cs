@@ -93,11 +93,11 @@ public class PlanController : MonoBehaviour
 						contentText = contentText + "\n" +
 											"<xml modename='" + go.name + "' type='zhuan' texturename='" + go.name + ".jpg'" +
 											" productname='" + mTexture2D.name + "'" +
-											" tiling='" + Tiling.ToString () + "' offset='" + Offset.ToString () + "'" +
+											" tiling='" + Tiling.ToString ("0.0000") + "' offset='" + Offset.ToString ("0.0000") + "'" +
 											" angle='" + Angle.ToString () + "'" +
 											" openzf='" + OpenZF.ToString () + "'" +
 											" openzfcolor='" + OpenZFColor + "'" +
-											" zftiling='" + ZFTiling.ToString () + "' zfoffset='" + ZFOffset.ToString () +
+											" zftiling='" + ZFTiling.ToString ("0.0000") + "' zfoffset='" + ZFOffset.ToString ("0.0000") +
 											"' zfindex='" + ZFIndex.ToString () + "' zfcolorindex='" + ZFColorIndex.ToString () + "'/>";
 					}
 				} catch (System.Exception e) {

@@ -169,12 +169,12 @@ public class VRController : MonoBehaviour
 						// bytes are kept.
 						if (!Files.Contains(TextureName)) {Files.Add(TextureName, byt);}
 
-						content += "\n<xml modename='" + temp.name + "' type='zhuan' texturename='" + TextureName + "' tiling='" + tiling.ToString() +
-							"' offset='" + offset.ToString() + "'" + " angle='" + angle.ToString() +
+						content += "\n<xml modename='" + temp.name + "' type='zhuan' texturename='" + TextureName + "' tiling='" + tiling.ToString("0.0000") +
+							"' offset='" + offset.ToString("0.0000") + "'" + " angle='" + angle.ToString() +
 								   "' openzf='" + openzf.ToString() +
 								   "' openzfcolor='" + openzfcolor + 
-                                   "' zftiling='" + zftiling.ToString() +
-                                   "' zfoffset='" + zfoffset.ToString()+
+                                   "' zftiling='" + zftiling.ToString("0.0000") +
+                                   "' zfoffset='" + zfoffset.ToString("0.0000")+
                                    "' zfindex='" + zfindex.ToString()+
                                    "' zfcolorindex='" + zfcolorindex.ToString()+"'/>";
                     }

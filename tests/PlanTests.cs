@@ -50,6 +50,8 @@ public class PlanTests : PlayerTest
             plan.Load(dir + "/plan.xml");
             Assert.Equal("4.0", plan.SelectSingleNode("note/version/@content").Value);
             Assert.Equal("常规铺贴@1@P8001", plan.SelectSingleNode("note/xml[@modename='Floor']/@productname").Value);
+            Vector2 tiling = GlobeClass.StringToVector2(plan.SelectSingleNode("note/xml[@modename='Wall']/@tiling").Value);
+            Assert.True((tiling - Player.Get<MeshRenderer>("Room/Wall").material.mainTextureScale).magnitude < 1e-3, "the wall's fine tiling " + tiling);
             XmlDocument paving = new XmlDocument();
             paving.Load(dir + "/paving.xml");
             string[] names = { "scenenumber", "modetype", "productnumber", "pavingname", "pavingnum", "productnames" };
@@ -339,6 +341,8 @@ public class PlanTests : PlayerTest
             XmlDocument paving = new XmlDocument();
             paving.LoadXml(System.Text.Encoding.UTF8.GetString(server.VRPlans["2"]["paving.xml"]));
             Assert.Equal("cg1P8001.jpg", paving.SelectSingleNode("note/xml[@modename='Floor']/@texturename").Value);
+            Vector2 tiling = GlobeClass.StringToVector2(paving.SelectSingleNode("note/xml[@modename='Wall']/@tiling").Value);
+            Assert.True((tiling - Player.Get<MeshRenderer>("Room/Wall").material.mainTextureScale).magnitude < 1e-3, "the wall's fine tiling " + tiling);
             Assert.True(new Texture2D(2, 2).LoadImage(server.VRPlans["2"]["cg1P8001.jpg"]));
 
             Player.Click(V + "Close");
