@@ -20,13 +20,14 @@ public class InputValueMax : MonoBehaviour {
 	void Update () {
 		// Runs every frame, so values set by AddSum or MinusSum are clamped on the next frame.
 		AddButton.interactable = MinusButton.interactable = true;
-			if(TextBox.text != string.Empty){
-				// The field's content type (integer number) keeps text that int.Parse can't read out.
-				if(int.Parse(TextBox.text) >= 10000){
+			double Value;
+			// Partial input such as a lone "-" is left as typed; a number past int's range is still clamped.
+			if(TextBox.text != string.Empty && double.TryParse(TextBox.text, out Value)){
+				if(Value >= 10000){
 					TextBox.text = "10000";
 					AddButton.interactable = false;
 				}
-				if(int.Parse(TextBox.text) <= 0){
+				if(Value <= 0){
 					TextBox.text = "0" ;
 					MinusButton.interactable = false;
 				}
@@ -34,18 +35,20 @@ public class InputValueMax : MonoBehaviour {
 	}
 
 	public void AddSum(){
-		if(TextBox.text == string.Empty){
+		int Value;
+		if(!int.TryParse(TextBox.text, out Value)){
 			TextBox.text = "100";
 		}else{
-			TextBox.text = (int.Parse(TextBox.text)+100).ToString();
+			TextBox.text = (Value+100).ToString();
 		}
 	}
 
 	public void MinusSum(){
-		if(TextBox.text == string.Empty){
-			TextBox.text = "100";
+		int Value;
+		if(!int.TryParse(TextBox.text, out Value)){
+			TextBox.text = "0";
 		}else{
-			TextBox.text = (int.Parse(TextBox.text)-100).ToString();
+			TextBox.text = (Value-100).ToString();
 		}
 	}
 }

@@ -292,6 +292,12 @@ public class ManageTests : PlayerTest
             Player.Click(J + "Floor/ZhuanLength/Add");
             Assert.Equal("10000", InputAt(J + "Floor/ZhuanLength"));
             Assert.False(Player.Get<Button>(J + "Floor/ZhuanLength/Add").interactable);
+            Player.Type(J + "Floor/ZhuanLength", "-");
+            Engine.Frames(2);
+            Assert.Equal("-", InputAt(J + "Floor/ZhuanLength"));
+            Player.Type(J + "Floor/ZhuanLength", "99999999999");
+            Engine.Frames(2);
+            Assert.Equal("10000", InputAt(J + "Floor/ZhuanLength"));
             Player.Click(J + "Floor/Sumbit");
             Assert.Equal("砖的长和宽范围在0-1500之间", Player.Message());
             Ok();
