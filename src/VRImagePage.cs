@@ -42,7 +42,7 @@ public class VRImagePage : PageListBase
         Item.SetActive(false);
         Item.name = "object";
         Item.transform.FindChild("VRName").GetComponent<Text>().text = string.Empty;
-        Item.GetComponent<Image>().sprite = null;
+        Item.transform.FindChild("VRImage").GetComponent<Image>().sprite = null;
     }
 
     //换页动画
@@ -76,8 +76,8 @@ public class VRImagePage : PageListBase
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
-                // If a thumbnail fails to load, the item is still named and shown but keeps its
-                // previous sprite.
+                // If a thumbnail fails to load, the item is still named and shown, with the empty
+                // image ClearItem left.
                 GameObjectItems[i].transform.FindChild("VRImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 180, 180);
             }
             GameObjectItems[i].name = temp.VR_ID;
@@ -125,6 +125,7 @@ public class VRImagePage : PageListBase
         }
         else
         {
+            UguiWaitingBox.Close();
             UguiMessageBox.Show("提示", "加载失败");
         }
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,13 @@ public class VRImageTests : PlayerTest
         Player.Click("UguiMessageBox/Window/Ok");
         Player.Click(V + "Left/XiLie1List/k");
         Shows("the category", "1", "2", "3", "4", "5", "6", "7", "8");
+
+        File.Delete(GlobeClass.GetProduct_Path() + "/p3.jpg");
+        Player.Click(V + "VRList/List/3");
+        Player.Until(() => Player.Message() != null, "the failed panorama");
+        Assert.Equal("加载失败", Player.Message());
+        Assert.Null(Player.Find("UguiWaitingBox"));
+        Player.Click("UguiMessageBox/Window/Ok");
 
         Transform camera = Player.Find("Main Camera").transform;
         Quaternion start = camera.localRotation;
