@@ -80,7 +80,7 @@ public class VRController : MonoBehaviour
         }
         // The coroutine restarts itself by name, polling every 30 seconds until stopped. It is
         // started by name so that StopCoroutine("RefreshState") in CloseVRList can find it.
-        yield return StartCoroutine("RefreshState");
+        StartCoroutine("RefreshState");
     }
 	/// <summary>
 	/// 上传场景文件

@@ -114,7 +114,8 @@ public class VRUserList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
                 break;
         }
         // Filling happens in a coroutine. IsNextOrPro stays false until it finishes, so swipes are
-        // ignored while a page is still loading.
+        // ignored while a page is still loading. A fill still running for an earlier page is stopped.
+        StopAllCoroutines();
         StartCoroutine(SetScene(templist));
     }
     /// <summary>
