@@ -139,7 +139,9 @@ public class OrderController : MonoBehaviour
     /// </summary>
     public void OtherExpensesEndEdit()
     {
-        if(OtherExpenses.text == string.Empty)
+        float Value;
+        // Empty text, or text that is not a number such as a lone "." or "-", becomes "0".
+        if(!float.TryParse(OtherExpenses.text, out Value))
         {
             OtherExpenses.text = "0";
         }
@@ -344,7 +346,7 @@ public class OrderController : MonoBehaviour
         }
         // The total is the sum of every listed product's Price plus the extra fees. float.Parse
         // throws on text it cannot read, so the fee box is expected to hold a number; the end-edit
-        // handler writes "0" when it is left empty.
+        // handler writes "0" when it is left empty or unreadable.
         TTotal += float.Parse(OtherExpenses.text);
         Total.text = TTotal.ToString();
         OrderTotal = TTotal;
@@ -357,7 +359,9 @@ public class OrderController : MonoBehaviour
     /// </summary>
     public void JSQEnd(InputField IField)
     {
-        if(IField.text == string.Empty)
+        float Value;
+        // Empty text, or text that is not a number such as a lone "." or "-", becomes "0".
+        if(!float.TryParse(IField.text, out Value))
         {
             IField.text = "0";
         }

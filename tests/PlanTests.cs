@@ -175,6 +175,9 @@ public class PlanTests : PlayerTest
             Assert.Equal("A-101\nQT", TextAt(Rows + "P6001/ModeType"));
             Assert.Equal("尺寸：5000X2800mm", TextAt(O + "Product/SizeText"));
             Player.Click(Rows + "P8001/Add");
+            Player.Type(O + "Other/Expenses/ExpensesInputField", ".");
+            Player.Type(O + "JSQ/WidthInputField", "-");
+            Assert.Equal("0", Player.Get<InputField>(O + "JSQ/WidthInputField").text);
             Player.Type(O + "Other/Expenses/ExpensesInputField", "10");
             Assert.Equal("130.5", TextAt(O + "Other/Total/TotalText"));
             Player.Type(O + "JSQ/WidthInputField", "5000");
