@@ -250,17 +250,12 @@ public class PlanTests : PlayerTest
     [Fact]
     public void OrderOfAProductOnTwoSurfacesStillOffersMoreProducts()
     {
-        RoomTests room = new RoomTests();
-        room.InRoom(Room);
-        server = room.server;
+        PavedRoom();
         try
         {
-            Content.Xml("sceneprice.xml", "");
             RoomTests.Choose("502", "P8001");
             RoomTests.Do("tap " + RoomTests.Wall);
-            RoomTests.Choose("502", "P8001");
-            RoomTests.Do("tap " + RoomTests.Floor);
-            Player.Until(() => Player.Get<MeshRenderer>("Room/Floor").material.mainTexture != null && Player.Get<MeshRenderer>("Room/Wall").material.mainTexture != null, "the paved room");
+            Player.Until(() => Player.Get<MeshRenderer>("Room/Wall").material.mainTexture.name == "P8001", "the wall paved like the floor");
             Save();
             ManageTests.Shows(Rows, "P8001", "P8001");
             Player.Click(O + "Product/AddProduct");
