@@ -50,6 +50,8 @@ public class PlanTests : PlayerTest
             plan.Load(dir + "/plan.xml");
             Assert.Equal("4.0", plan.SelectSingleNode("note/version/@content").Value);
             Assert.Equal("常规铺贴@1@P8001", plan.SelectSingleNode("note/xml[@modename='Floor']/@productname").Value);
+            Vector2 tiling = GlobeClass.StringToVector2(plan.SelectSingleNode("note/xml[@modename='Wall']/@tiling").Value);
+            Assert.True((tiling - Player.Get<MeshRenderer>("Room/Wall").material.mainTextureScale).magnitude < 1e-3, "the wall's fine tiling " + tiling);
             XmlDocument paving = new XmlDocument();
             paving.Load(dir + "/paving.xml");
             string[] names = { "scenenumber", "modetype", "productnumber", "pavingname", "pavingnum", "productnames" };
@@ -105,9 +107,10 @@ public class PlanTests : PlayerTest
             Player.Click(O + "Close");
             UserDataHelper.InsertPlan("B2", "B-202", "2024-05-01 10:00");
             UserDataHelper.InsertPlan("B3", "A-101", "2024-05-01 10:00");
+            UserDataHelper.InsertPlan("B4", "A-101", "2024-05-01 10:00");
             Directory.CreateDirectory(GlobeClass.GetUserPlan_Path() + "/B3");
             File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B3/plan.xml", "<note><scenenumber>A-101</scenenumber><version content='3.0'/></note>");
-            PlanList("3*B3", "2*B2", "1*" + plan);
+            PlanList("4*B4", "3*B3", "2*B2", "1*" + plan);
             Player.Click(Plans + "2*B2/Open");
             Assert.Equal("您尚未下载该方案所需的场景，请去下载", Player.Message());
             Player.Click(Box + "Ok");
@@ -141,6 +144,12 @@ public class PlanTests : PlayerTest
             Player.Click(Plans + "3*B3/Open");
             Player.Until(() => Player.Message() != null, "the message");
             Assert.Equal("由于系统功能更新，您当前的方案已经不可用！", Player.Message());
+            Player.Click(Box + "Ok");
+
+            Player.Click(UI + "Left/Back");
+            Player.Click(Plans + "4*B4/Open");
+            Player.Until(() => Player.Message() != null, "the message of a plan without its plan.xml");
+            Assert.Null(Player.Find("UguiWaitingBox"));
         }
         finally { server.Stop(); }
     }
@@ -166,6 +175,9 @@ public class PlanTests : PlayerTest
             Assert.Equal("A-101\nQT", TextAt(Rows + "P6001/ModeType"));
             Assert.Equal("尺寸：5000X2800mm", TextAt(O + "Product/SizeText"));
             Player.Click(Rows + "P8001/Add");
+            Player.Type(O + "Other/Expenses/ExpensesInputField", ".");
+            Player.Type(O + "JSQ/WidthInputField", "-");
+            Assert.Equal("0", Player.Get<InputField>(O + "JSQ/WidthInputField").text);
             Player.Type(O + "Other/Expenses/ExpensesInputField", "10");
             Assert.Equal("130.5", TextAt(O + "Other/Total/TotalText"));
             Player.Type(O + "JSQ/WidthInputField", "5000");
@@ -183,6 +195,16 @@ public class PlanTests : PlayerTest
             Player.Click(Rows + "P6001/DeletePanel/DeleteBtn");
             Player.Click(Box + "Ok");
             ManageTests.Shows(Rows, "P8001", "503");
+            Player.Click(Rows + "503/ProductImage");
+            Player.Until(() => Player.Find("uguiShowProduct") != null, "the product's preview");
+            Assert.Equal("产品编号：P3001        产品尺寸：300X300mm", TextAt("uguiShowProduct/Window/Caption"));
+            Player.Click("uguiShowProduct/Window/Close");
+            Player.Type(Rows + "503/PriceInputField", ".");
+            Assert.Equal("0", Player.Get<InputField>(Rows + "503/PriceInputField").text);
+            Player.Type(Rows + "503/SumInputField", "-");
+            Player.Type(Rows + "503/SumInputField", "-3");
+            Assert.Equal("1", Player.Get<InputField>(Rows + "503/SumInputField").text);
+            Player.Type(Rows + "503/NoteInputField", "边角$*料");
 
             const string E = O + "Other/Address/AddressEditor/";
             Player.Type(E + "NameInputField", "李四");
@@ -213,7 +235,7 @@ public class PlanTests : PlayerTest
             BackendServer.Order order = server.Orders.Single();
             Assert.Equal("订单提交成功。\n订单编号是：" + order.Number, Player.Message());
             Assert.Equal(new[] { "tester", "1", "10", "50", "李四", "5000", "2800", "120.50" }, new[] { order.User, order.Shipping, order.Other, order.Total, order.Name, order.JsWidth, order.JsHeight, order.JsTotal });
-            Assert.StartsWith("P8001*A-101*DJX*40*$", order.Products);
+            Assert.Equal("P8001*A-101*DJX*40*$P3001***0*边角料", order.Products);
             Player.Click(Box + "Ok");
             Assert.Null(Player.Find(O));
             Assert.NotNull(Player.Find(UI + "Left"));
@@ -223,6 +245,23 @@ public class PlanTests : PlayerTest
             Assert.Equal(order.Number, TextAt(OrderTests.L + "Mask/List/" + order.Id + "/OrderNumber"));
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
+    }
+
+    [Fact]
+    public void OrderOfAProductOnTwoSurfacesStillOffersMoreProducts()
+    {
+        PavedRoom();
+        try
+        {
+            RoomTests.Choose("502", "P8001");
+            RoomTests.Do("tap " + RoomTests.Wall);
+            Player.Until(() => Player.Get<MeshRenderer>("Room/Wall").material.mainTexture.name == "P8001", "the wall paved like the floor");
+            Save();
+            ManageTests.Shows(Rows, "P8001", "P8001");
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows("Room/DIYCanvas/OrderUI/AddProductPanel/Products/List", "501", "503");
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]
@@ -300,6 +339,8 @@ public class PlanTests : PlayerTest
             XmlDocument paving = new XmlDocument();
             paving.LoadXml(System.Text.Encoding.UTF8.GetString(server.VRPlans["2"]["paving.xml"]));
             Assert.Equal("cg1P8001.jpg", paving.SelectSingleNode("note/xml[@modename='Floor']/@texturename").Value);
+            Vector2 tiling = GlobeClass.StringToVector2(paving.SelectSingleNode("note/xml[@modename='Wall']/@tiling").Value);
+            Assert.True((tiling - Player.Get<MeshRenderer>("Room/Wall").material.mainTextureScale).magnitude < 1e-3, "the wall's fine tiling " + tiling);
             Assert.True(new Texture2D(2, 2).LoadImage(server.VRPlans["2"]["cg1P8001.jpg"]));
 
             Player.Click(V + "Close");
