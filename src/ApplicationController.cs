@@ -62,9 +62,9 @@ public class ApplicationController : MonoBehaviour {
                 // Hashtable.Add throws on a duplicate id, which ends this coroutine and stops
                 // further refreshes.
                 SceneCountList.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
-                // Only counts that differ from the in-memory table are written to the local
-                // database.
-                if (node.Attributes["usenum"].Value != GlobeClass.SceneClicks[node.Attributes["id"].Value].ToString()) {
+                // Only counts that differ from the in-memory table, or that it does not hold yet,
+                // are written to the local database.
+                if (node.Attributes["usenum"].Value != Convert.ToString(GlobeClass.SceneClicks[node.Attributes["id"].Value])) {
                     UpdateList.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
                 }
             }

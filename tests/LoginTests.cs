@@ -93,10 +93,12 @@ public class LoginTests : PlayerTest
             DataHelper.CreateAllSceneDataBase();
             new DataHelper().InsertScene("1", "A-1", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "3", "20", "0");
             server.SceneUse["1"] = 9;
+            server.SceneUse["2"] = 4; // a scene the app does not know yet
             Player.LoginBehindCheck();
             Assert.NotNull(ApplicationController.Init);
             Engine.Advance(61);
             Player.Until(() => (string)GlobeClass.SceneClicks["1"] == "9", "the sceneuse poll");
+            Assert.Equal("4", GlobeClass.SceneClicks["2"]);
             Player.Until(() => DataHelper.GetSceneClick().Rows[0]["scene_clicksum"].ToString() == "9", "the local count");
             Assert.Equal("PeiZhuan", Player.ActiveScene);
 
