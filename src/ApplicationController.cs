@@ -39,9 +39,9 @@ public class ApplicationController : MonoBehaviour {
             SceneManager.LoadScene("Login");
             Destroy(this.gameObject);
         } else {
-            // The coroutine restarts itself, so the check repeats every 60 seconds for as long as
-            // access is valid.
-            yield return StartCoroutine("GetUserExpirationTime");
+            // The coroutine restarts itself and ends, so the check repeats every 60 seconds for as
+            // long as access is valid.
+            StartCoroutine("GetUserExpirationTime");
         }
     }
 
@@ -75,7 +75,8 @@ public class ApplicationController : MonoBehaviour {
             // The in-memory table is fully replaced, so ids missing from the response are dropped.
             GlobeClass.SceneClicks = SceneCountList;
         }
-        yield return StartCoroutine("GetSceneClickCount");
+        NetworkObject.Dispose();
+        StartCoroutine("GetSceneClickCount");
     }
 
     void UpdateSceneClick(object List) {
