@@ -82,10 +82,13 @@ public class ApplicationController : MonoBehaviour {
     void UpdateSceneClick(object List) {
         DataHelper DHelper = new DataHelper();
         Hashtable SceneCountList = (Hashtable)List;
-        foreach (DictionaryEntry SceneCount in SceneCountList) {
-            DHelper.UpdateSceneClick(SceneCount.Key.ToString(), SceneCount.Value.ToString());
+        try {
+            foreach (DictionaryEntry SceneCount in SceneCountList) {
+                DHelper.UpdateSceneClick(SceneCount.Key.ToString(), SceneCount.Value.ToString());
+            }
+        } finally {
+            DHelper.SqlConn.Close();
         }
-        DHelper.SqlConn.Close();
     }
 
     void OnDestroy() {
