@@ -522,6 +522,19 @@ public class DownSceneController : MonoBehaviour
         {
             AddElement(Id, SceneNumber);
             HTList.Add(new DownScene(Id, SceneNumber, 0));
+            // An open list window gets the new item's row too, so its rows stay in queue order.
+            if (List != null)
+            {
+                GameObject Down = (GameObject)Instantiate(Resources.Load("DownBase"));
+                Down.name = Id;
+                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = SceneNumber;
+                Down.transform.FindChild("State").gameObject.SetActive(true);
+                Down.transform.FindChild("State").GetComponent<Text>().text = "等待中...";
+                Down.transform.FindChild("Slider").gameObject.SetActive(false);
+                Down.transform.FindChild("Edit/DeleteBtn").gameObject.SetActive(true);
+                Down.transform.FindChild("Edit/DeleteBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(DeleteDownBase);
+                Down.transform.SetParent(List, false);
+            }
             // Auto-start happens only on Wi-Fi or LAN. On mobile data the user has to press Start
             // in the list.
             if (!IsStartDown)

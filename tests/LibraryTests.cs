@@ -245,6 +245,9 @@ public class LibraryTests : PlayerTest
             Assert.Equal(-2, DownSceneController.Init.ExiteId("2"));
             Assert.DoesNotContain("id=\"2\"", File.ReadAllText(GlobeClass.GetApp_FilePath() + "/DownList.xml"));
             Assert.True(Active(Lib + "SceneList/List/2/DownLoad"));
+            Player.Click(Lib + "SceneList/List/3"); // queued while the list is open
+            Player.Until(() => File.Exists(Downloaded("B-201")), "the download queued from the open list");
+            Assert.Null(Player.Find(L + "ScrollView/Viewport/Content/3"));
             Player.Click(L + "Title/Close");
 
             Player.Click(Lib + "SceneList/List/1/Delete");
