@@ -374,11 +374,11 @@ public class ScenePage : PageListBase
                 {
                     GameObjectItems[i].name = GameObjectItems[i + 1].name;
                     GameObjectItems[i].transform.FindChild("Collection").GetComponent<Toggle>().isOn = GameObjectItems[i + 1].transform.FindChild("Collection").GetComponent<Toggle>().isOn;
-                    // Shifted tiles always show Delete, on the assumption that every tile in this
-                    // list is downloaded.
-                    GameObjectItems[i].transform.FindChild("DownLoad").gameObject.SetActive(false);
-                    GameObjectItems[i].transform.FindChild("Delete").gameObject.SetActive(true);
-                    GameObjectItems[i].transform.FindChild("Waiting").gameObject.SetActive(false);
+                    // Shifted tiles take the next tile's download state, as in the favourites list
+                    // a scene need not be downloaded.
+                    GameObjectItems[i].transform.FindChild("DownLoad").gameObject.SetActive(GameObjectItems[i + 1].transform.FindChild("DownLoad").gameObject.activeSelf);
+                    GameObjectItems[i].transform.FindChild("Delete").gameObject.SetActive(GameObjectItems[i + 1].transform.FindChild("Delete").gameObject.activeSelf);
+                    GameObjectItems[i].transform.FindChild("Waiting").gameObject.SetActive(GameObjectItems[i + 1].transform.FindChild("Waiting").gameObject.activeSelf);
                     GameObjectItems[i].transform.FindChild("360Label").gameObject.SetActive(GameObjectItems[i + 1].transform.FindChild("360Label").gameObject.activeSelf);
                     GameObjectItems[i].transform.FindChild("Area").gameObject.SetActive(GameObjectItems[i + 1].transform.FindChild("Area").gameObject.activeSelf);
                     GameObjectItems[i].transform.FindChild("Area/Text").GetComponent<Text>().text = GameObjectItems[i + 1].transform.FindChild("Area/Text").GetComponent<Text>().text;
@@ -426,9 +426,12 @@ public class ScenePage : PageListBase
         GameObjectItems[pageItems - 1].transform.FindChild("SceneText").GetComponent<Text>().text = "尺寸：" + SceneInfo.Text;
         GameObjectItems[pageItems - 1].transform.FindChild("Area").gameObject.SetActive(true);
         GameObjectItems[pageItems - 1].transform.FindChild("Area/Text").GetComponent<Text>().text = SceneInfo.Area + "m²";
-        GameObjectItems[pageItems - 1].transform.FindChild("DownLoad").gameObject.SetActive(false);
-        GameObjectItems[pageItems - 1].transform.FindChild("Waiting").gameObject.SetActive(false);
-        GameObjectItems[pageItems - 1].transform.FindChild("Delete").gameObject.SetActive(true);
+        // The download state is read from the disk and the queue, as ILoadItems does.
+        bool Downloaded = File.Exists(GlobeClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Path);
+        int State = DownSceneController.Init.ExiteId(SceneInfo.Scene_ID);
+        GameObjectItems[pageItems - 1].transform.FindChild("DownLoad").gameObject.SetActive(!Downloaded && State == -2);
+        GameObjectItems[pageItems - 1].transform.FindChild("Waiting").gameObject.SetActive(!Downloaded && (State == 0 || State == -1));
+        GameObjectItems[pageItems - 1].transform.FindChild("Delete").gameObject.SetActive(Downloaded);
         if (GlobeClass.SceneClicks.Contains(SceneInfo.Scene_ID))
         {
             GameObjectItems[pageItems - 1].transform.Find("ClickCount/Text").GetComponent<Text>().text = GlobeClass.SceneClicks[SceneInfo.Scene_ID].ToString();
