@@ -130,7 +130,7 @@ public class ScenePage : PageListBase
 
     /// <summary>
     /// Fills one tile per frame; IsSetItems stays true throughout so toggles set here do not count
-    /// as user changes.
+    /// as user changes, and what the user toggled meanwhile is taken at the end.
     /// </summary>
     private IEnumerator ILoadItems(ArrayList Items)
     {
@@ -229,6 +229,17 @@ public class ScenePage : PageListBase
         Resources.UnloadUnusedAssets();
 
         IsSetItems = false;
+
+        // A favourite that the user toggled on a filled tile while the page was still filling is
+        // taken now; backwards, as taking one off in the favourites list shifts the tiles after it.
+        for (int i = Items.Count - 1; i >= 0; i--)
+        {
+            Toggle Tog = GameObjectItems[i].transform.FindChild("Collection").GetComponent<Toggle>();
+            if (GameObjectItems[i].activeSelf && Tog.isOn != CollectionTable.Contains(GameObjectItems[i].name))
+            {
+                Collection_ValueChange(Tog);
+            }
+        }
     }
 
     /// <summary>

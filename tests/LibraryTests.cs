@@ -170,6 +170,37 @@ public class LibraryTests : PlayerTest
     }
 
     [Fact]
+    public void FavouritesTakeAToggleWhileThePageFillsAndKeepEachTilesDownloadState()
+    {
+        Player.Fresh();
+        server = Player.Server();
+        try
+        {
+            Content.TypeClass("all|全部|0", "kt|客厅|0");
+            for (int i = 10; i < 24; i++) Content.Scene(server, i.ToString(), "C-" + i, "1", "kt", "0", "40", "0", "0");
+            File.WriteAllBytes(Downloaded("C-21"), new byte[4]);
+            string favourites = Application.persistentDataPath + "/User/tester/SceneCollection.xml";
+            Directory.CreateDirectory(Path.GetDirectoryName(favourites));
+            File.WriteAllText(favourites, "<note>" + string.Concat(Enumerable.Range(10, 14).Select(i => "<xml id=\"" + i + "\"/>")) + "</note>");
+            Player.LoginBehindCheck();
+            Player.Until(() => Active(Lib + "SceneList/List/23"), "the first tile");
+            Player.Click(Lib + "SceneList/List/23/Collection"); // while the page still fills
+            Shows("all", "23", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12");
+            Assert.DoesNotContain("id=\"23\"", File.ReadAllText(favourites));
+
+            Player.Click(Lib + "Top/Collection");
+            Shows("favourites", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12", "11");
+            Player.Click(Lib + "SceneList/List/22/Collection");
+            Assert.True(Active(Lib + "SceneList/List/21/Delete"));
+            Assert.True(Active(Lib + "SceneList/List/20/DownLoad"));
+            Assert.True(Active(Lib + "SceneList/List/10/DownLoad"));
+            Player.Click(Lib + "SceneList/List/10");
+            Player.Until(() => File.Exists(Downloaded("C-10")), "the download");
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
     public void BigImageIsFetchedOnceThenCached()
     {
         SignedInWithScenes();
