@@ -13,8 +13,8 @@ public class FeedbackController : MonoBehaviour
 
     private void Start()
     {
-        // Init is the first feedback panel to start. Close destroys that one, not necessarily this
-        // one.
+        // Init is the first feedback panel to start. Close destroys the panel whose button was
+        // pressed.
         if (Init == null)
         {
             Init = this;
@@ -27,7 +27,7 @@ public class FeedbackController : MonoBehaviour
     }
     public void Close()
     {
-        Destroy(Init.gameObject);
+        Destroy(gameObject);
     }
     //发送反馈
     public void Sumbit_Click()

@@ -115,6 +115,13 @@ public class LibraryTests : PlayerTest
             Assert.Equal(new[] { "建议", "地砖颜色太少", "tester" }, server.Feedbacks.Single());
             Player.Click("UguiMessageBox/Window/Ok");
             Assert.Equal("", Player.Get<InputField>(F + "Title").text);
+
+            Player.Click("Canvas/Menu/FeedBack");
+            FeedbackController[] panels = Object.FindObjectsOfType<FeedbackController>();
+            Assert.Equal(2, panels.Length);
+            ConsoleDriver.Click(panels[1].transform.Find("Window/Close").gameObject);
+            Engine.Frames(2);
+            Assert.Equal(new[] { panels[0] }, Object.FindObjectsOfType<FeedbackController>());
         }
         finally { server.Stop(); }
     }
