@@ -174,6 +174,8 @@ public class Product : MonoBehaviour
             else
             {
                 XiLiePid = Tog.name;                
+                // The strip starts at this series' own sub-series, so there is nothing to go back to.
+                Xilie1Back.SetActive(false);
                 CreatXiLie2(Tog.name, Tog.transform.FindChild("Label").GetComponent<Text>().text);
                 // A series with sub-series starts by showing the products of its first leaf
                 // sub-series, under that sub-series' name.

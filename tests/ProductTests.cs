@@ -91,11 +91,18 @@ public class ProductTests : PlayerTest
             Player.Click(P + "XiLie2/Back");
             Player.Until(() => Active(P + "XiLie2/ScrollView/XiLie2List/2001") && !Active(P + "XiLie2/More"), "大板's sub-series again");
             Assert.False(Active(P + "XiLie2/Back"));
+            Player.Click(P + "XiLie2/ScrollView/XiLie2List/2003");
+            Player.Until(() => Active(P + "XiLie2/Back"), "哑光's sub-series again");
 
             Player.Click(P + "XiLie1/XiLie1List/1080");
             Shows(P + "YXPanel", "special shapes", "201", "202");
             Assert.False(Active(P + "ProductPanel"));
             Assert.False(Active(P + "XiLie2"));
+            Player.Click(P + "XiLie1/XiLie1List/1079");
+            Player.Until(() => Active(P + "XiLie2/ScrollView/XiLie2List/2001"), "大板's sub-series after another series");
+            Assert.False(Active(P + "XiLie2/Back"));
+            Player.Click(P + "XiLie1/XiLie1List/1080");
+            Shows(P + "YXPanel", "special shapes again", "201", "202");
             Player.Click(P + "XiLie1/XiLie1List/1081");
             Ok("该系列暂无产品");
 
