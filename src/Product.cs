@@ -312,8 +312,8 @@ public class Product : MonoBehaviour
             {
                 SelectXiLie2 = Tog;
                 Tog.interactable = false;
-                // Strips the arrow so XilieName holds only the title.
-                XilieName = Tog.transform.FindChild("Label").GetComponent<Text>().text.Replace("▶", string.Empty);
+                // Strips the arrow and its space so XilieName holds only the title.
+                XilieName = Tog.transform.FindChild("Label").GetComponent<Text>().text.Replace(" ▶", string.Empty);
                 Tog.transform.FindChild("Label").GetComponent<Text>().text = XilieName + " ▼";
                 StartCoroutine(GetProduct(Tog.name));
             }
