@@ -185,6 +185,13 @@ public class ProductTests : PlayerTest
             Assert.Equal("异型规格：", Text(P + "ProductContent/ProductText/TitleSize"));
             Assert.False(Active(P + "ProductContent/SceneBtn"));
             Assert.False(Player.Get<ScrollRect>(P + "ProductContent/ButtonList").horizontal);
+
+            Player.Click(P + "ProductContent/Back");
+            Player.Click(P + "XiLie1/XiLie1List/1079");
+            Shows(P + "ProductPanel", "柔光 after 异型", Enumerable.Range(101, 12).Select(i => i.ToString()).ToArray());
+            Player.Click(P + "ProductPanel/List/101");
+            Player.Until(() => Active(P + "ProductContent/Image"), "the detail");
+            Assert.Equal("柔光", Text(P + "ProductContent/ProductText/XilieName"));
         }
         finally { server.Stop(); }
     }
