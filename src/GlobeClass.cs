@@ -92,18 +92,18 @@ public class GlobeClass : MonoBehaviour {
 		return Screen.height*(1024f/Screen.width);
 	}
 	/// <summary>
-	/// Accepts "(x, y, z)" as written by Vector3.ToString; float.Parse uses the current culture, so
-	/// a comma decimal separator would break the split.
+	/// Accepts "(x, y, z)" as written by Vector3.ToString, whose numbers take a decimal point on
+	/// every device, so they are read in the invariant culture.
 	/// </summary>
 	public static Vector3 StringToVector3(string text)
 	{
 		string[] posxyz = text.Replace("(",string.Empty).Replace(")",string.Empty).Split(',');
-		return new Vector3(float.Parse(posxyz[0]),float.Parse(posxyz[1]),float.Parse(posxyz[2]));
+		return new Vector3(float.Parse(posxyz[0],System.Globalization.CultureInfo.InvariantCulture),float.Parse(posxyz[1],System.Globalization.CultureInfo.InvariantCulture),float.Parse(posxyz[2],System.Globalization.CultureInfo.InvariantCulture));
 	}
 	public static Vector2 StringToVector2(string text)
 	{
 		string[] posxy = text.Replace("(",string.Empty).Replace(")",string.Empty).Split(',');
-		return new Vector2(float.Parse(posxy[0]),float.Parse(posxy[1]));
+		return new Vector2(float.Parse(posxy[0],System.Globalization.CultureInfo.InvariantCulture),float.Parse(posxy[1],System.Globalization.CultureInfo.InvariantCulture));
 	}
 	/// <summary>
 	/// Every path getter creates its folder if absent, so callers can write into the returned path

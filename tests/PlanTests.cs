@@ -145,6 +145,28 @@ public class PlanTests : PlayerTest
         finally { server.Stop(); }
     }
 
+    [Fact]
+    public void PlanOnADeviceWithDecimalCommasRestoresItsModel()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        PavedRoom();
+        try
+        {
+            Content.Patterns(GlobeClass.GetAssetBunlde_Path() + "/ph01", RoomTests.Ph01);
+            Player.Click(UI + "Left/ChangeModel");
+            RoomTests.Do("tap " + RoomTests.Wall);
+            Player.Find("Room/Product0").transform.localPosition = new Vector3(0.5f, 1.5f, 2.9f);
+            string plan = Path.GetFileName(Save());
+            Player.Click(O + "Close");
+            PlanList("1*" + plan);
+            Player.Click(Plans + "1*" + plan + "/Open");
+            Player.Until(() => Player.Find("Room/Product0") != null && Player.Find("UguiWaitingBox") == null, "the restored room");
+            Assert.Equal(new Vector3(0.5f, 1.5f, 2.9f), Player.Find("Room/Product0").transform.localPosition);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; server.Stop(); }
+    }
+
     static string TextAt(string path) { return Player.Get<Text>(path).text; }
     static void Reply(string message)
     {
