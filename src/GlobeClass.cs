@@ -528,7 +528,7 @@ public class GlobeClass : MonoBehaviour {
 	{
 		// The URL is lowercased before matching, so ParameterName must be given in lower case and
 		// the returned value is lowercased too. The name is inserted into the pattern unescaped.
-		System.Text.RegularExpressions.Regex m_reg = new System.Text.RegularExpressions.Regex( "(?:^|/?|&)"+ParameterName+"=([^&]*)(?:&|$)" );
+		System.Text.RegularExpressions.Regex m_reg = new System.Text.RegularExpressions.Regex( "(?:^|\\?|&)"+ParameterName+"=([^&]*)(?:&|$)" );
 		System.Text.RegularExpressions.Match m = m_reg.Match(Url.ToLower());
 		if(m.Success)
 		{
