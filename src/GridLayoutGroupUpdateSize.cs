@@ -31,7 +31,7 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour {
 		}
 		else
 			GetComponent<RectTransform>().sizeDelta = new Vector2(mwidth,Height);
-		if(GetComponent<GridLayoutGroup>().preferredHeight != Height && GetComponent<GridLayoutGroup>().preferredHeight > mheight)
+		if(GetComponent<GridLayoutGroup>().preferredHeight > mheight)
 		{
 			Height = GetComponent<GridLayoutGroup>().preferredHeight;
 			GetComponent<RectTransform>().sizeDelta = new Vector2(Width,Height);
