@@ -15,13 +15,11 @@ public class TextVertical:MonoBehaviour {
         // Each character is put on its own line with no trailing newline, so "ABC" becomes
         // "A\nB\nC".
         string result = string.Empty;
-        // The loop reads the component's current text, not the parameter, so the argument has no
-        // effect.
-        for(int i=0;i<GetComponent<Text>().text.Length;i++) {
-            if(i!= GetComponent<Text>().text.Length-1) {
-                result = result +GetComponent<Text>().text.Substring(i, 1) + "\n";
+        for(int i=0;i<text.Length;i++) {
+            if(i!= text.Length-1) {
+                result = result +text.Substring(i, 1) + "\n";
             }else {
-                result += GetComponent<Text>().text.Substring(i, 1);
+                result += text.Substring(i, 1);
             }
         }
         GetComponent<Text>().text = result;
