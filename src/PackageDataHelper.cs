@@ -608,14 +608,16 @@ public class DataHelper
         string sql = "select id from scenelist where id=@id";
         SqliteCommand cmd = new SqliteCommand(sql, SqlConn);
         cmd.Parameters.Add(new SqliteParameter("@id", SceneId));
-        // This reader is not closed and stays on the shared SqlConn.
+        // The reader is closed before returning, so it does not stay open on the shared SqlConn.
         SqliteDataReader reader = cmd.ExecuteReader();
         if (reader.Read())
         {
+            reader.Close();
             return true;
         }
         else
         {
+            reader.Close();
             return false;
         }
     }

@@ -63,7 +63,9 @@ public class LoginTests : PlayerTest
         Content.Xml("pads.xml", "");
         File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/a.jpg", Content.Jpg(1, 2, 3));
         DataHelper.CreateAllSceneDataBase();
-        new DataHelper().InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");
+        DataHelper scenes = new DataHelper();
+        scenes.InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");
+        Assert.True(scenes.InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0")); // known: kept
         string exptime = DateTime.Now.AddDays(10).ToString("yyyy-MM-dd HH:mm:ss");
         LoginController.LoginSuccess("bob", "3", "1101", exptime, "1", "1");
         Engine.Frames(2);
