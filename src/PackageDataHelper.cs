@@ -137,8 +137,8 @@ public class DataHelper
         string sql = "select space_style from scenelist where scene_number=@scene_number";
         DataTable table = SelectDataBase(sql, new SqliteParameter("@scene_number", SceneNumber));
         // Anything other than exactly one matching row gives an empty string, including duplicate
-        // scene numbers.
-        if (table.Rows.Count == 1)
+        // scene numbers and a failed query.
+        if (table != null && table.Rows.Count == 1)
         {
             string tempScene = table.Rows[0][0].ToString();
             if (tempScene != string.Empty)
