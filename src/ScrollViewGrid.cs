@@ -78,6 +78,9 @@ public class ScrollViewGrid : MonoBehaviour, IDragHandler, IEventSystemHandler, 
     public void OnEndDrag(PointerEventData eventData)
     {
         IsUpdate = true;
+        // A pass still stepping through the children from an earlier drag would keep its old
+        // window, so only the newest pass runs.
+        StopCoroutine("SetItemLoadImage");
         if (MoveDirection == Direction.Horizontal)
         {
             // The sign of the drag delta picks the sweep direction: for example, releasing at x
@@ -208,6 +211,7 @@ public class ScrollViewGrid : MonoBehaviour, IDragHandler, IEventSystemHandler, 
     public void ScrollBarSetItem(float dic)
     {
         // Both branches are the same; the direction is handled inside SetItemLoadImage.
+        StopCoroutine("SetItemLoadImage");
         if (MoveDirection == Direction.Horizontal)
         {
             StartCoroutine("SetItemLoadImage", dic);
