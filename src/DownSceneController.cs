@@ -367,6 +367,8 @@ public class DownSceneController : MonoBehaviour
                     string SceneVersion = Table.Rows[0]["scene_version"].ToString();
                     string ScenePath = GlobeClass.GetApp_FilePath() + "/" + Table.Rows[0]["scene_path"].ToString();
 
+                    // The previous item's request is released before it is replaced.
+                    if (NetWorkObject != null) NetWorkObject.Dispose();
                     NetWorkObject = UnityWebRequest.Get(SceneUrl);
                     yield return NetWorkObject.Send();
                     if (string.IsNullOrEmpty(NetWorkObject.error) && NetWorkObject.responseCode == 200)
