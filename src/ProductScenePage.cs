@@ -307,6 +307,7 @@ public class ProductScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.FindChild("SceneImage").GetComponent<RawImage>().texture = LoadTexture.texture;
         }
+        LoadTexture.Dispose();
     }
 
     public void ShowBigImage(GameObject Item) 

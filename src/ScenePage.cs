@@ -465,6 +465,7 @@ public class ScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.FindChild("SceneImage").GetComponent<RawImage>().texture = LoadTexture.texture;
         }
+        LoadTexture.Dispose();
 
         IsSetItems = false;
     }
