@@ -39,9 +39,9 @@ public class ApplicationController : MonoBehaviour {
             SceneManager.LoadScene("Login");
             Destroy(this.gameObject);
         } else {
-            // The coroutine restarts itself, so the check repeats every 60 seconds for as long as
-            // access is valid.
-            yield return StartCoroutine("GetUserExpirationTime");
+            // The coroutine restarts itself and ends, so the check repeats every 60 seconds for as
+            // long as access is valid.
+            StartCoroutine("GetUserExpirationTime");
         }
     }
 
@@ -62,9 +62,9 @@ public class ApplicationController : MonoBehaviour {
                 // Hashtable.Add throws on a duplicate id, which ends this coroutine and stops
                 // further refreshes.
                 SceneCountList.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
-                // Only counts that differ from the in-memory table are written to the local
-                // database.
-                if (node.Attributes["usenum"].Value != GlobeClass.SceneClicks[node.Attributes["id"].Value].ToString()) {
+                // Only counts that differ from the in-memory table, or that it does not hold yet,
+                // are written to the local database.
+                if (node.Attributes["usenum"].Value != Convert.ToString(GlobeClass.SceneClicks[node.Attributes["id"].Value])) {
                     UpdateList.Add(node.Attributes["id"].Value, node.Attributes["usenum"].Value);
                 }
             }
@@ -75,16 +75,20 @@ public class ApplicationController : MonoBehaviour {
             // The in-memory table is fully replaced, so ids missing from the response are dropped.
             GlobeClass.SceneClicks = SceneCountList;
         }
-        yield return StartCoroutine("GetSceneClickCount");
+        NetworkObject.Dispose();
+        StartCoroutine("GetSceneClickCount");
     }
 
     void UpdateSceneClick(object List) {
         DataHelper DHelper = new DataHelper();
         Hashtable SceneCountList = (Hashtable)List;
-        foreach (DictionaryEntry SceneCount in SceneCountList) {
-            DHelper.UpdateSceneClick(SceneCount.Key.ToString(), SceneCount.Value.ToString());
+        try {
+            foreach (DictionaryEntry SceneCount in SceneCountList) {
+                DHelper.UpdateSceneClick(SceneCount.Key.ToString(), SceneCount.Value.ToString());
+            }
+        } finally {
+            DHelper.SqlConn.Close();
         }
-        DHelper.SqlConn.Close();
     }
 
     void OnDestroy() {

@@ -115,6 +115,13 @@ public class LibraryTests : PlayerTest
             Assert.Equal(new[] { "建议", "地砖颜色太少", "tester" }, server.Feedbacks.Single());
             Player.Click("UguiMessageBox/Window/Ok");
             Assert.Equal("", Player.Get<InputField>(F + "Title").text);
+
+            Player.Click("Canvas/Menu/FeedBack");
+            FeedbackController[] panels = Object.FindObjectsOfType<FeedbackController>();
+            Assert.Equal(2, panels.Length);
+            ConsoleDriver.Click(panels[1].transform.Find("Window/Close").gameObject);
+            Engine.Frames(2);
+            Assert.Equal(new[] { panels[0] }, Object.FindObjectsOfType<FeedbackController>());
         }
         finally { server.Stop(); }
     }
@@ -165,6 +172,37 @@ public class LibraryTests : PlayerTest
             File.WriteAllBytes(GlobeClass.GetApp_FilePath() + "/scene/A-102.unity3d", new byte[4]);
             Player.Click(Lib + "Top/LoadClass/DownLoad");
             Shows("downloaded", "2");
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void FavouritesTakeAToggleWhileThePageFillsAndKeepEachTilesDownloadState()
+    {
+        Player.Fresh();
+        server = Player.Server();
+        try
+        {
+            Content.TypeClass("all|全部|0", "kt|客厅|0");
+            for (int i = 10; i < 24; i++) Content.Scene(server, i.ToString(), "C-" + i, "1", "kt", "0", "40", "0", "0");
+            File.WriteAllBytes(Downloaded("C-21"), new byte[4]);
+            string favourites = Application.persistentDataPath + "/User/tester/SceneCollection.xml";
+            Directory.CreateDirectory(Path.GetDirectoryName(favourites));
+            File.WriteAllText(favourites, "<note>" + string.Concat(Enumerable.Range(10, 14).Select(i => "<xml id=\"" + i + "\"/>")) + "</note>");
+            Player.LoginBehindCheck();
+            Player.Until(() => Active(Lib + "SceneList/List/23"), "the first tile");
+            Player.Click(Lib + "SceneList/List/23/Collection"); // while the page still fills
+            Shows("all", "23", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12");
+            Assert.DoesNotContain("id=\"23\"", File.ReadAllText(favourites));
+
+            Player.Click(Lib + "Top/Collection");
+            Shows("favourites", "22", "21", "20", "19", "18", "17", "16", "15", "14", "13", "12", "11");
+            Player.Click(Lib + "SceneList/List/22/Collection");
+            Assert.True(Active(Lib + "SceneList/List/21/Delete"));
+            Assert.True(Active(Lib + "SceneList/List/20/DownLoad"));
+            Assert.True(Active(Lib + "SceneList/List/10/DownLoad"));
+            Player.Click(Lib + "SceneList/List/10");
+            Player.Until(() => File.Exists(Downloaded("C-10")), "the download");
         }
         finally { server.Stop(); }
     }
@@ -245,6 +283,9 @@ public class LibraryTests : PlayerTest
             Assert.Equal(-2, DownSceneController.Init.ExiteId("2"));
             Assert.DoesNotContain("id=\"2\"", File.ReadAllText(GlobeClass.GetApp_FilePath() + "/DownList.xml"));
             Assert.True(Active(Lib + "SceneList/List/2/DownLoad"));
+            Player.Click(Lib + "SceneList/List/3"); // queued while the list is open
+            Player.Until(() => File.Exists(Downloaded("B-201")), "the download queued from the open list");
+            Assert.Null(Player.Find(L + "ScrollView/Viewport/Content/3"));
             Player.Click(L + "Title/Close");
 
             Player.Click(Lib + "SceneList/List/1/Delete");
