@@ -1025,7 +1025,8 @@ public class PlanController : MonoBehaviour
                                     {
 										WWW LoadAsset = new WWW("file://" +GlobeClass.EscapeURL(temp.FullName));
 										yield return LoadAsset;
-										if (string.IsNullOrEmpty (LoadAsset.error)) {
+										// A list of the design screen may have added it while this waited.
+										if (string.IsNullOrEmpty (LoadAsset.error) && !UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name)) {
 											UIController.UIObject.TextureAssetBundles.Add (temp.Name,LoadAsset.assetBundle);
 										}
 									}
