@@ -52,6 +52,9 @@ public class ManageAddProductController : MonoBehaviour {
         // cannot be added twice.
         OrderProductList = Products;
         AddProductWindows.SetActive(true);
+        // Opens at the first row, however deep the last visit went.
+        XiLie1.SetActive(true);
+        XiLie2.SetActive(false);
         XiLie1More.SetActive(false);
         CreatXiLie1();
     }

@@ -152,14 +152,14 @@ public class ManageOrderController : MonoBehaviour {
         }
     }
     /// <summary>
-    /// The button's grandparent object is named after the product title, which is how the matching
+    /// The button's row holds its product number, the product title, which is how the matching
     /// product node is found. Only the first match is shown.
     /// </summary>
     void ShowProduct(Button Btn)
     {
         foreach (XmlNode node in GlobeClass.ProductNodes)
         {
-            if (node.Attributes["title"].Value == Btn.transform.parent.name)
+            if (node.Attributes["title"].Value == Btn.transform.parent.GetComponent<OrderProduct>().ProductNumber)
             {
                 string title = node.Attributes["title"].Value;
                 string size = node.Attributes["size"].Value;
@@ -213,9 +213,19 @@ public class ManageOrderController : MonoBehaviour {
 
         string xmlpath = planPath + "/paving.xml";
         XmlDocument XDT = new XmlDocument();
-        // Throws if paving.xml is missing or malformed. The waiting box then stays open.
-        XDT.Load(xmlpath);
-        XmlNodeList nodes = XDT.SelectSingleNode("note").ChildNodes;
+        XmlNodeList nodes;
+        // A paving.xml that is missing or can't be parsed gives no order.
+        try
+        {
+            XDT.Load(xmlpath);
+            nodes = XDT.SelectSingleNode("note").ChildNodes;
+        }
+        catch
+        {
+            UguiWaitingBox.Close();
+            UguiMessageBox.Show("提示", "缺少数据，暂无法打开");
+            yield break;
+        }
         foreach (XmlNode node in nodes)
         {
             string ProductNumber = node.Attributes["productnumber"].Value;
@@ -563,8 +573,8 @@ public class ManageOrderController : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Collects the row names so the picker can tell which products are already listed.
-    /// Hashtable.Add throws on a duplicate name.
+    /// Collects the row names so the picker can tell which products are already listed. A name
+    /// can come twice (one product on two surfaces) and is kept once.
     /// </summary>
     public void ShowAddProduct()
     {
@@ -572,7 +582,7 @@ public class ManageOrderController : MonoBehaviour {
         Hashtable SelecetProduct = new Hashtable();
         for (int i = 0; i < ProductList.childCount; i++)
         {
-            SelecetProduct.Add(ProductList.GetChild(i).name, null);
+            SelecetProduct[ProductList.GetChild(i).name] = null;
         }
         ManageAddProductController.Init.Show(SelecetProduct);
     }
@@ -581,8 +591,8 @@ public class ManageOrderController : MonoBehaviour {
         StartCoroutine(CreatProduct(SelectProducts));
     }
     /// <summary>
-    /// Adds the picked products by cid. Products whose parentid equals UserProductPid are never
-    /// added. Each new row's price input is left empty.
+    /// Adds the picked products by cid, in the plan's scene and on no surface of it. Products whose
+    /// parentid equals UserProductPid are never added. Each new row's price input is left empty.
     /// </summary>
     IEnumerator CreatProduct(ArrayList SelectProducts)
     {
@@ -598,6 +608,8 @@ public class ManageOrderController : MonoBehaviour {
                 {
                     GameObject go = Instantiate(Resources.Load("Order/OrderProductBase")) as GameObject;
                     go.name = ProductId;
+                    go.GetComponent<OrderProduct>().ProductNumber = node.Attributes["title"].Value;
+                    go.GetComponent<OrderProduct>().SceneNumber = SceneNumber;
                     go.transform.SetParent(ProductList, false);
                     go.transform.FindChild("ProductText").GetComponent<Text>().text = "编号：" + node.Attributes["title"].Value + "\n规格：" + node.Attributes["size"].Value;
 
@@ -625,7 +637,8 @@ public class ManageOrderController : MonoBehaviour {
     /// </summary>
     public void SaveToPicture()
     {
-        ElicitIce.ImagePicker Image = gameObject.AddComponent<ElicitIce.ImagePicker>();
+        ElicitIce.ImagePicker Image = gameObject.GetComponent<ElicitIce.ImagePicker>();
+        if (Image == null) Image = gameObject.AddComponent<ElicitIce.ImagePicker>();
         string PicName = PlanPath.Split('/')[PlanPath.Split('/').Length - 1] + "SceneImage";
         if (Image.SaveImage(PlanPath + "/SceneImage.jpg", PicName))
         {

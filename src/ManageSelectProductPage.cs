@@ -81,8 +81,9 @@ public class ManageSelectProductPage : PageListBase {
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
-                // The toggle is set from the kept selection before the name changes, so selections
-                // survive page changes.
+                // The item takes the product's name before its toggle is set from the kept
+                // selection, so the Select_Click this fires keeps the selection as it is.
+                GameObjectItems[pindex].name = temp.Product_ID;
                 if (SelectProduts.Contains(temp.Product_ID))
                 {
                     GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn = true;
@@ -92,7 +93,6 @@ public class ManageSelectProductPage : PageListBase {
                     GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn = false;
                 }
                 GameObjectItems[pindex].transform.FindChild("ProductImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 168, 168);
-                GameObjectItems[pindex].name = temp.Product_ID;
                 GameObjectItems[pindex].transform.FindChild("ProductName").GetComponent<Text>().text = "编号：" + temp.Product_Name;
                 GameObjectItems[pindex].SetActive(true);
                 pindex++;
@@ -101,6 +101,7 @@ public class ManageSelectProductPage : PageListBase {
             {
                 Debug.Log(LoadTexture.error);
             }
+            LoadTexture.Dispose();
         }
         LoadTexture = null;
         ColliderGamgObject.SetActive(false);

@@ -97,6 +97,9 @@ public class OrderTests : PlayerTest
             Player.Until(() => ManageTests.Slots(Rows).OrderBy(n => n).SequenceEqual(new[] { "P3", "P6", "PG-601", "PG-802" }), "the added rows");
             Assert.False(Active(A));
             Assert.Equal("编号：PG-606\n规格：600X600", TextAt(Rows + "P6/ProductText"));
+            Player.Click(Rows + "P6/ProductImage");
+            Assert.Equal("产品编号：PG-606        产品尺寸：600X600", TextAt("uguiShowProduct/Window/Caption"));
+            Player.Click("uguiShowProduct/Window/Close");
             Player.Click(O + "Product/AddProduct");
             ManageTests.Shows(A + "Products/List", "P1", "P2", "P4", "P5", "P7");
             Player.Click(A + "Close");
@@ -139,13 +142,71 @@ public class OrderTests : PlayerTest
             Assert.Equal("订单提交成功。\n订单编号是：" + order.Number, Player.Message());
             Assert.Equal(new[] { "tester", "0", "1", "30", "周末送货", "255.95", "李四", "13900000000", "上海市", "1000", "2800", "44.19" },
                 new[] { order.User, order.State, order.Shipping, order.Other, order.Note, order.Total, order.Name, order.Phone, order.Address, order.JsWidth, order.JsHeight, order.JsTotal });
-            Assert.StartsWith("PG-601*A-101*DJX*120.5*$PG-802*A-101*QT*100.45*$", order.Products);
+            Assert.Equal("PG-601*A-101*DJX*120.5*$PG-802*A-101*QT*100.45*$PG-606*A-101**5*", order.Products);
             Assert.Equal(File.ReadAllBytes(GlobeClass.GetUserPlan_Path() + "/B1/paving.xml"), order.Paving);
             Ok();
             Assert.False(Active(O));
             Assert.Equal(0, Player.Find(Plan).transform.Find("OrderPanel/Product/ProductPanel/Viewport/List").childCount);
         }
         finally { System.Environment.SetEnvironmentVariable("ALBUM_FOLDER", null); server.Stop(); }
+    }
+
+    [Fact]
+    public void ProductPickerAddsOnlyTickedProductsAndReopensAtTheFirstSeriesRow()
+    {
+        SignIn();
+        try
+        {
+            // 瓷砖 holds 抛光砖 (the products) and 仿古砖, which holds 哑光.
+            Content.Xml("products_menu.xml", "<xml tid=\"10\" parentid=\"6\" title=\"瓷砖\"/><xml tid=\"11\" parentid=\"10\" title=\"抛光砖\"/>"
+                + "<xml tid=\"12\" parentid=\"10\" title=\"仿古砖\"/><xml tid=\"13\" parentid=\"12\" title=\"哑光\"/>");
+            GlobeClass.ProductMenuNodes = null;
+            // One product on two surfaces gives two rows of the same name.
+            File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B1/paving.xml", "<note><xml objectname=\"Floor\" pavingname=\"常规铺贴\" pavingnum=\"c1\" productnames=\"P1\" productnumber=\"PG-601\" scenenumber=\"A-101\" modetype=\"DJX\"/>"
+                + "<xml objectname=\"Wall\" pavingname=\"常规铺贴\" pavingnum=\"c2\" productnames=\"P1\" productnumber=\"PG-601\" scenenumber=\"A-101\" modetype=\"qt\"/></note>");
+            OpenOrder();
+            ManageTests.Shows(Rows, "PG-601", "PG-601");
+            const string A = Plan + "AddProductPanel/";
+            Player.Click(O + "Product/AddProduct");
+            ManageTests.Shows(A + "Products/List", "P1", "P2", "P3", "P4", "P5");
+            Player.Click(A + "Products/List/P3");
+            Player.Click(A + "NextPage");
+            Engine.Advance(1);
+            Player.Click(A + "ProPage");
+            Engine.Advance(1);
+            ManageTests.Shows(A + "Products/List", "P1", "P2", "P3", "P4", "P5");
+            Player.Click(A + "Products/List/P3");
+            Player.Click(A + "Add");
+            Assert.Equal("请选择要添加的产品", Player.Message());
+            Ok();
+
+            Player.Click(A + "XiLie1/ScrollView/List/10");
+            Player.Click(A + "XiLie2/ScrollView/List/12");
+            ManageTests.Shows(A + "XiLie2/ScrollView/List", "13");
+            Player.Click(A + "Close");
+            Player.Click(O + "Product/AddProduct");
+            Assert.True(Active(A + "XiLie1/ScrollView/List/10"));
+            Assert.False(Active(A + "XiLie2"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void OrderFromAPlanWhosePavingListCantBeReadIsNotOpened()
+    {
+        SignIn();
+        try
+        {
+            File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B1/paving.xml", "");
+            Player.Click(M + "Menu/Xilie1/UserManage");
+            Engine.Advance(1);
+            Player.Click(M + "Menu/Xilie2/UserManage/List/Plan");
+            ManageTests.Shows(Plan + "PlanPanel/Mask/List", "1*B1");
+            Player.Click(Plan + "PlanPanel/Mask/List/1*B1/Order");
+            Reply("缺少数据，暂无法打开");
+            Assert.False(Active(O));
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]
