@@ -281,9 +281,20 @@ public class ManageOrderAdmin : MonoBehaviour {
         if (string.IsNullOrEmpty(NetworkObject.error))
         {
             XmlDocument xmldoc = new XmlDocument();
-            xmldoc.LoadXml(NetworkObject.text);
+            XmlNodeList nodes;
+            // A reply that is not the detail is refused as the order list refuses one.
+            try
+            {
+                xmldoc.LoadXml(NetworkObject.text);
 
-            XmlNodeList nodes = xmldoc.SelectSingleNode("note").ChildNodes;
+                nodes = xmldoc.SelectSingleNode("note").ChildNodes;
+            }
+            catch
+            {
+                UguiWaitingBox.Close();
+                UguiMessageBox.Show("提示", "服务器故障，请重试");
+                yield break;
+            }
 
             WWW LoadTexture = null;
 
@@ -347,6 +358,7 @@ public class ManageOrderAdmin : MonoBehaviour {
                             {
                                 go.transform.Find("ProductImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 60, 60);
                             }
+                            LoadTexture.Dispose();
 
                             go.transform.FindChild("ProductImage").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(ShowProduct);
                             // Stops at the first catalogue match, so duplicate titles produce only

@@ -157,6 +157,7 @@ public class ManageOrderBase : MonoBehaviour {
         OrderWayText.text = string.Empty;
         OrderTotalText.text = string.Empty;
         OrderPayText.text = string.Empty;
+        OrderStateText.text = string.Empty;
         CustomerNameText.text = string.Empty;
         CustomerPhoneText.text = string.Empty;
         CustomerAddressText.text = string.Empty;
@@ -172,5 +173,7 @@ public class ManageOrderBase : MonoBehaviour {
         CustomerAddress = string.Empty;
         MinImage = null;
         BigImage = string.Empty;
+        JSSize = string.Empty;
+        JSTotal = string.Empty;
     }
 }

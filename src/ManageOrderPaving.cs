@@ -27,21 +27,30 @@ public class ManageOrderPaving : MonoBehaviour {
         if (string.IsNullOrEmpty(LoadXml.error))
         {
             XmlDocument xmldoc = new XmlDocument();
-            xmldoc.LoadXml(LoadXml.text);
-            XmlNodeList pavnodes = xmldoc.SelectSingleNode("note").ChildNodes;
             Hashtable PavingModes = new Hashtable();
-            foreach (XmlNode node in pavnodes)
+            // A file that can't be parsed lists nothing, as a file that can't be read does.
+            try
             {
-                //生成该铺贴方式所需的产品列表
-                ArrayList pns = new ArrayList();
-                // The attribute is split on '$' once per pass and again for each element; every
-                // piece, empty ones included, becomes a required product name.
-                for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
+                xmldoc.LoadXml(LoadXml.text);
+                XmlNodeList pavnodes = xmldoc.SelectSingleNode("note").ChildNodes;
+                foreach (XmlNode node in pavnodes)
                 {
-                    pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                    //生成该铺贴方式所需的产品列表
+                    ArrayList pns = new ArrayList();
+                    // The attribute is split on '$' once per pass and again for each element; every
+                    // piece, empty ones included, becomes a required product name.
+                    for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
+                    {
+                        pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                    }
+                    //将铺贴方式按照编号为键放入table
+                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
                 }
-                //将铺贴方式按照编号为键放入table
-                PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log(e.Message);
+                PavingModes.Clear();
             }
             // Hashtable order is not document order, so patterns may appear in a different
             // sequence from the XML.
@@ -113,6 +122,7 @@ public class ManageOrderPaving : MonoBehaviour {
                                 // The click handler finds the product by this item's name, which
                                 // is the product title set above.
                                 pack.transform.FindChild("ProductImage").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(ShowProduct);
+                                LoadTexture.Dispose();
                                 LoadTexture = null;
                                 yield return 0;
                             }

@@ -334,6 +334,7 @@ public class OrderTests : PlayerTest
             Ok();
             Reply("删除成功");
             ManageTests.Shows(L + "Mask/List");
+            Assert.Equal("", Player.Find(L + "Mask/List").transform.GetChild(0).Find("Information/StateText").GetComponent<Text>().text);
             Assert.Equal(new[] { "1", "2", "3", "5", "6" }, server.Orders.Select(o => o.Id));
 
             Player.Click(M + "Menu/Xilie2/OrderManage/List/1Order");
@@ -378,9 +379,19 @@ public class OrderTests : PlayerTest
             ManageTests.Shows(P + "ScrollView/PavingList/c1/ProductList", "PG-601", "PG-802");
             Player.Click(P + "Back");
             Assert.True(Active(D));
+            server.Orders[0].Paving = new byte[0];
+            Player.Click(D + "Paving");
+            Player.Until(() => Active(P) && !Active("UguiWaitingBox"), "the empty paving list");
+            Assert.Equal(0, Player.Find(P + "ScrollView/PavingList").transform.childCount);
+            Player.Click(P + "Back");
             Player.Click(D + "Close");
             Assert.True(Active(L));
             Assert.Equal(0, Player.Find(M + "ContentPanel/OrderManage").transform.Find("OrderInformation/OrderPanel/Product/ScrollView/ProductList").childCount);
+
+            // A reply that is not the order's detail.
+            LoginController.NetworkApi = server.WebPath;
+            Player.Click(L + "Mask/List/1/Edit/InformationBtn");
+            Reply("服务器故障，请重试");
         }
         finally { server.Stop(); }
     }
