@@ -67,24 +67,31 @@ public class ManagePaving : MonoBehaviour
         if (string.IsNullOrEmpty(LoadXml.error))
         {
             XmlDocument xmldoc = new XmlDocument();
-            xmldoc.LoadXml(LoadXml.text);
-            // Each child of the "note" root is one painted object; a missing root throws here and
-            // the waiting box is never closed.
-            XmlNodeList pavnodes = xmldoc.SelectSingleNode("note").ChildNodes;
             // Keyed by objectname, so two nodes with the same objectname make Add throw.
             Hashtable PavingModes = new Hashtable();
-            foreach (XmlNode node in pavnodes)
+            // A file that can't be parsed (empty, malformed, without the "note" root or an
+            // attribute) lists nothing, as a file that can't be read does.
+            try
             {
-                ArrayList pns = new ArrayList();
-                // Split on '$' never returns an empty array, so every layout gets at least one
-                // entry, possibly an empty string.
-                for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
+                xmldoc.LoadXml(LoadXml.text);
+                // Each child of the "note" root is one painted object.
+                XmlNodeList pavnodes = xmldoc.SelectSingleNode("note").ChildNodes;
+                foreach (XmlNode node in pavnodes)
                 {
-                    pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                    ArrayList pns = new ArrayList();
+                    // Split on '$' never returns an empty array, so every layout gets at least one
+                    // entry, possibly an empty string.
+                    for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
+                    {
+                        pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                    }
+                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
                 }
-                // Attribute values are read without checks; a missing attribute throws and the
-                // rest of the load stops.
-                PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.Message);
+                PavingModes.Clear();
             }
             // Hashtable order is not insertion order, so layouts can appear in a different order
             // than in the xml.

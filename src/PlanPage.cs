@@ -155,9 +155,8 @@ public class PlanPage : PageListBase
                 if (i < pageItems - 1)
                 {
                     GameObjectItems[i].name = GameObjectItems[i + 1].name;
-                    // The copied number text keeps the next row's number, so the numbers after a
-                    // delete are off by one.
-                    GameObjectItems[i].transform.Find("PlanNumber").GetComponent<Text>().text = GameObjectItems[i + 1].transform.Find("PlanNumber").GetComponent<Text>().text;
+                    // The number is the row's own position on the page, as ILoadItems gives it.
+                    GameObjectItems[i].transform.Find("PlanNumber").GetComponent<Text>().text = "方案：" + (i + 1).ToString();
                     GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = GameObjectItems[i + 1].transform.Find("SceneNumber").GetComponent<Text>().text;
                     GameObjectItems[i].transform.Find("PlanTime").GetComponent<Text>().text = GameObjectItems[i + 1].transform.Find("PlanTime").GetComponent<Text>().text;
                     GameObjectItems[i].transform.Find("PlanImage").GetComponent<Image>().sprite = GameObjectItems[i + 1].transform.Find("PlanImage").GetComponent<Image>().sprite;
@@ -235,9 +234,9 @@ public class PlanPage : PageListBase
                 MySceneFile msf = PressData.ByteToStruct(LoadFile.bytes);
                 DataTable table = DataHelper.SelectSceneBySceneNumber(scenenum);
                 string SceneVersion = string.Empty;
-                // Without exactly one scene row, the file's own version is used, so the check
-                // below always passes. The scene_text read later still indexes row 0 and throws
-                // when there are none.
+                // With more than one scene row, the file's own version is used, so the check
+                // below always passes. With none there is no scene_text for the room, and the plan
+                // is not opened.
                 if (table.Rows.Count == 1)
                 {
                     SceneVersion = table.Rows[0]["scene_version"].ToString();
@@ -246,7 +245,14 @@ public class PlanPage : PageListBase
                 {
                     SceneVersion = msf.Version;
                 }
-                if (msf.Version == SceneVersion)
+                if (table.Rows.Count == 0)
+                {
+                    // A plan that is not opened is not restored into the scene opened next.
+                    PlanController.IsLoadPlan = false;
+                    UguiWaitingBox.Close();
+                    UguiMessageBox.Show("提示", "缺少数据，暂无法打开");
+                }
+                else if (msf.Version == SceneVersion)
                 {
                     // The bundle must be loaded before LoadSceneAsync, or the scene by this name
                     // cannot be found.
@@ -260,12 +266,14 @@ public class PlanPage : PageListBase
                 }
                 else
                 {
+                    PlanController.IsLoadPlan = false;
                     UguiWaitingBox.Close();
                     UguiMessageBox.Show("提示", "该场景文件已经更新，无法还原方案！");
                 }
             }
             else
             {
+                PlanController.IsLoadPlan = false;
                 UguiWaitingBox.Close();
                 UguiMessageBox.Show("提示", LoadFile.error);
             }

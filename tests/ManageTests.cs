@@ -214,6 +214,25 @@ public class ManageTests : PlayerTest
     }
 
     [Fact]
+    public void PlanWhoseSceneHasNoRowInTheSceneTableIsNotOpened()
+    {
+        OpenManage();
+        try
+        {
+            SavePlan("B1", "");
+            DataHelper.CreateAllSceneDataBase();
+            File.WriteAllBytes(GlobeClass.GetScene_Path() + "/A-101.unity3d", PressData.StructToByte(new MySceneFile(Content.Bundle("A-101"), "1")));
+            OpenChild("Plan");
+            Shows(Plans + "Mask/List", "1*B1");
+            Player.Click(Plans + "Mask/List/1*B1/Open");
+            Player.Until(() => Player.Message() != null, "the message");
+            Assert.Equal("缺少数据，暂无法打开", Player.Message());
+            Assert.False(Active("UguiWaitingBox"));
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
     public void PlanPavingListShowsEachSurfaceWithItsTilesFromTheCatalogue()
     {
         OpenManage();
@@ -247,6 +266,12 @@ public class ManageTests : PlayerTest
             Player.Click(M + "ContentPanel/Plan/PackagePanel/Back");
             Assert.True(Active(Plans));
             Assert.Equal(0, Player.Find("Canvas/UIWindow/Manage").transform.Find("ContentPanel/Plan/PackagePanel/ScrollView/PavingList").childCount);
+
+            // A paving.xml that is empty: the list opens empty, as for one that can't be read.
+            File.WriteAllText(GlobeClass.GetUserPlan_Path() + "/B1/paving.xml", "");
+            Player.Click(Plans + "Mask/List/1*B1/Paving");
+            Player.Until(() => Active(M + "ContentPanel/Plan/PackagePanel") && !Active("UguiWaitingBox"), "the empty paving list");
+            Assert.Equal(0, Player.Find(P.TrimEnd('/')).transform.childCount);
         }
         finally { server.Stop(); }
     }

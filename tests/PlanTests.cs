@@ -145,6 +145,34 @@ public class PlanTests : PlayerTest
         finally { server.Stop(); }
     }
 
+    [Fact]
+    public void PlanRefusedForAnUpdatedSceneIsNotRestoredIntoTheSceneOpenedNext()
+    {
+        PavedRoom();
+        try
+        {
+            string plan = Path.GetFileName(Save());
+            Player.Click(O + "Close");
+            PlanList("1*" + plan);
+            string sceneFile = GlobeClass.GetApp_FilePath() + "/scene/A-101.unity3d";
+            byte[] current = File.ReadAllBytes(sceneFile);
+            File.WriteAllBytes(sceneFile, PressData.StructToByte(new MySceneFile(Content.Bundle("A-101", Room), "0")));
+            Player.Click(Plans + "1*" + plan + "/Open");
+            Player.Until(() => Player.Message() != null, "the message");
+            Player.Click(Box + "Ok");
+            File.WriteAllBytes(sceneFile, current);
+
+            Player.Click("Canvas/Menu/PeiZhuan");
+            Player.Until(() => Player.Find("Canvas/UIWindow/PeiZhuan/SceneList/List/1") != null, "the scene tile");
+            Engine.Frames(3);
+            Player.Click("Canvas/UIWindow/PeiZhuan/SceneList/List/1");
+            Player.Until(() => Player.Find(UI + "Left") != null && Player.Find("UguiWaitingBox") == null, "the room");
+            Engine.Frames(3);
+            Assert.Null(Player.Get<MeshRenderer>("Room/Wall").material.mainTexture);
+        }
+        finally { server.Stop(); }
+    }
+
     static string TextAt(string path) { return Player.Get<Text>(path).text; }
     static void Reply(string message)
     {
