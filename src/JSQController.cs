@@ -113,7 +113,7 @@ public class JSQController : MonoBehaviour
                                 // integer and the long.Parse below can read it back.
                                 floorSumText.text = sum.ToString("0");
                                 // The price is optional. Without it only the tile count is filled
-                                // in, and the total keeps its earlier text.
+                                // in, and the total is emptied.
                                 if (floorzhuanPrice.text != string.Empty)
                                 {
                                     float price = float.Parse(floorzhuanPrice.text);
@@ -121,6 +121,10 @@ public class JSQController : MonoBehaviour
                                     // raw area ratio. For example, 34 tiles at 25.5 gives 867.0.
                                     float total = long.Parse(floorSumText.text) * price;
                                     floorTotal.text = total.ToString("0.0");
+                                }
+                                else
+                                {
+                                    floorTotal.text = string.Empty;
                                 }
                             }
                             else
@@ -261,6 +265,10 @@ public class JSQController : MonoBehaviour
                                             float price = float.Parse(wallzhuanPrice.text);
                                             float total = price * long.Parse(wallSumText.text);
                                             wallTotal.text = total.ToString("0.0");
+                                        }
+                                        else
+                                        {
+                                            wallTotal.text = string.Empty;
                                         }
                                     }
                                     else

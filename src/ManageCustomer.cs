@@ -66,13 +66,13 @@ public class ManageCustomer :MonoBehaviour , IDragHandler, IEventSystemHandler, 
             {
                 if (ShowCustomerBase == null)
                 {
+                    // The row is taken as the open one at once, so a swipe on another row during
+                    // the animation opens nothing; IsShow is set when the tween completes.
+                    ShowCustomerBase = this;
                     ButtonPanel.gameObject.SetActive(true);
                     ButtonPanel.DOAnchorPos(new Vector2(-ButtonPanel.sizeDelta.x, 0), 0.3f).OnComplete(() =>
                     {
-                        // State is set only when the tween completes, so a second swipe during the
-                        // animation can still start another open.
                         IsShow = true;
-                        ShowCustomerBase = this;
                     });
                 }
             }
@@ -83,10 +83,12 @@ public class ManageCustomer :MonoBehaviour , IDragHandler, IEventSystemHandler, 
         // A click anywhere on any row closes whichever panel is open, not only this row's.
         if (ShowCustomerBase && ShowCustomerBase.IsShow)
         {
-            ShowCustomerBase.ButtonPanel.DOAnchorPos(new Vector2(0, 0), 0.3f).OnComplete(() =>
+            // The tween closes the row it started on, even if the static was cleared meanwhile.
+            ManageCustomer Current = ShowCustomerBase;
+            Current.ButtonPanel.DOAnchorPos(new Vector2(0, 0), 0.3f).OnComplete(() =>
             {
-                ShowCustomerBase.ButtonPanel.gameObject.SetActive(false);
-                ShowCustomerBase.IsShow = false;
+                Current.ButtonPanel.gameObject.SetActive(false);
+                Current.IsShow = false;
                 ShowCustomerBase = null;
             });
         }

@@ -300,13 +300,14 @@ public class ManageMenu : MonoBehaviour {
         ExecuteEvents.Execute(Item, new PointerEventData(EventSystem.current), ExecuteEvents.pointerExitHandler);
         try
         {
-            // This recursively deletes the whole temp directory. Any failure, including a missing
-            // folder, is swallowed and no message is shown.
+            // This recursively deletes the whole temp directory (GetApp_Temp makes it first if it
+            // is missing). A failure, such as a file in use, is told to the user.
             System.IO.Directory.Delete(GlobeClass.GetApp_Temp(), true);
             UguiMessageBox.Show("提示", "清理完毕");
         }
         catch
         {
+            UguiMessageBox.Show("提示", "清理失败，请重试");
         }
     }
     /// <summary>

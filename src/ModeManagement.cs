@@ -170,9 +170,8 @@ public class ModeManagement : MonoBehaviour
             ArrayList items = new ArrayList();
             foreach (FileInfo f in infos)
             {
-                // The name is the file name without its extension. Replace removes every
-                // occurrence of the extension text, not only the last one.
-                string Name = f.Name.Replace(f.Extension, string.Empty);
+                // The name is the file name without its extension.
+                string Name = Path.GetFileNameWithoutExtension(f.Name);
                 //如果已经存在不显示
                 if (UserDataHelper.ExistsModeByName(Name))
                 {
