@@ -282,7 +282,8 @@ public class PlanController : MonoBehaviour
 		for (int i = 0; i < Parent.childCount; i++) {
 			GameObject go = Parent.GetChild (i).gameObject;
 			BJQType type = go.GetComponent<BJQType> ();
-				if (type!=null) {
+				// A surface that was never paved has no texture and no products to record.
+				if (type!=null && go.GetComponent<MeshRenderer>().material.mainTexture != null) {
 					
 				foreach (XmlNode node in GlobeClass.ProductNodes)
 					{

@@ -67,6 +67,25 @@ public class PlanTests : PlayerTest
         finally { server.Stop(); }
     }
 
+    [Fact]
+    public void PlanOfARoomWithOnlyTheWallPavedListsTheWall()
+    {
+        RoomTests room = new RoomTests();
+        room.InRoom(Room);
+        server = room.server;
+        try
+        {
+            Content.Xml("sceneprice.xml", "<xml scene_number=\"A-101\" title=\"QT\" a=\"80.5\"/>");
+            RoomTests.Choose("501", "P6001");
+            RoomTests.Do("tap " + RoomTests.Wall);
+            Player.Until(() => Player.Get<MeshRenderer>("Room/Wall").material.mainTexture != null, "the paved wall");
+            XmlDocument paving = new XmlDocument();
+            paving.Load(Save() + "/paving.xml");
+            Assert.Equal(new[] { "Wall" }, paving.SelectNodes("note/xml/@objectname").Cast<XmlNode>().Select(n => n.Value));
+        }
+        finally { server.Stop(); }
+    }
+
     const string Plans = "Canvas/UIWindow/Manage/ContentPanel/Plan/PlanPanel/Mask/List/";
 
     /// <summary>Back in the library, management opened from its menu.</summary>
