@@ -39,9 +39,9 @@ public class ApplicationController : MonoBehaviour {
             SceneManager.LoadScene("Login");
             Destroy(this.gameObject);
         } else {
-            // The coroutine restarts itself and ends, so the check repeats every 60 seconds for as
-            // long as access is valid.
-            StartCoroutine("GetUserExpirationTime");
+            // The coroutine restarts itself, so the check repeats every 60 seconds for as long as
+            // access is valid.
+            yield return StartCoroutine("GetUserExpirationTime");
         }
     }
 
