@@ -65,7 +65,7 @@ public class LoginTests : PlayerTest
         DataHelper.CreateAllSceneDataBase();
         DataHelper scenes = new DataHelper();
         scenes.InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0");
-        Assert.True(scenes.InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0")); // known: kept
+        Assert.True(scenes.InsertScene("7", "A-7", "a.jpg", "1", "5000X2800mm", "all", "", "", "http://x/a", "a.scene", "0", "12", "20", "0")); // a known scene again: its look-up closed its reader
         string exptime = DateTime.Now.AddDays(10).ToString("yyyy-MM-dd HH:mm:ss");
         LoginController.LoginSuccess("bob", "3", "1101", exptime, "1", "1");
         Engine.Frames(2);

@@ -342,23 +342,22 @@ public partial class RoomTests
             Player.Until(() => Player.Find(Grid + "1") != null, "my product");
             Assert.Equal("ZDY0001", Player.Get<Text>(Grid + "1/MainPanel/ProductName").text);
 
+            // A photo cropped and applied again, whose upload is refused with the message.
+            void Refused(string message)
+            {
+                Engine.Advance(0.5f);
+                Player.Click(UI + "Bottom/BottomList/Photo");
+                Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
+                Player.Click(UI + "CutWindows/Apply");
+                Player.Click("UguiMessageBox/Window/Ok");
+                Player.Until(() => Player.Message() == message, message);
+                Player.Click("UguiMessageBox/Window/Ok");
+            }
             server.ProductQuota = 1;
-            Engine.Advance(0.5f);
-            Player.Click(UI + "Bottom/BottomList/Photo");
-            Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
-            Player.Click(UI + "CutWindows/Apply");
-            Player.Click("UguiMessageBox/Window/Ok");
-            Player.Until(() => Player.Message() == "上传数量已超过上限，请删除一部分再重新上传！", "the quota message");
-            Player.Click("UguiMessageBox/Window/Ok");
+            Refused("上传数量已超过上限，请删除一部分再重新上传！");
             Assert.Single(server.UserProducts);
             LoginController.NetworkApi = "http://127.0.0.1:1/front/?m=api";
-            Engine.Advance(0.5f);
-            Player.Click(UI + "Bottom/BottomList/Photo");
-            Player.Until(() => Player.Find(Size) != null, "the photo in the crop tool");
-            Player.Click(UI + "CutWindows/Apply");
-            Player.Click("UguiMessageBox/Window/Ok");
-            Player.Until(() => Player.Message() == "图片上传失败！", "the upload failure");
-            Player.Click("UguiMessageBox/Window/Ok");
+            Refused("图片上传失败！");
             LoginController.NetworkApi = server.Api;
 
             UserDataHelper.Permissions = "1011";
