@@ -478,33 +478,33 @@ public class CaseController : MonoBehaviour {
 
                 if (OpenTexture != null)
                 {
-                    byte[] OldData = null;
-                    byte[] NewData = null;
+                    byte[] thumbData = null;
+                    byte[] bigData = null;
 
-                    string oldname = string.Empty;
-                    string newname = string.Empty;
+                    string thumbName = string.Empty;
+                    string bigName = string.Empty;
                     // RGB24 images are saved as JPG at quality 100, and any other format as PNG so
                     // alpha is kept. The "min" file is the preview sprite's texture and the "Big"
                     // file is the original.
                     if (OpenTexture.format == TextureFormat.RGB24)
                     {
-                        OldData = LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite.texture.EncodeToJPG(100);
-                        NewData = OpenTexture.EncodeToJPG(100);
+                        thumbData = LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite.texture.EncodeToJPG(100);
+                        bigData = OpenTexture.EncodeToJPG(100);
 
                         // Names combine a timestamp with a random number from 0 to 999.
-                        oldname = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
-                        newname = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
+                        thumbName = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
+                        bigName = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".jpg";
                     }
                     else
                     {
-                        OldData = LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite.texture.EncodeToPNG();
-                        NewData = OpenTexture.EncodeToPNG();
+                        thumbData = LocationAddImageWindow.transform.FindChild("Window/Image").GetComponentInChildren<Image>().sprite.texture.EncodeToPNG();
+                        bigData = OpenTexture.EncodeToPNG();
 
-                        oldname = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
-                        newname = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
+                        thumbName = "min" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
+                        bigName = "Big" + System.DateTime.Now.ToString("yyyyMMddhhmmss") + Random.Range(0, 1000) + ".png";
                     }
-                    File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + oldname, OldData);
-                    File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + newname, NewData);
+                    File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + thumbName, thumbData);
+                    File.WriteAllBytes(GlobeClass.GetLocationCasePath() + @"/" + bigName, bigData);
                     string XmlPath = GetXmlPath();
                     XmlDocument doc = new XmlDocument();
                     doc.Load(XmlPath);
@@ -514,8 +514,8 @@ public class CaseController : MonoBehaviour {
                     // is incremented and stored.
                     node.SetAttribute("id", LocationCaseNumber.ToString());
                     node.SetAttribute("title", NameField.text);
-                    node.SetAttribute("src", oldname);
-                    node.SetAttribute("bigthumb", newname);
+                    node.SetAttribute("src", thumbName);
+                    node.SetAttribute("bigthumb", bigName);
                     node.SetAttribute("parentid", SelectLocationMenuId);
                     LocationCaseNumber++;
                     XmlNode indexNode = doc.SelectSingleNode("note/index");
@@ -695,11 +695,11 @@ public class CasePage : PageListBase
     {
         GridLayoutGroup glp = List.GetComponent<GridLayoutGroup>();
         // The height left on screen after the offsets and ParentPadding sets how many rows fit.
-        float temp = GlobeClass.GetScaleSceneHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
-        int count = Mathf.FloorToInt(temp / (glp.cellSize.y + glp.spacing.y));
+        float pageHeight = GlobeClass.GetScaleSceneHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
+        int count = Mathf.FloorToInt(pageHeight / (glp.cellSize.y + glp.spacing.y));
         // A leftover taller than one cell adds one more row. For example, 500 of space with a cell
         // of 100 and spacing of 20 gives 4 rows and a leftover of 20, so no row is added.
-        if ((temp - (glp.cellSize.y + glp.spacing.y) * (float)count) > glp.cellSize.y)
+        if ((pageHeight - (glp.cellSize.y + glp.spacing.y) * count) > glp.cellSize.y)
         {
             count++;
         }
