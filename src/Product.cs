@@ -261,9 +261,7 @@ public class Product : MonoBehaviour
 
     private IEnumerator GetXiLie2(string id)
     {
-        Vector2 tempSize;
-        tempSize = XiLie2.transform.Find("ScrollView").GetComponent<RectTransform>().sizeDelta;
-        float height = tempSize.y;
+        float height = XiLie2.transform.Find("ScrollView").GetComponent<RectTransform>().sizeDelta.y;
         // Collapses the scroll view to zero width, keeping its height. Together with the
         // DOSizeDelta at the end, this makes the sub-series bar grow open each time it is rebuilt.
         XiLie2.transform.Find("ScrollView").GetComponent<RectTransform>().sizeDelta = new Vector2(0, height);
@@ -375,7 +373,7 @@ public class Product : MonoBehaviour
         {
             if (node.Attributes["tid"].Value == id)
             {
-                if (node.Attributes["parentid"].Value == "6")
+                if (node.Attributes["parentid"].Value == XiLie1Pid)
                 {
                     return id;
                 }
@@ -423,9 +421,8 @@ public class Product : MonoBehaviour
         {
             if (node.Attributes["parentid"].Value == parentid)
             {
-                ProductInformation temp = new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value,
-                     "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value));
-                products.Add(temp);
+                products.Add(new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value,
+                     "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value)));
             }
         }
         // Waits a frame before handing items to the page, after the list is built.
@@ -501,9 +498,8 @@ public class Product : MonoBehaviour
             // top-level series.
             if (node.Attributes["title"].Value.ToUpper().Contains(SelectText.ToUpper()) && GetXiLie1id(node.Attributes["parentid"].Value) == SelectXiLie1Id)
             {
-                ProductInformation temp = new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value,
-                   "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value));
-                products.Add(temp);
+                products.Add(new ProductInformation(node.Attributes["cid"].Value, node.Attributes["title"].Value,
+                   "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value)));
                 i++;
             }
         }
