@@ -123,10 +123,10 @@ public class VRController : MonoBehaviour
         for (int i = 0; i < Mode3D.childCount; i++)
         {
             string TextureName = string.Empty;
-            GameObject temp = Mode3D.GetChild(i).gameObject;            
-            if (temp.layer == LayerMask.NameToLayer("House"))             //地面铺贴信息
+            GameObject child = Mode3D.GetChild(i).gameObject;            
+            if (child.layer == LayerMask.NameToLayer("House"))             //地面铺贴信息
             {
-                Material tempMaterial = temp.GetComponent<MeshRenderer>().material;
+                Material tempMaterial = child.GetComponent<MeshRenderer>().material;
                 Texture2D tempTexture = (Texture2D)tempMaterial.mainTexture;
                 Vector2 tiling = new Vector2(tempMaterial.mainTextureScale.x, tempMaterial.mainTextureScale.y);
                 Vector2 offset = new Vector2(tempMaterial.mainTextureOffset.x, tempMaterial.mainTextureOffset.y);
@@ -138,14 +138,11 @@ public class VRController : MonoBehaviour
                 // -1 marks a floor that has no ZhuanFeng entry in HaveZhuanFeng.
                 int zfindex = -1;
                 int zfcolorindex=-1;
-                if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(temp.name))
+                if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(child.name))
                 {
-                    ZhuanFeng zf;
-                    zf = (ZhuanFeng)ModeStaticClass.ModeClass.HaveZhuanFeng[temp.name];
+                    ZhuanFeng zf = (ZhuanFeng)ModeStaticClass.ModeClass.HaveZhuanFeng[child.name];
                     zfindex = zf.ZhuanFengIndex;
-                    ZhuanFeng zfc;
-                    zfc = (ZhuanFeng)ModeStaticClass.ModeClass.HaveZhuanFeng[temp.name];
-                    zfcolorindex = zfc.ColorIndex;
+                    zfcolorindex = zf.ColorIndex;
                 }
                 // A failed encode is only logged, and that object is left out of the XML and the
                 // file list.
@@ -160,7 +157,7 @@ public class VRController : MonoBehaviour
 						 // An unnamed texture takes the object's name instead.
 						 if (TextureName == string.Empty)
 						 {
-                             TextureName = temp.name;
+                             TextureName = child.name;
 						 }
 						// Known Chinese prefixes become short codes and '@' is dropped. For
 						// example, "常规铺贴@A1" becomes "cgA1.jpg".
@@ -169,7 +166,7 @@ public class VRController : MonoBehaviour
 						// bytes are kept.
 						if (!Files.Contains(TextureName)) {Files.Add(TextureName, byt);}
 
-						content += "\n<xml modename='" + temp.name + "' type='zhuan' texturename='" + TextureName + "' tiling='" + tiling.ToString("0.0000") +
+						content += "\n<xml modename='" + child.name + "' type='zhuan' texturename='" + TextureName + "' tiling='" + tiling.ToString("0.0000") +
 							"' offset='" + offset.ToString("0.0000") + "'" + " angle='" + angle.ToString() +
 								   "' openzf='" + openzf.ToString() +
 								   "' openzfcolor='" + openzfcolor + 
@@ -184,14 +181,14 @@ public class VRController : MonoBehaviour
                     Debug.Log(ex.Message);
                 }
             }
-            else if (temp.layer == LayerMask.NameToLayer("Pinhua"))           //单块铺贴信息
+            else if (child.layer == LayerMask.NameToLayer("Pinhua"))           //单块铺贴信息
             {
-                Material tempMaterial = temp.transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material;
+                Material tempMaterial = child.transform.FindChild("Zhuan").GetComponent<MeshRenderer>().material;
                 Texture2D tempTexture = (Texture2D)tempMaterial.mainTexture;
-                Vector3 tempPosition = temp.transform.localPosition;
-                Vector3 tempRotation = temp.transform.localRotation.eulerAngles;
-                Vector3 tempScale = temp.transform.localScale;
-                DragMode DM = temp.GetComponent<DragMode>();
+                Vector3 tempPosition = child.transform.localPosition;
+                Vector3 tempRotation = child.transform.localRotation.eulerAngles;
+                Vector3 tempScale = child.transform.localScale;
+                DragMode DM = child.GetComponent<DragMode>();
 
                 try
                 {
@@ -204,13 +201,13 @@ public class VRController : MonoBehaviour
                         {
 							TextureName = tempTexture.name;
 							if (TextureName==string.Empty) {
-                            TextureName = temp.name;
+                            TextureName = child.name;
 							}
 							TextureName = TextureName.Replace("常规铺贴", "cg").Replace("不规则铺贴", "bgz").Replace("组合铺贴", "zh").Replace("背景墙", "bgq").Replace("腰线","yx").Replace("@",string.Empty)+".jpg";						
 							if (!Files.Contains(TextureName)) {Files.Add(TextureName, byt);}
 							// Position uses four decimals, and rotation and scale use three,
 							// through Vector3.ToString(format).
-							content += "\n<xml modename='" + temp.name + "' type='housepinhua' texturename='" + TextureName + "' position='" + tempPosition.ToString("0.0000") +
+							content += "\n<xml modename='" + child.name + "' type='housepinhua' texturename='" + TextureName + "' position='" + tempPosition.ToString("0.0000") +
                                        "' rotation='" + tempRotation.ToString("0.000") + "' scale='" + tempScale.ToString("0.000") +
                                        "' iszhuanfeng='" + DM.IsZhuanFeng + "' zfcolorindex='" + DM.ZFColorIndex.ToString() +
                                        "' zfindex='" + DM.ZFIndex + "' angle='"+DM.Angle+ "' islockposition='" + DM.IsLockPosition + "'/>";
@@ -223,11 +220,11 @@ public class VRController : MonoBehaviour
                         {
 							TextureName = tempTexture.name;
 							if (TextureName==string.Empty) {
-                             TextureName = temp.name;
+                             TextureName = child.name;
 							}
 							TextureName = TextureName.Replace("常规铺贴", "cg").Replace("不规则铺贴", "bgz").Replace("组合铺贴", "zh").Replace("背景墙", "bgq").Replace("腰线","yx").Replace("@",string.Empty)+".png";
 							if (!Files.Contains(TextureName)) {Files.Add(TextureName, byt);}
-							content += "\n<xml modename='" + temp.name + "' type='housepinhua' texturename='" + TextureName + "' position='" + tempPosition.ToString("0.0000") +
+							content += "\n<xml modename='" + child.name + "' type='housepinhua' texturename='" + TextureName + "' position='" + tempPosition.ToString("0.0000") +
                                        "' rotation='" + tempRotation.ToString("0.000") + "' scale='" + tempScale.ToString("0.000") +
                                        "' iszhuanfeng='" + DM.IsZhuanFeng + "' zfcolorindex='" + DM.ZFColorIndex.ToString() +
                                        "' zfindex='" + DM.ZFIndex + "' angle='" + DM.Angle + "'  islockposition='" + DM.IsLockPosition + "'/>";
