@@ -23,7 +23,7 @@ public class ScrollViewGrid : MonoBehaviour, IDragHandler, IEventSystemHandler, 
     /// Pointer position on the scroll axis when the drag began, used in OnEndDrag to get the signed
     /// drag distance.
     /// </summary>
-    private float distance;
+    private float dragStartPosition;
 
     //开启更新
     public bool IsUpdate = true;
@@ -45,11 +45,11 @@ public class ScrollViewGrid : MonoBehaviour, IDragHandler, IEventSystemHandler, 
         //用于检测拖拽方向 y 1  x 0
         if (MoveDirection == Direction.Horizontal)
         {
-            distance = eventData.position.x;
+            dragStartPosition = eventData.position.x;
         }
         else
         {
-            distance = eventData.position.y;
+            dragStartPosition = eventData.position.y;
         }
     }
 
@@ -85,11 +85,11 @@ public class ScrollViewGrid : MonoBehaviour, IDragHandler, IEventSystemHandler, 
         {
             // The sign of the drag delta picks the sweep direction: for example, releasing at x
             // 300 after pressing at x 500 passes -200, which scans children from first to last.
-            StartCoroutine("SetItemLoadImage", eventData.position.x - distance);
+            StartCoroutine("SetItemLoadImage", eventData.position.x - dragStartPosition);
         }
         else
         {
-            StartCoroutine("SetItemLoadImage", eventData.position.y - distance);
+            StartCoroutine("SetItemLoadImage", eventData.position.y - dragStartPosition);
         }
     }
 
