@@ -30,14 +30,14 @@ public class VRImageController : MonoBehaviour
     //读取XML文件
     private void LoadVRXml()
     {
-        XmlDocument XmlReader = new XmlDocument();
+        XmlDocument doc = new XmlDocument();
         // The catalogue's menu entries are note/menu and its scenes are note/xml. A missing file
         // throws here and aborts Start before the menu is built.
-        XmlReader.Load(GlobeClass.GetXml_Path() + "/vr.xml");
+        doc.Load(GlobeClass.GetXml_Path() + "/vr.xml");
         //读取所有一级菜单
-        VRMenu = XmlReader.SelectNodes("note/menu");
+        VRMenu = doc.SelectNodes("note/menu");
         //读取所有节点
-        VRItems = XmlReader.SelectNodes("note/xml");
+        VRItems = doc.SelectNodes("note/xml");
     }
 
     //加载菜单列表
@@ -94,8 +94,7 @@ public class VRImageController : MonoBehaviour
             // throws.
             if (node.Attributes["parentid"].Value == parentid)
             {
-                VRImageInformation temp = new VRImageInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, node.Attributes["src"].Value, node.Attributes["bigthumb"].Value);
-                VRItemList.Add(temp);
+                VRItemList.Add(new VRImageInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, node.Attributes["src"].Value, node.Attributes["bigthumb"].Value));
             }
         }
         yield return null;
@@ -138,8 +137,7 @@ public class VRImageController : MonoBehaviour
             // selected one.
             if (node.Attributes["title"].Value.ToUpper().Contains(SelectText.ToUpper()))
             {
-                VRImageInformation temp = new VRImageInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, node.Attributes["src"].Value, node.Attributes["bigthumb"].Value);
-                VRItemList.Add(temp);
+                VRItemList.Add(new VRImageInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, node.Attributes["src"].Value, node.Attributes["bigthumb"].Value));
             }
         }
         yield return null;
