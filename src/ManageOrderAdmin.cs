@@ -104,7 +104,7 @@ public class ManageOrderAdmin : MonoBehaviour {
     {
         string temp = string.Empty;
 
-        // Codes outside the cases above map to an empty string.
+        // Codes outside the cases below map to an empty string.
         switch (_orderState)
         {
             case "all":
