@@ -269,28 +269,28 @@ public class UIController : MonoBehaviour
         {
             Slider WidthSlider = SetCreatWindows.transform.FindChild("ProductSet/WidthSlider").GetComponent<Slider>();
             // Empty or non-numeric text is put back to the slider's width.
-            float NewWidthSlider;
-            if (!float.TryParse(TextBox.text, out NewWidthSlider))
+            float NewWidth;
+            if (!float.TryParse(TextBox.text, out NewWidth))
             {
-                NewWidthSlider = WidthSlider.value;
-                TextBox.text = NewWidthSlider.ToString();
+                NewWidth = WidthSlider.value;
+                TextBox.text = NewWidth.ToString();
             }
             // Clamps to the slider range and writes the clamped value back to the field. For
             // example, with a range of 0.5 to 3, an input of 5 becomes 3.
-            if (NewWidthSlider > WidthSlider.maxValue)
+            if (NewWidth > WidthSlider.maxValue)
             {
                 TextBox.text = WidthSlider.maxValue.ToString();
-                NewWidthSlider = WidthSlider.maxValue;
+                NewWidth = WidthSlider.maxValue;
             }
-            if (NewWidthSlider < WidthSlider.minValue)
+            if (NewWidth < WidthSlider.minValue)
             {
                 TextBox.text = WidthSlider.minValue.ToString();
-                NewWidthSlider = WidthSlider.minValue;
+                NewWidth = WidthSlider.minValue;
             }
-            DragMode.ModeBase.SetWidth(NewWidthSlider);
+            DragMode.ModeBase.SetWidth(NewWidth);
             // Setting the slider value raises its change event, which calls SetModeWidth again
             // with the same width.
-            WidthSlider.value = NewWidthSlider;
+            WidthSlider.value = NewWidth;
         }
     }
 
@@ -1423,15 +1423,15 @@ public class UIController : MonoBehaviour
     {
         // Unloads cached bundles (keeping their loaded assets) before leaving the scene.
         ClearAssets();
-        Scene SceneTemp = UnityEngine.SceneManagement.SceneManager.GetSceneByName(GlobeClass.HideScene);
+        Scene HiddenScene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(GlobeClass.HideScene);
         // If the library scene is still loaded but hidden, it is made active and its roots are
         // re-enabled instead of reloading it; otherwise the PeiZhuan scene is loaded fresh.
-        if (SceneTemp.IsValid())
+        if (HiddenScene.IsValid())
         {
-            Scene TempScene2 = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-            UnityEngine.SceneManagement.SceneManager.SetActiveScene(SceneTemp);
-            UnityEngine.SceneManagement.SceneManager.UnloadScene(TempScene2);
-            GameObject[] Roots = SceneTemp.GetRootGameObjects();
+            Scene ActiveScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+            UnityEngine.SceneManagement.SceneManager.SetActiveScene(HiddenScene);
+            UnityEngine.SceneManagement.SceneManager.UnloadScene(ActiveScene);
+            GameObject[] Roots = HiddenScene.GetRootGameObjects();
             for (int Index = 0; Index < Roots.Length; Index++)
 			{
                 Roots[Index].SetActive(true);
@@ -1478,7 +1478,7 @@ public class UIController : MonoBehaviour
     /// </summary>
     public void ShowProductImage()
     {
-        string ProductImage = string.Empty;
+        string ProductInfo = string.Empty;
         // Looks for the first product node whose title equals the selected texture name, and shows
         // its big thumbnail together with the number and size text. With no match, nothing is
         // shown.
@@ -1490,13 +1490,13 @@ public class UIController : MonoBehaviour
                 string Size = temp.Attributes["size"].Value;
                 if (!string.IsNullOrEmpty(ProductName))
                 {
-                    ProductImage = "产品编号：" + ProductName + "        ";
+                    ProductInfo = "产品编号：" + ProductName + "        ";
                 }
                 if (!string.IsNullOrEmpty(Size))
                 {
-                    ProductImage += "大板规格：" + Size;
+                    ProductInfo += "大板规格：" + Size;
                 }
-                uguiShowProduct.Show("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + temp.Attributes["bigthumb"].Value), ProductImage);
+                uguiShowProduct.Show("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + temp.Attributes["bigthumb"].Value), ProductInfo);
 
                 return;
             }
@@ -1529,12 +1529,12 @@ public class UIController : MonoBehaviour
         yield return new WaitForEndOfFrame();
         int Texturewidth = Screen.width;
         int Textureheight = Screen.height;
-        Texture2D t = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false /* mipmap */);
-        t.ReadPixels(new Rect(0, 0, Texturewidth, Textureheight), 0, 0, false);
+        Texture2D Screenshot = new Texture2D(Texturewidth, Textureheight, TextureFormat.RGB24, false /* mipmap */);
+        Screenshot.ReadPixels(new Rect(0, 0, Texturewidth, Textureheight), 0, 0, false);
         string ImagePath = GlobeClass.GetUser_FilePath()+"/SceneImage.jpg";
         // Saves at JPEG quality 90 and overwrites the previous screenshot at the same path, then
         // restores the UI before opening the share dialog.
-        System.IO.File.WriteAllBytes(ImagePath, t.EncodeToJPG(90));
+        System.IO.File.WriteAllBytes(ImagePath, Screenshot.EncodeToJPG(90));
         if (LocationShow)
         {
             ModeStaticClass.ModeClass.LocationObject.SetActive(true);
