@@ -163,11 +163,11 @@ public class ManageOrderController : MonoBehaviour {
             {
                 string title = node.Attributes["title"].Value;
                 string size = node.Attributes["size"].Value;
-                string name = string.Empty;
-                if (!string.IsNullOrEmpty(title)) name = "产品编号：" + title + "        ";
-                if (!string.IsNullOrEmpty(size)) name += "产品尺寸：" + size;
+                string info = string.Empty;
+                if (!string.IsNullOrEmpty(title)) info = "产品编号：" + title + "        ";
+                if (!string.IsNullOrEmpty(size)) info += "产品尺寸：" + size;
                 string url = "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + node.Attributes["puthumb"].Value);
-                uguiShowProduct.Show(url, name);
+                uguiShowProduct.Show(url, info);
                 break;
             }
         }
@@ -293,17 +293,17 @@ public class ManageOrderController : MonoBehaviour {
     /// </summary>
     public void CalculateTotal()
     {
-        float Total = 0f;
+        float sum = 0f;
         for (int i = 0; i < ProductList.childCount; i++)
         {
             float price = ProductList.GetChild(i).GetComponent<OrderProduct>().Price;
-            Total = Total + price;
+            sum = sum + price;
         }
         // Throws if the expenses text is not a number. OtherExpensesEndEdit keeps an empty field
         // at "0".
-        Total = Total + float.Parse(OtherExpenses.text);
-        this.Total.text = Total.ToString();
-        OrderTotal = Total;
+        sum = sum + float.Parse(OtherExpenses.text);
+        Total.text = sum.ToString();
+        OrderTotal = sum;
     }
     /// <summary>
     /// Calculator input handler for width and height. An empty field becomes "0" and one leading
@@ -637,10 +637,10 @@ public class ManageOrderController : MonoBehaviour {
     /// </summary>
     public void SaveToPicture()
     {
-        ElicitIce.ImagePicker Image = gameObject.GetComponent<ElicitIce.ImagePicker>();
-        if (Image == null) Image = gameObject.AddComponent<ElicitIce.ImagePicker>();
+        ElicitIce.ImagePicker Picker = gameObject.GetComponent<ElicitIce.ImagePicker>();
+        if (Picker == null) Picker = gameObject.AddComponent<ElicitIce.ImagePicker>();
         string PicName = PlanPath.Split('/')[PlanPath.Split('/').Length - 1] + "SceneImage";
-        if (Image.SaveImage(PlanPath + "/SceneImage.jpg", PicName))
+        if (Picker.SaveImage(PlanPath + "/SceneImage.jpg", PicName))
         {
             UguiMessageBox.Show("提醒", "您的方案效果图已经保存到相册");
 		}
