@@ -194,42 +194,42 @@ public class DownSceneController : MonoBehaviour
     /// </summary>
     public void ShowDownSceneList()
     {
-        GameObject Temp = (GameObject)Instantiate(Resources.Load("DownListCanvas"));
+        GameObject ListCanvas = (GameObject)Instantiate(Resources.Load("DownListCanvas"));
         //获取UI引用
-        List = Temp.transform.FindChild("UI/Window/ScrollView/Viewport/Content").GetComponent<RectTransform>();
-        Temp.transform.FindChild("UI/Window/Title/Close").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(CloseList);
-        Temp.transform.FindChild("UI/Window/Bottom/StartBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StartDownLoad);
-        Temp.transform.FindChild("UI/Window/Bottom/StopBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StopDownLoad);
+        List = ListCanvas.transform.FindChild("UI/Window/ScrollView/Viewport/Content").GetComponent<RectTransform>();
+        ListCanvas.transform.FindChild("UI/Window/Title/Close").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(CloseList);
+        ListCanvas.transform.FindChild("UI/Window/Bottom/StartBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StartDownLoad);
+        ListCanvas.transform.FindChild("UI/Window/Bottom/StopBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StopDownLoad);
         //控制下载按钮和暂停按钮显示
         if (HTList.Count > 0)
         {
             if (IsStartDown)
             {
-                Temp.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(false);
-                Temp.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(true);
+                ListCanvas.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(false);
+                ListCanvas.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(true);
             }
             else
             {
-                Temp.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(true);
-                Temp.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
+                ListCanvas.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(true);
+                ListCanvas.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
             }
         }
         else
         {
-            Temp.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(false);
-            Temp.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
+            ListCanvas.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(false);
+            ListCanvas.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(false);
         }
-        DownCanvasUI = Temp;
+        DownCanvasUI = ListCanvas;
         // One row is built per queue entry, in queue order. This keeps List.GetChild(0) matched to
         // HTList[0].
         for (int i = 0; i < HTList.Count; i++)
         {
-            DownScene Temp2 = (DownScene)HTList[i];
-            if (Temp2.State == 1)           //正在下载
+            DownScene Item = (DownScene)HTList[i];
+            if (Item.State == 1)           //正在下载
             {
                 GameObject Down = (GameObject)Instantiate(Resources.Load("DownBase"));
-                Down.name = Temp2.Id;
-                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Temp2.SceneNumber;
+                Down.name = Item.Id;
+                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Down.transform.FindChild("State").gameObject.SetActive(false);
                 Down.transform.FindChild("Slider").gameObject.SetActive(true);
                 Down.transform.FindChild("Edit/DeleteBtn").gameObject.SetActive(false);
@@ -237,11 +237,11 @@ public class DownSceneController : MonoBehaviour
                 DownUI = Down;
                 Down.transform.SetParent(List, false);
             }
-            else if (Temp2.State == 0)      //还在等待中
+            else if (Item.State == 0)      //还在等待中
             {
                 GameObject Down = (GameObject)Instantiate(Resources.Load("DownBase"));
-                Down.name = Temp2.Id;
-                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Temp2.SceneNumber;
+                Down.name = Item.Id;
+                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Down.transform.FindChild("State").gameObject.SetActive(true);
                 Down.transform.FindChild("State").GetComponent<Text>().text = "等待中...";
                 Down.transform.FindChild("Slider").gameObject.SetActive(false);
@@ -249,11 +249,11 @@ public class DownSceneController : MonoBehaviour
                 Down.transform.FindChild("Edit/DeleteBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(DeleteDownBase);
                 Down.transform.SetParent(List, false);
             }
-            else if (Temp2.State == -1)     //下载失败
+            else if (Item.State == -1)     //下载失败
             {
                 GameObject Down = (GameObject)Instantiate(Resources.Load("DownBase"));
-                Down.name = Temp2.Id;
-                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Temp2.SceneNumber;
+                Down.name = Item.Id;
+                Down.transform.FindChild("SceneNumber").GetComponent<Text>().text = Item.SceneNumber;
                 Down.transform.FindChild("State").gameObject.SetActive(true);
                 Down.transform.FindChild("State").GetComponent<Text>().text = "下载失败！";
                 Down.transform.FindChild("Slider").gameObject.SetActive(false);
