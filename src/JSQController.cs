@@ -213,13 +213,13 @@ public class JSQController : MonoBehaviour
                     {
                         if (wallzhuanWidth.text != string.Empty)
                         {
-                            float height = float.Parse(houseLong.text);//房间长度
+                            float length = float.Parse(houseLong.text);//房间长度
                             float width = float.Parse(houseWidth.text);//房间的宽度
-                            float highw = float.Parse(houseHeight.text);//房间高度
+                            float wallHeight = float.Parse(houseHeight.text);//房间高度
                             float zhuanheight = float.Parse(wallzhuanHeight.text);//砖的长度
                             float zhuanwidth = float.Parse(wallzhuanWidth.text);//砖的宽度
                             float mjareatotal = 0;
-                            if (height > 0 && height <= 100 && width > 0 && width <= 100 && highw > 0 && highw <= 100)
+                            if (length > 0 && length <= 100 && width > 0 && width <= 100 && wallHeight > 0 && wallHeight <= 100)
                             {
                                 if (zhuanheight > 0 && zhuanheight <= 1500 && zhuanwidth > 0 && zhuanwidth <= 1500)
                                 {
@@ -244,7 +244,7 @@ public class JSQController : MonoBehaviour
                                     }
                                     // The wall area is the perimeter times the height, 2 × (long +
                                     // wide) × high. For example, 2 × (4 + 3) × 2.8 = 39.2 m².
-                                    float areatotal = 2 * (height + width) * highw;
+                                    float areatotal = 2 * (length + width) * wallHeight;
 
                                     // When the openings equal or exceed the wall area, no count is
                                     // produced and a message is shown instead.
