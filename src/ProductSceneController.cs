@@ -149,7 +149,7 @@ public class ProductSceneController : MonoBehaviour {
     /// </summary>
     public void LoadSceneList()
     {
-        ArrayList ProductList = new ArrayList();
+        ArrayList Scenes = new ArrayList();
         DataTable table= DataHelper.SelectSceneByTypeAndStyle(FunctionSpace, SpaceStyle, ProductCate, Is720, Sort,PeiZhuanController.SceneType);
         switch(LoadClass)
         {
@@ -163,7 +163,7 @@ public class ProductSceneController : MonoBehaviour {
                     string Scene_Istour = table.Rows[i]["scene_istour"].ToString();
                     string Scene_Area = table.Rows[i]["scene_area"].ToString();
                     string Scene_Text = table.Rows[i]["scene_text"].ToString();
-                    ProductList.Add(new SceneInformation(id, Scene_Number, Scene_Image, Scene_Path, Scene_Istour, Scene_Area, Scene_Text));
+                    Scenes.Add(new SceneInformation(id, Scene_Number, Scene_Image, Scene_Path, Scene_Istour, Scene_Area, Scene_Text));
                 }
                 break;
             case "DownLoad":
@@ -179,7 +179,7 @@ public class ProductSceneController : MonoBehaviour {
                         string Scene_Istour = table.Rows[i]["scene_istour"].ToString();
                         string Scene_Area = table.Rows[i]["scene_area"].ToString();
                         string Scene_Text = table.Rows[i]["scene_text"].ToString();
-                        ProductList.Add(new SceneInformation(id, Scene_Number, Scene_Image, Scene_Path, Scene_Istour, Scene_Area, Scene_Text));
+                        Scenes.Add(new SceneInformation(id, Scene_Number, Scene_Image, Scene_Path, Scene_Istour, Scene_Area, Scene_Text));
                     }
                 }
                 break;
@@ -187,7 +187,7 @@ public class ProductSceneController : MonoBehaviour {
         // Type must be set before SetItems; Delete_Click reads it to choose between resetting and
         // removing a slot.
         SPage.Type = LoadClass;
-        SPage.SetItems(ProductList);
+        SPage.SetItems(Scenes);
     }
 
     public void ShowDownList() 
