@@ -67,20 +67,20 @@ public class ManageAddProductController : MonoBehaviour {
     }
     //获取指定ID的最子节点
     public string GetChildMenu(string id) {
-        string pid = string.Empty;
+        string leafId = string.Empty;
         foreach (XmlNode product in GlobeClass.ProductMenuNodes)
         {
             if (product.Attributes["parentid"].Value == id)
             {
-                pid = GetChildMenu(product.Attributes["tid"].Value);
+                leafId = GetChildMenu(product.Attributes["tid"].Value);
                 break;
             }
         }
-        if (pid == string.Empty)
+        if (leafId == string.Empty)
         {
-            pid = id;
+            leafId = id;
         }
-        return pid;
+        return leafId;
     }
     //获得系列1
     private IEnumerator GetXiLie1()
@@ -360,8 +360,7 @@ public class ManageAddProductController : MonoBehaviour {
             if (product.Attributes["parentid"].Value == parentid && !OrderProductList.Contains(product.Attributes["cid"].Value))
             {
 
-                ProductInformation temp = new ProductInformation(product.Attributes["cid"].Value, product.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() +"/"+ product.Attributes["src"].Value));
-                products.Add(temp);
+                products.Add(new ProductInformation(product.Attributes["cid"].Value, product.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() +"/"+ product.Attributes["src"].Value)));
             }
         }
 
@@ -393,8 +392,7 @@ public class ManageAddProductController : MonoBehaviour {
             // order.
             if ((product.Attributes["title"].Value.ToUpper().Contains(SelectText.ToUpper())) && !OrderProductList.Contains(product.Attributes["cid"].Value))
             {
-                ProductInformation temp = new ProductInformation(product.Attributes["cid"].Value, product.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + product.Attributes["src"].Value));
-                products.Add(temp);
+                products.Add(new ProductInformation(product.Attributes["cid"].Value, product.Attributes["title"].Value, "file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + product.Attributes["src"].Value)));
             }
         }
         if (products.Count == 0)
