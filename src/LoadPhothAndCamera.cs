@@ -143,12 +143,12 @@ public class LoadPhothAndCamera : MonoBehaviour {
 					}
 				}
 
-				Texture2D LoadTexture = GlobeClass.ApplyTextureByScale(loadtexture.texture,twidth,theight);	
-				LoadTexture.anisoLevel = 16;
-				LoadTexture.filterMode = FilterMode.Trilinear;
+				Texture2D Photo = GlobeClass.ApplyTextureByScale(loadtexture.texture,twidth,theight);	
+				Photo.anisoLevel = 16;
+				Photo.filterMode = FilterMode.Trilinear;
 				CutButton.isOn = true;
 				CutController.IsFromPhoto = true;
-				CutController.UserCut.GetProduct(LoadTexture);
+				CutController.UserCut.GetProduct(Photo);
 				Resources.UnloadUnusedAssets();
 			}
 			loadtexture.Dispose ();
