@@ -108,40 +108,40 @@ public class ManageOrderBase : MonoBehaviour {
     /// </summary>
     string ConversionState(string _orderState)
     {
-        string temp = string.Empty;
+        string stateText = string.Empty;
         switch (_orderState)
         {
             case "0":
-                temp = "订单确认中";
+                stateText = "订单确认中";
                 break;
             case "1":
-                temp = "未付款";
+                stateText = "未付款";
                 break;
             case "2":
-                temp = "已付款";
+                stateText = "已付款";
                 break;
             case "3":
-                temp = "处理中";
+                stateText = "处理中";
                 break;
             case "4":
-                temp = "已发货";
+                stateText = "已发货";
                 break;
             case "5":
-                temp = "已收货";
+                stateText = "已收货";
                 break;
             case "6":
-                temp = "退货";
+                stateText = "退货";
                 break;
             case "7":
-                temp = "已完成";
+                stateText = "已完成";
                 break;
             case "8":
-                temp = "异常订单";
+                stateText = "异常订单";
                 break;
             default:
                 break;
         }
-        return temp;
+        return stateText;
     }
     /// <summary>
     /// Blanks the row so it can be reused. The image and text controls are emptied along with the
