@@ -154,8 +154,7 @@ public class PinhuaChildPosition : MonoBehaviour {
 				centenbottom.GetComponent<Renderer> ().material.mainTextureScale = new Vector2 (MainTextureX, MainTextureY);
 
 				centenleft.localPosition = new Vector3 (-(centenleft.localScale.z + centen.localScale.x) / 2, 0, 0);
-				// Side strips are scaled on x to the centre's depth, so they are assumed to be
-				// rotated a quarter turn to run along z.
+				// Side strips run along z (turned a quarter turn), so their x scale takes the centre's depth.
 				centenleft.localScale = new Vector3 (centen.localScale.z, centenleft.localScale.y, centenleft.localScale.z);		
 				if (PinhuaController.UserController.DaZhuanBoDaXian) {
 						if (Bodaxian.name.Contains ("Default")) {
