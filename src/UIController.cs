@@ -61,7 +61,7 @@ public class UIController : MonoBehaviour
     public GameObject SetCreatWindows;
     public Toggle QuanjingBtn;
     [System.NonSerialized]
-    public Toggle IsSelect;
+    public Toggle SelectedToggle;
     public Image Logo;
     public GameObject UIWindow;
     public GameObject JsqUI;
@@ -140,12 +140,12 @@ public class UIController : MonoBehaviour
         {
             if (Tog.isOn)
             {
-                // Turning the selection off clears IsSelect in its handler, so it is kept to be
+                // Turning the selection off clears SelectedToggle in its handler, so it is kept to be
                 // restored.
-                Toggle Select = IsSelect;
-                if (IsSelect != null)
-                    IsSelect.isOn = false;
-                IsSelect = Select;
+                Toggle Select = SelectedToggle;
+                if (SelectedToggle != null)
+                    SelectedToggle.isOn = false;
+                SelectedToggle = Select;
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = true;
                 // targetGraphic is switched so the toggle's tint transitions apply to whichever
                 // child image is visible.
@@ -155,8 +155,8 @@ public class UIController : MonoBehaviour
             }
             else
             {
-                if (IsSelect != null)
-                    IsSelect.isOn = true;
+                if (SelectedToggle != null)
+                    SelectedToggle.isOn = true;
                 ModeStaticClass.ModeClass.CameraOrbitController.IsMove = false;
                 Tog.targetGraphic = Tog.transform.FindChild("BackGround").GetComponent<Graphic>();
                 QuanjingBtn.transform.FindChild("BackGround").gameObject.SetActive(true);
@@ -1367,18 +1367,18 @@ public class UIController : MonoBehaviour
     /// <param name="Tog"></param>
     public void RotateAndMove_Click(Toggle Tog)
     {
-        // Rotate and move are exclusive: switching one on turns the other off through IsSelect.
+        // Rotate and move are exclusive: switching one on turns the other off through SelectedToggle.
         // Panorama is turned off so camera orbiting does not take the drag input.
         if (Tog.isOn)
         {
-            if (IsSelect != null)
+            if (SelectedToggle != null)
             {
-                if (IsSelect!=Tog)
+                if (SelectedToggle!=Tog)
                 {
-                    IsSelect.isOn = false;
+                    SelectedToggle.isOn = false;
                 }
             }
-            IsSelect = Tog;
+            SelectedToggle = Tog;
             QuanjingBtn.isOn = false;
             Tog.transform.FindChild("BackGround").gameObject.SetActive(false);
             Tog.transform.FindChild("Mark").gameObject.SetActive(true);
@@ -1394,13 +1394,13 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            // IsSelect is cleared only when the toggle being turned off is the selected one. This
+            // SelectedToggle is cleared only when the toggle being turned off is the selected one. This
             // guards against the off-event that is triggered from the on-branch.
-            if (IsSelect != null)
+            if (SelectedToggle != null)
             {
-                if (IsSelect == Tog)
+                if (SelectedToggle == Tog)
                 {
-                    IsSelect = null;
+                    SelectedToggle = null;
                 }
             }
             Tog.transform.FindChild("BackGround").gameObject.SetActive(true);
