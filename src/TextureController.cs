@@ -123,56 +123,56 @@ public class TextureController : MonoBehaviour {
                 // Screens taller than 768 pixels size the render texture with the convention width
                 // and height scales and clamp it to 300..1200. Smaller screens use half the raw
                 // size and clamp it to 200..800.
-                float Height_SetValue = UnityEngine.Screen.height / (float)768.0;
+                float Height_SetValue = UnityEngine.Screen.height / 768f;
                 if (Height_SetValue > 1)
                 {
-                    int _temp1 = Mathf.FloorToInt(width * ConventionController.UserConvention.WidthScale * 0.5f);
-                    int _temp2 = Mathf.FloorToInt(height * ConventionController.UserConvention.HeightScale * 0.5f);
+                    int _rtWidth = Mathf.FloorToInt(width * ConventionController.UserConvention.WidthScale * 0.5f);
+                    int _rtHeight = Mathf.FloorToInt(height * ConventionController.UserConvention.HeightScale * 0.5f);
                     // The render texture is always square, using the larger of the two halved
                     // sides. For example, 1000 x 600 with scale 1 gives 500 x 500.
-                    if (_temp1 > _temp2)
+                    if (_rtWidth > _rtHeight)
                     {
-                        _temp2 = _temp1;
+                        _rtHeight = _rtWidth;
                     }
                     else
                     {
-                        _temp1 = _temp2;
+                        _rtWidth = _rtHeight;
                     }
-                    if (_temp1 > 1200)
+                    if (_rtWidth > 1200)
                     {
-                        _temp1 = 1200;
-                        _temp2 = 1200;
+                        _rtWidth = 1200;
+                        _rtHeight = 1200;
                     }
-                    if (_temp1 < 300)
+                    if (_rtWidth < 300)
                     {
-                        _temp1 = 300;
-                        _temp2 = 300;
+                        _rtWidth = 300;
+                        _rtHeight = 300;
                     }
-                    PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = new RenderTexture(_temp1, _temp2, 0);
+                    PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = new RenderTexture(_rtWidth, _rtHeight, 0);
                 }
                 else
                 {
-                    int _temp1 = Mathf.FloorToInt(width * 0.5f);
-                    int _temp2 = Mathf.FloorToInt(height * 0.5f);
-                    if (_temp1 > _temp2)
+                    int _rtWidth = Mathf.FloorToInt(width * 0.5f);
+                    int _rtHeight = Mathf.FloorToInt(height * 0.5f);
+                    if (_rtWidth > _rtHeight)
                     {
-                        _temp2 = _temp1;
+                        _rtHeight = _rtWidth;
                     }
                     else
                     {
-                        _temp1 = _temp2;
+                        _rtWidth = _rtHeight;
                     }
-                    if (_temp1 > 800)
+                    if (_rtWidth > 800)
                     {
-                        _temp1 = 800;
-                        _temp2 = 800;
+                        _rtWidth = 800;
+                        _rtHeight = 800;
                     }
-                    if (_temp1 < 200)
+                    if (_rtWidth < 200)
                     {
-                        _temp1 = 200;
-                        _temp2 = 200;
+                        _rtWidth = 200;
+                        _rtHeight = 200;
                     }
-                    PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = new RenderTexture(_temp1, _temp2, 0);
+                    PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture = new RenderTexture(_rtWidth, _rtHeight, 0);
                 }
 
                 PublicModeClass.UserMode.ConventionCamera.GetComponent<Camera>().targetTexture.anisoLevel = 16;
@@ -242,17 +242,17 @@ public class TextureController : MonoBehaviour {
                         // Steps _Angle through 0, 0.7854, 1.571 and 2.356 (a quarter of pi each)
                         // and back to 0. The check is exact float equality, so the stored value
                         // must be one of these literals. Any other value falls through to 0.
-                        float _temp= hit.collider.GetComponent<Renderer>().material.GetFloat("_Angle");
-                        float _result = 0;
-                        if (_temp == 0)
-                            _result = 0.7854f;
-                        if (_temp == 0.7854f)
-                            _result = 1.571f;
-                        if (_temp == 1.571f)
-                            _result = 2.356f;
-                        if (_temp == 2.356f)
-                            _result = 0;
-                        hit.collider.GetComponent<Renderer>().material.SetFloat("_Angle", _result);
+                        float _angle= hit.collider.GetComponent<Renderer>().material.GetFloat("_Angle");
+                        float _nextAngle = 0;
+                        if (_angle == 0)
+                            _nextAngle = 0.7854f;
+                        if (_angle == 0.7854f)
+                            _nextAngle = 1.571f;
+                        if (_angle == 1.571f)
+                            _nextAngle = 2.356f;
+                        if (_angle == 2.356f)
+                            _nextAngle = 0;
+                        hit.collider.GetComponent<Renderer>().material.SetFloat("_Angle", _nextAngle);
                     }
                     // Laying a texture happens only when neither move nor rotate mode is on. The
                     // return stops the Creat branch from running.
@@ -370,9 +370,9 @@ public class TextureController : MonoBehaviour {
                                     // The move is applied only while the new position projects
                                     // inside the screen rectangle. Otherwise the object stays
                                     // where it was this frame.
-                                    Rect _RCT = new Rect(0, 0, Screen.width, Screen.height);
-                                    Vector3 _temp = Camera.main.WorldToScreenPoint(TempPosition);
-                                    if (_RCT.Contains(_temp))
+                                    Rect _screenRect = new Rect(0, 0, Screen.width, Screen.height);
+                                    Vector3 _screenPoint = Camera.main.WorldToScreenPoint(TempPosition);
+                                    if (_screenRect.Contains(_screenPoint))
                                         MoveGO.transform.position = new Vector3(TempPosition.x, MoveGO.transform.position.y, TempPosition.z);
                                 }
                             }
@@ -380,7 +380,7 @@ public class TextureController : MonoBehaviour {
                             {
                                 if (PM == ProductModel.Look)
                                 {
-                                    float _temp = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
+                                    float _angle = MoveGO.GetComponent<Renderer>().material.GetFloat("_Angle");
                                     // The dragged surface picks the offset rule, also while the
                                     // pointer passes over another surface.
                                     if (MoveGO.tag == "floor")
@@ -401,9 +401,9 @@ public class TextureController : MonoBehaviour {
                                             // texture shifts along its own rotated axes. With
                                             // _Angle 1.571 and a move of (1, 0) in x/z, the offset
                                             // change is about (0, 1).
-                                            Vector2 temp3 = new Vector2((MovePosition.x * Mathf.Cos(_temp) - MovePosition.z * Mathf.Sin(_temp)), (MovePosition.x * Mathf.Sin(_temp) + MovePosition.z * Mathf.Cos(_temp)));
+                                            Vector2 offsetDelta = new Vector2((MovePosition.x * Mathf.Cos(_angle) - MovePosition.z * Mathf.Sin(_angle)), (MovePosition.x * Mathf.Sin(_angle) + MovePosition.z * Mathf.Cos(_angle)));
 
-                                            MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + temp3;
+                                            MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + offsetDelta;
                                         }
                                     }
                                     else
@@ -413,20 +413,20 @@ public class TextureController : MonoBehaviour {
                                         // release, so each drag starts from oldMainTextureOffset.
                                         offsetX -= MouseMoveClass.MoveX() * Time.deltaTime * speed;
                                         offsetY -= MouseMoveClass.MoveY()  * Time.deltaTime * speed;
-                                        Vector2 temp = new Vector2(offsetX * Mathf.Cos(_temp) - offsetY * Mathf.Sin(_temp), offsetX * Mathf.Sin(_temp) + offsetY * Mathf.Cos(_temp));                                   
-                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + temp;
+                                        Vector2 offsetDelta = new Vector2(offsetX * Mathf.Cos(_angle) - offsetY * Mathf.Sin(_angle), offsetX * Mathf.Sin(_angle) + offsetY * Mathf.Cos(_angle));                                   
+                                        MoveGO.GetComponent<Renderer>().material.mainTextureOffset = oldMainTextureOffset + offsetDelta;
 
                                     }
-                                    Vector2 temp1 = MoveGO.GetComponent<Renderer>().material.mainTextureScale;
-                                    Vector2 temp2 = MoveGO.GetComponent<Renderer>().material.GetTextureScale("_ZhuanFeng");
+                                    Vector2 mainTiling = MoveGO.GetComponent<Renderer>().material.mainTextureScale;
+                                    Vector2 zfTiling = MoveGO.GetComponent<Renderer>().material.GetTextureScale("_ZhuanFeng");
                                     // Grout offset is the main offset times the ratio of grout
                                     // tiling to main tiling, which keeps grout lines on the tile
                                     // edges. With main tiling 2 and grout tiling 4, a main offset
                                     // of 0.1 becomes a grout offset of 0.2.
-                                    float xPos = temp2.x / temp1.x;
-                                    float yPos = temp2.y / temp1.y;
-                                    Vector2 _pos = new Vector2(MoveGO.GetComponent<Renderer>().material.mainTextureOffset.x * xPos, MoveGO.GetComponent<Renderer>().material.mainTextureOffset.y * yPos);
-                                    MoveGO.GetComponent<Renderer>().material.SetTextureOffset("_ZhuanFeng", _pos);
+                                    float xRatio = zfTiling.x / mainTiling.x;
+                                    float yRatio = zfTiling.y / mainTiling.y;
+                                    Vector2 _zfOffset = new Vector2(MoveGO.GetComponent<Renderer>().material.mainTextureOffset.x * xRatio, MoveGO.GetComponent<Renderer>().material.mainTextureOffset.y * yRatio);
+                                    MoveGO.GetComponent<Renderer>().material.SetTextureOffset("_ZhuanFeng", _zfOffset);
                                 }
                             }
                         }
@@ -465,7 +465,7 @@ public class TextureController : MonoBehaviour {
     /// </summary>
     private void SetNewTex(string _tag,GameObject _target)
     {
-        Texture2D _temp = null;
+        Texture2D _texture = null;
         float _sizeScaleValueX = 0;
         float _sizeScaleValueY =0;
         int _width = 0;
@@ -477,13 +477,13 @@ public class TextureController : MonoBehaviour {
             {
                 if (ConventionController.UserConvention.ConventionTexture != null)
                 {
-                    _temp = ConventionController.UserConvention.ConventionTexture;
+                    _texture = ConventionController.UserConvention.ConventionTexture;
                 }
                 else
                 {
-                    _temp = ConventionController.UserConvention.CreatConventionTexture();
+                    _texture = ConventionController.UserConvention.CreatConventionTexture();
                 }
-                if (_temp != null)
+                if (_texture != null)
                 {
                     TempScale = new Vector2(ConventionController.UserConvention.WidthScale, ConventionController.UserConvention.HeightScale);
                     _sizeScaleValueX = ConventionController.UserConvention.WidthScale;
@@ -523,9 +523,9 @@ public class TextureController : MonoBehaviour {
             }
             else if (PavingType == PavingMethod.Irregular)
             {
-                _temp = IrregularController.UserIrregular.IrregularTexture;
+                _texture = IrregularController.UserIrregular.IrregularTexture;
                 PropQianzui = IrregularController.UserIrregular.IrregularCN;
-                if (_temp != null)
+                if (_texture != null)
                 {
                     
                     if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(_target.name))
@@ -566,8 +566,8 @@ public class TextureController : MonoBehaviour {
                             // times across.
                             _w = SceneModeUVSize.Wall_width / (_width * _sizeScaleValueX);
                             _h = SceneModeUVSize.Wall_height / (_height * _sizeScaleValueY);
-                            PropQianzui = PropQianzui + (_target.name + ConventionController.UserConvention.CvMode.name + _temp.name + new Vector2(_w, _h).ToString());
-                            tex = _temp;
+                            PropQianzui = PropQianzui + (_target.name + ConventionController.UserConvention.CvMode.name + _texture.name + new Vector2(_w, _h).ToString());
+                            tex = _texture;
                         }
                         else
                         {
@@ -604,9 +604,9 @@ public class TextureController : MonoBehaviour {
                         _target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_w, _h);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(_target.name))
                         {
-                            float wxxx = SceneModeUVSize.Wall_width / (width * 1f);
-                            float hxxx = SceneModeUVSize.Wall_height / (height * 1f);
-                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(wxxx, hxxx));
+                            float zfTilingX = SceneModeUVSize.Wall_width / (width * 1f);
+                            float zfTilingY = SceneModeUVSize.Wall_height / (height * 1f);
+                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(zfTilingX, zfTilingY));
                         }
                         NextZhuan = RecordModePaving(_target, true);
                         UIController.UIObject.ChexiaoBtn.interactable = true;
@@ -619,19 +619,19 @@ public class TextureController : MonoBehaviour {
                 {
                     _w = SceneModeUVSize.floor_width / (_width * _sizeScaleValueX);
                     _h = SceneModeUVSize.floor_height / (_height * _sizeScaleValueY);
-                    PropQianzui = PropQianzui + (_target.name + ConventionController.UserConvention.CvMode.name + _temp.name + new Vector2(_w, _h).ToString());
+                    PropQianzui = PropQianzui + (_target.name + ConventionController.UserConvention.CvMode.name + _texture.name + new Vector2(_w, _h).ToString());
                     if (PropQianzui != PavingProperties[_target.name])
                     {
                         ProZhuan = RecordModePaving(_target, true);
                         PavingProperties[_target.name] = PropQianzui;
-                        _temp.wrapMode = TextureWrapMode.Repeat;
-                        _target.GetComponent<MeshRenderer>().material.mainTexture = _temp;
+                        _texture.wrapMode = TextureWrapMode.Repeat;
+                        _target.GetComponent<MeshRenderer>().material.mainTexture = _texture;
                         _target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_w, _h);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(_target.name))
                         {
-                            float wxxx = SceneModeUVSize.floor_width / (width*1f);
-                            float hxxx = SceneModeUVSize.floor_height / (height*1f);
-                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(wxxx, hxxx));
+                            float zfTilingX = SceneModeUVSize.floor_width / (width*1f);
+                            float zfTilingY = SceneModeUVSize.floor_height / (height*1f);
+                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(zfTilingX, zfTilingY));
                         }
                         NextZhuan = RecordModePaving(_target, true);
                         UIController.UIObject.ChexiaoBtn.interactable = true;
@@ -649,22 +649,22 @@ public class TextureController : MonoBehaviour {
                         PavingProperties[_target.name] = PropQianzui;
                         // Waist lines repeat only horizontally. Their height comes from the
                         // object's y scale below.
-                        float xxx = SceneModeUVSize.yaoxian_width / (1f * SelectTexture.width);
+                        float tilingX = SceneModeUVSize.yaoxian_width / (1f * SelectTexture.width);
 
                         _target.GetComponent<MeshRenderer>().material.mainTexture = GlobeClass.ApplyTextureByTextureOfMips(SelectTexture);
                         // Adds the prefix only to textures that already have a name.
                         if (_target.GetComponent<MeshRenderer>().material.mainTexture.name != string.Empty)
                             _target.GetComponent<MeshRenderer>().material.mainTexture.name = "腰线@@" + _target.GetComponent<MeshRenderer>().material.mainTexture.name;
-                        _target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(xxx, 1);
+                        _target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(tilingX, 1);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(_target.name))
                         {
-                            float wxxx = SceneModeUVSize.floor_width / (width*1f);
-                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(wxxx, 1));
+                            float zfTilingX = SceneModeUVSize.floor_width / (width*1f);
+                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(zfTilingX, 1));
                         }
                         // Sets the y scale to the texture height divided by 100. A 50-pixel-tall
                         // texture gives a y scale of 0.5.
-                        float yyy = SelectTexture.height / 100f;
-                        _target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, yyy, _target.GetComponent<Transform>().localScale.z);
+                        float scaleY = SelectTexture.height / 100f;
+                        _target.GetComponent<Transform>().localScale = new Vector3(_target.GetComponent<Transform>().localScale.x, scaleY, _target.GetComponent<Transform>().localScale.z);
                         NextZhuan = RecordModePaving(_target, true);
                         UIController.UIObject.ChexiaoBtn.interactable = true;
                         UIController.UIObject.HuanyuanBtn.interactable = false;
@@ -674,24 +674,24 @@ public class TextureController : MonoBehaviour {
             case "beijingqiang"://背景墙铺贴
                 if (LoadProduct.LoadProductObject.ProductType == "public"|| LoadProduct.LoadProductObject.ProductType == "shiying")
                 {
-                    float xxxx = 0;
-                    float yyyy = 0;
+                    float wallWidth = 0;
+                    float wallHeight = 0;
                     // Uses the x extent when it is over 1, otherwise the z extent, so walls facing
                     // either axis are measured along their length. The extent is multiplied by
                     // 1000. A width of 2.4 gives 2400, and with a 800-pixel texture that is 3
                     // repeats.
                     if (_target.GetComponent<MeshRenderer>().bounds.size.x > 1)
                     {
-                        xxxx = _target.GetComponent<MeshRenderer>().bounds.size.x * 1000;
-                        yyyy = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
+                        wallWidth = _target.GetComponent<MeshRenderer>().bounds.size.x * 1000;
+                        wallHeight = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
                     }
                     else
                     {
-                        xxxx = _target.GetComponent<MeshRenderer>().bounds.size.z * 1000;
-                        yyyy = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
+                        wallWidth = _target.GetComponent<MeshRenderer>().bounds.size.z * 1000;
+                        wallHeight = _target.GetComponent<MeshRenderer>().bounds.size.y * 1000;
                     }
-                    float _w1 = xxxx / SelectTexture.width;
-                    float _h1 = yyyy / SelectTexture.height;
+                    float _w1 = wallWidth / SelectTexture.width;
+                    float _h1 = wallHeight / SelectTexture.height;
                     SelectTexture.wrapMode = TextureWrapMode.Repeat;
                     PropQianzui = PropQianzui + (_target.name + SelectTexture.name + SelectTexture.width.ToString() + SelectTexture.height.ToString());
                     if (PropQianzui != PavingProperties[_target.name])
@@ -702,9 +702,9 @@ public class TextureController : MonoBehaviour {
                         _target.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(_w1, _h1);
                         if (ModeStaticClass.ModeClass.HaveZhuanFeng.Contains(_target.name))
                         {
-                            float wxxx = xxxx / SelectTexture.width;
-                            float hxxx = yyyy / SelectTexture.height;
-                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(wxxx, hxxx));
+                            float zfTilingX = wallWidth / SelectTexture.width;
+                            float zfTilingY = wallHeight / SelectTexture.height;
+                            _target.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", new Vector2(zfTilingX, zfTilingY));
                         }
                         NextZhuan = RecordModePaving(_target, true);
                         UIController.UIObject.ChexiaoBtn.interactable = true;
@@ -744,7 +744,7 @@ public class TextureController : MonoBehaviour {
     public ModePaving RecordModePaving(GameObject mode, bool IsTexture)
     {
         // With IsTexture false, scale, texture and the paving key stay at their defaults. Every
-        // call shown here passes true.
+        // call in this class passes true.
         ModePaving lpa = new ModePaving();
         
         lpa.ModeName = mode.name;
@@ -772,14 +772,14 @@ public class TextureController : MonoBehaviour {
         if (ProZhuan != null)
         {
             ModePaving lpa = (ModePaving)ProZhuan;
-            GameObject _temp1 = ModeStaticClass.ModeClass.transform.parent.Find(lpa.ModeName).gameObject;
-            _temp1.GetComponent<MeshRenderer>().material.mainTexture = lpa.ModeTexture;
-            _temp1.GetComponent<MeshRenderer>().enabled = lpa.Meshenable;
-            _temp1.GetComponent<MeshRenderer>().material.mainTextureScale = lpa.Tiling;
-            _temp1.GetComponent<MeshRenderer>().material.mainTextureOffset = lpa.Offset;
-            _temp1.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", lpa.ZFTiling);
-            _temp1.GetComponent<MeshRenderer>().material.SetTextureOffset("_ZhuanFeng", lpa.ZFOffset);
-            _temp1.transform.localScale = lpa.ModeLocalScale;
+            GameObject _mode = ModeStaticClass.ModeClass.transform.parent.Find(lpa.ModeName).gameObject;
+            _mode.GetComponent<MeshRenderer>().material.mainTexture = lpa.ModeTexture;
+            _mode.GetComponent<MeshRenderer>().enabled = lpa.Meshenable;
+            _mode.GetComponent<MeshRenderer>().material.mainTextureScale = lpa.Tiling;
+            _mode.GetComponent<MeshRenderer>().material.mainTextureOffset = lpa.Offset;
+            _mode.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", lpa.ZFTiling);
+            _mode.GetComponent<MeshRenderer>().material.SetTextureOffset("_ZhuanFeng", lpa.ZFOffset);
+            _mode.transform.localScale = lpa.ModeLocalScale;
             // Restoring the key keeps a later laying of the same tile from being skipped.
             PavingProperties[lpa.ModeName] = lpa.PavingPropertie;
         }
@@ -794,14 +794,14 @@ public class TextureController : MonoBehaviour {
         if (ProZhuan != null)
         {
             ModePaving lpa = (ModePaving)NextZhuan;
-            GameObject _temp1 = ModeStaticClass.ModeClass.transform.parent.Find(lpa.ModeName).gameObject;
-            _temp1.GetComponent<MeshRenderer>().material.mainTexture = lpa.ModeTexture;
-            _temp1.GetComponent<MeshRenderer>().enabled = lpa.Meshenable;
-            _temp1.GetComponent<MeshRenderer>().material.mainTextureScale = lpa.Tiling;
-            _temp1.GetComponent<MeshRenderer>().material.mainTextureOffset = lpa.Offset;
-            _temp1.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", lpa.ZFTiling);
-            _temp1.GetComponent<MeshRenderer>().material.SetTextureOffset("_ZhuanFeng", lpa.ZFOffset);
-            _temp1.transform.localScale = lpa.ModeLocalScale;
+            GameObject _mode = ModeStaticClass.ModeClass.transform.parent.Find(lpa.ModeName).gameObject;
+            _mode.GetComponent<MeshRenderer>().material.mainTexture = lpa.ModeTexture;
+            _mode.GetComponent<MeshRenderer>().enabled = lpa.Meshenable;
+            _mode.GetComponent<MeshRenderer>().material.mainTextureScale = lpa.Tiling;
+            _mode.GetComponent<MeshRenderer>().material.mainTextureOffset = lpa.Offset;
+            _mode.GetComponent<MeshRenderer>().material.SetTextureScale("_ZhuanFeng", lpa.ZFTiling);
+            _mode.GetComponent<MeshRenderer>().material.SetTextureOffset("_ZhuanFeng", lpa.ZFOffset);
+            _mode.transform.localScale = lpa.ModeLocalScale;
             PavingProperties[lpa.ModeName] = lpa.PavingPropertie;
         }
     }
