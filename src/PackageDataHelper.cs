@@ -19,8 +19,7 @@ public class DataHelper
     private static Dictionary<string, int> ki = null;
 
     /// <summary>
-    /// Field initializers run in textual order, so Strcn is assigned only after this initializer
-    /// has already read it. SqlConn is built from Strcn before its assignment in this order.
+    /// The connection of this instance to the scene database at Strcn, opened by the constructor.
     /// </summary>
     public SqliteConnection SqlConn = new SqliteConnection(Strcn);
 
@@ -115,8 +114,6 @@ public class DataHelper
             cmd.Dispose();
             reader.Close();
             conn.Close();
-            // The connection pool is cleared after each query, as the inline note explains,
-            // because leaving it causes an error on destroy.
             SqliteConnection.ClearPool(conn);//不加此句，清除连接池，会造成destroy报错；
             return table;
         }
@@ -140,8 +137,8 @@ public class DataHelper
         // scene numbers and a failed query.
         if (table != null && table.Rows.Count == 1)
         {
-            string tempScene = table.Rows[0][0].ToString();
-            if (tempScene != string.Empty)
+            string styleId = table.Rows[0][0].ToString();
+            if (styleId != string.Empty)
             {
                 string text = string.Empty;
                 // The scene type nodes are loaded lazily on first use.
@@ -151,7 +148,7 @@ public class DataHelper
                 {
                     // Only nodes whose parentid is "1" count. If several nodes match, the last one
                     // wins.
-                    if (node.Attributes["id"].Value == tempScene && node.Attributes["parentid"].Value == "1")
+                    if (node.Attributes["id"].Value == styleId && node.Attributes["parentid"].Value == "1")
                     {
                         text = node.Attributes["name"].Value;
                     }
@@ -445,8 +442,7 @@ public class DataHelper
         string sql = "select version from dbversion where id=1";
         try
         {
-            string b = SelectDataBase(sql).Rows[0][0].ToString();
-            return b;
+            return SelectDataBase(sql).Rows[0][0].ToString();
         }
         catch
         {
@@ -480,10 +476,10 @@ public class DataHelper
                 conn.Open();
                 // The script runs as one batch in this order: the version table, the version row,
                 // then scenelist and userbrand.
-                string system = sql2 + ";insert into dbversion (version) values ('" + newVersion + "');" + sql + ";" + sql1;
+                string script = sql2 + ";insert into dbversion (version) values ('" + newVersion + "');" + sql + ";" + sql1;
                 // This overload throws instead of returning false. Its errors reach the catch
                 // below and are shown in a message box.
-                ExecuteNonQuery(system, conn);
+                ExecuteNonQuery(script, conn);
             }
             else
             {
@@ -492,8 +488,8 @@ public class DataHelper
                 {
                     SqliteConnection conn = new SqliteConnection(Strcn);
                     conn.Open();
-                    string system = sql2 + ";insert into dbversion (version) values ('" + newVersion + "');" + sql + ";" + sql1;
-                    ExecuteNonQuery(system, conn);
+                    string script = sql2 + ";insert into dbversion (version) values ('" + newVersion + "');" + sql + ";" + sql1;
+                    ExecuteNonQuery(script, conn);
                 }
             }
         }
@@ -680,8 +676,7 @@ public class UserDataHelper
     /// </summary>
     public static string GetConnString()
     {
-        string Strcn = "data source=" + Application.persistentDataPath + "/User/" + User_Name + "/Data/Data.db";
-        return Strcn;
+        return "data source=" + Application.persistentDataPath + "/User/" + User_Name + "/Data/Data.db";
     }
     /// <summary>
     /// 执行操作
