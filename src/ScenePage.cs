@@ -29,15 +29,15 @@ public class ScenePage : PageListBase
 
         // Free height for the grid: scaled screen height minus this panel's top and bottom offsets
         // and ParentPadding.
-        float Temp = GlobeClass.GetScaleSceneHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
+        float FreeHeight = GlobeClass.GetScaleSceneHeight() - Mathf.Abs(GetComponent<RectTransform>().offsetMax.y) - Mathf.Abs(GetComponent<RectTransform>().offsetMin.y) - ParentPadding;
 
         // Rows that fit with their spacing, e.g. 700 free height with 150 cells and 20 spacing
         // gives floor(700/170) = 4.
-        int Row = Mathf.FloorToInt(Temp / (Layout.cellSize.y + Layout.spacing.y));
+        int Row = Mathf.FloorToInt(FreeHeight / (Layout.cellSize.y + Layout.spacing.y));
 
         // The last row needs no trailing spacing, so one more row is added when the leftover
         // exceeds a cell height; with 700, 150 and 20 the leftover of 20 adds nothing.
-        if (Temp - (Layout.cellSize.y + Layout.spacing.y) * Row > Layout.cellSize.y)
+        if (FreeHeight - (Layout.cellSize.y + Layout.spacing.y) * Row > Layout.cellSize.y)
         {
             Row++;
         }
@@ -148,13 +148,13 @@ public class ScenePage : PageListBase
             // Assumes Items.Count never exceeds the number of tile objects.
             var GameObject = GameObjectItems[i];
             GameObject.transform.FindChild("DownLoadPanel").gameObject.SetActive(false);
-            var Temp = (SceneInformation)Items[i];
-            GameObject.transform.FindChild("Collection").GetComponent<Toggle>().isOn = CollectionTable.Contains(Temp.Scene_ID);
+            var SceneInfo = (SceneInformation)Items[i];
+            GameObject.transform.FindChild("Collection").GetComponent<Toggle>().isOn = CollectionTable.Contains(SceneInfo.Scene_ID);
             try
             {
-                Texture2D STexture = GlobeClass.LoadTextureByPath(GlobeClass.GetApp_FilePath() + "/" + Temp.Scene_Image);
+                Texture2D STexture = GlobeClass.LoadTextureByPath(GlobeClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Image);
                 // The scene file on disk means it is downloaded: show Delete and the warm colour.
-                if (File.Exists(GlobeClass.GetApp_FilePath() + "/" + Temp.Scene_Path))
+                if (File.Exists(GlobeClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Path))
                 {
                     GameObject.GetComponent<ColorAnim>().SetNormalColor(new Color(121f / 255f, 70f / 255f, 49f / 255f, 1f));
                     GameObject.transform.FindChild("DownLoad").gameObject.SetActive(false);
@@ -166,7 +166,7 @@ public class ScenePage : PageListBase
                     GameObject.GetComponent<ColorAnim>().SetNormalColor(new Color(100f / 255f, 100f / 255f, 100f / 255f, 1f));
                     // Download queue state for this id: -2 is not queued, 0 and -1 show Waiting,
                     // any other value is the active download and gets the progress panel.
-                    int State = DownSceneController.Init.ExiteId(Temp.Scene_ID);
+                    int State = DownSceneController.Init.ExiteId(SceneInfo.Scene_ID);
                     if (State == -2)
                     {
                         GameObject.transform.FindChild("DownLoad").gameObject.SetActive(true);
@@ -189,7 +189,7 @@ public class ScenePage : PageListBase
 
                 }
 
-                if (Temp.Istour == "0")
+                if (SceneInfo.Istour == "0")
                 {
                     GameObject.transform.FindChild("360Label").gameObject.SetActive(false);
                 }
@@ -198,9 +198,9 @@ public class ScenePage : PageListBase
                     GameObject.transform.FindChild("360Label").gameObject.SetActive(true);
                 }
 
-                if (GlobeClass.SceneClicks.Contains(Temp.Scene_ID))
+                if (GlobeClass.SceneClicks.Contains(SceneInfo.Scene_ID))
                 {
-                    GameObject.transform.Find("ClickCount/Text").GetComponent<Text>().text = GlobeClass.SceneClicks[Temp.Scene_ID].ToString();
+                    GameObject.transform.Find("ClickCount/Text").GetComponent<Text>().text = GlobeClass.SceneClicks[SceneInfo.Scene_ID].ToString();
                     GameObject.transform.Find("ClickCount").gameObject.SetActive(true);
                 }
                 else
@@ -209,12 +209,12 @@ public class ScenePage : PageListBase
                 }
 
                 GameObject.transform.FindChild("Area").gameObject.SetActive(true);
-                GameObject.transform.FindChild("Area/Text").GetComponent<Text>().text = Temp.Area + "m²";
+                GameObject.transform.FindChild("Area/Text").GetComponent<Text>().text = SceneInfo.Area + "m²";
 
                 GameObject.transform.Find("SceneImage").GetComponent<RawImage>().texture = STexture;
-                GameObject.name = Temp.Scene_ID;
-                GameObject.transform.FindChild("SceneNumber").GetComponent<Text>().text = "编号：" + Temp.Scene_Number;
-                GameObject.transform.FindChild("SceneText").GetComponent<Text>().text = "尺寸：" + Temp.Text;
+                GameObject.name = SceneInfo.Scene_ID;
+                GameObject.transform.FindChild("SceneNumber").GetComponent<Text>().text = "编号：" + SceneInfo.Scene_Number;
+                GameObject.transform.FindChild("SceneText").GetComponent<Text>().text = "尺寸：" + SceneInfo.Text;
                 GameObject.SetActive(true);
             }
             catch (UnityException e)
@@ -337,8 +337,8 @@ public class ScenePage : PageListBase
                 int index = GetIndexInItems(Item);
                 try
                 {
-                    var Temp = (SceneInformation)Items[index];
-                    File.Delete(GlobeClass.GetApp_FilePath() + "/" + Temp.Scene_Path);
+                    var SceneInfo = (SceneInformation)Items[index];
+                    File.Delete(GlobeClass.GetApp_FilePath() + "/" + SceneInfo.Scene_Path);
 
                     // The full list keeps the tile and switches it back to DownLoad; other lists
                     // drop the tile.
@@ -536,19 +536,19 @@ public class ScenePage : PageListBase
         if (IsSetItems == false)
         {
             // The parent tile's name is the scene id, the same key used in the favourites file.
-            string SceneNumber = Tog.transform.parent.name;
+            string SceneId = Tog.transform.parent.name;
 
             if (Tog.isOn)
             {
-                if (CollectionTable.Contains(SceneNumber) == false)
+                if (CollectionTable.Contains(SceneId) == false)
                 {
-                    CollectionTable.Add(SceneNumber, null);
-                    AddElement(SceneNumber);
+                    CollectionTable.Add(SceneId, null);
+                    AddElement(SceneId);
                 }
             }
             else
             {
-                if (CollectionTable.Contains(SceneNumber))
+                if (CollectionTable.Contains(SceneId))
                 {
                     // In the favourites view, unmarking a scene also removes its tile.
                     if (PeiZhuanController.Init.ShowCollection)
@@ -556,8 +556,8 @@ public class ScenePage : PageListBase
                         DeleteItem(Tog.transform.parent.gameObject);
                     }
 
-                    CollectionTable.Remove(SceneNumber);
-                    DeleteElement(SceneNumber);
+                    CollectionTable.Remove(SceneId);
+                    DeleteElement(SceneId);
                 }
             }
         }
