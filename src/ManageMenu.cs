@@ -366,11 +366,11 @@ public class ManageMenu : MonoBehaviour {
         {
             string id = dt.Rows[i]["id"].ToString();
             string name = dt.Rows[i]["plan_name"].ToString();
-            string count = dt.Rows[i]["scene_number"].ToString();
+            string sceneNumber = dt.Rows[i]["scene_number"].ToString();
             string time = dt.Rows[i]["plan_time"].ToString();
             // Each plan's folder is placed under persistentDataPath/User/<user>/Plan/<plan_name>.
             string path = Application.persistentDataPath + "/User/" + UserDataHelper.User_Name + "/Plan/" + name;
-            items.Add(new PlanItem(id, name, count, path, time));
+            items.Add(new PlanItem(id, name, sceneNumber, path, time));
         }
         // This expects the Plan page to be the one currently in ShowContentObject.
         ShowContentObject.transform.FindChild("PlanPanel/Mask").GetComponent<PlanPage>().SetItems(items);
