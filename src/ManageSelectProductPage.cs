@@ -11,20 +11,20 @@ public class ManageSelectProductPage : PageListBase {
     {
         // The 170 subtracted here is space kept outside the grid besides the panel's top and
         // bottom offsets.
-        float SceneHeight = GlobeClass.GetScaleSceneHeight() - Mathf.Abs (AdaptPanel.offsetMax.y) - Mathf.Abs (AdaptPanel.offsetMin.y)-170;
-        int Num = Mathf.FloorToInt(SceneHeight / (List.GetComponent<GridLayoutGroup>().cellSize.y + List.GetComponent<GridLayoutGroup>().spacing.y));
+        float FreeHeight = GlobeClass.GetScaleSceneHeight() - Mathf.Abs (AdaptPanel.offsetMax.y) - Mathf.Abs (AdaptPanel.offsetMin.y)-170;
+        int Row = Mathf.FloorToInt(FreeHeight / (List.GetComponent<GridLayoutGroup>().cellSize.y + List.GetComponent<GridLayoutGroup>().spacing.y));
         // An extra row is added when the leftover height exceeds one cell, because the last row
         // needs no spacing after it; for example 500 height, 168 cell and 12 spacing give 2 rows
         // and 140 left, so it stays at 2.
-        if (SceneHeight - (List.GetComponent<GridLayoutGroup>().cellSize.y + List.GetComponent<GridLayoutGroup>().spacing.y) * Num > List.GetComponent<GridLayoutGroup>().cellSize.y)
+        if (FreeHeight - (List.GetComponent<GridLayoutGroup>().cellSize.y + List.GetComponent<GridLayoutGroup>().spacing.y) * Row > List.GetComponent<GridLayoutGroup>().cellSize.y)
         {
-            Num += 1;
+            Row += 1;
         }
         // The grid always has five columns, so a page holds rows times five products.
-        pageItems = Num * 5;
-        float TempWidth = 5 * List.GetComponent<GridLayoutGroup>().cellSize.x + 4 * List.GetComponent<GridLayoutGroup>().spacing.x;
-        float TempHeight = Num * List.GetComponent<GridLayoutGroup>().cellSize.y + (Num - 1) * List.GetComponent<GridLayoutGroup>().spacing.y;
-        List.sizeDelta = new Vector2(TempWidth, TempHeight);
+        pageItems = Row * 5;
+        float ListWidth = 5 * List.GetComponent<GridLayoutGroup>().cellSize.x + 4 * List.GetComponent<GridLayoutGroup>().spacing.x;
+        float ListHeight = Row * List.GetComponent<GridLayoutGroup>().cellSize.y + (Row - 1) * List.GetComponent<GridLayoutGroup>().spacing.y;
+        List.sizeDelta = new Vector2(ListWidth, ListHeight);
     }
     /// <summary>
     /// 清除列表项
@@ -66,25 +66,25 @@ public class ManageSelectProductPage : PageListBase {
     {
         StartCoroutine(SetProduct(Items));
     }
-    IEnumerator SetProduct(ArrayList templist)
+    IEnumerator SetProduct(ArrayList products)
     {
         yield return null;
         WWW LoadTexture = null;
         int pindex = 0;
         // pindex only advances on a good load, so a failed image leaves no gap and the slots after
         // the last filled one stay cleared.
-        for (int i = 0; i < templist.Count; i++)
+        for (int i = 0; i < products.Count; i++)
         {
-            ProductInformation temp = (ProductInformation)templist[i];
-            Debug.Log(temp.Product_Path);
-            LoadTexture = new WWW(temp.Product_Path);
+            ProductInformation product = (ProductInformation)products[i];
+            Debug.Log(product.Product_Path);
+            LoadTexture = new WWW(product.Product_Path);
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
                 // The item takes the product's name before its toggle is set from the kept
                 // selection, so the Select_Click this fires keeps the selection as it is.
-                GameObjectItems[pindex].name = temp.Product_ID;
-                if (SelectProduts.Contains(temp.Product_ID))
+                GameObjectItems[pindex].name = product.Product_ID;
+                if (SelectProduts.Contains(product.Product_ID))
                 {
                     GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn = true;
                 }
@@ -93,7 +93,7 @@ public class ManageSelectProductPage : PageListBase {
                     GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn = false;
                 }
                 GameObjectItems[pindex].transform.FindChild("ProductImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 168, 168);
-                GameObjectItems[pindex].transform.FindChild("ProductName").GetComponent<Text>().text = "编号：" + temp.Product_Name;
+                GameObjectItems[pindex].transform.FindChild("ProductName").GetComponent<Text>().text = "编号：" + product.Product_Name;
                 GameObjectItems[pindex].SetActive(true);
                 pindex++;
             }
