@@ -23,7 +23,7 @@ public class FeedbackController : MonoBehaviour
     public static void Show()
     {
         // The panel is instantiated without being kept. Its own Start registers it as Init.
-        GameObject Temp = (GameObject)Instantiate(Resources.Load("FeedbackCanvas"));
+        Instantiate(Resources.Load("FeedbackCanvas"));
     }
     public void Close()
     {
