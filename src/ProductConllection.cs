@@ -27,7 +27,7 @@ public class ProductConllection : MonoBehaviour {
         foreach (ProductConllectionItem Item in Items) {
             foreach (XmlNode node in GlobeClass.ProductNodes) {
                 if (node.Attributes["cid"].Value == Item.Product_ID) {
-                    GameObject go = Instantiate(ItemBase, Show.List, false) as GameObject;
+                    GameObject go = Instantiate(ItemBase, Show.List, false);
                     go.name = Item.Product_ID;
                     go.transform.Find("ProductName").GetComponent<Text>().text = "编号：" + node.Attributes["title"].Value;
                     string Image = GlobeClass.GetProduct_Path() + "/" + node.Attributes["src"].Value;
