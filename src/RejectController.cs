@@ -112,8 +112,8 @@ public class RejectController : MonoBehaviour {
     /// </summary>
     public void InitializeReject()
     {
-        // Setting value may not raise the change event, so the reflection alpha is pushed
-        // explicitly on the next line.
+        // Setting value raises the change event only when the value changes, so the reflection
+        // alpha is pushed explicitly on the next line.
         ReflectionScrollbar.value = ModeStaticClass.ModeClass.ReflectionDepth;
         ReflectionScrollbar_ValueChange();
         ReflectionDepth = ModeStaticClass.ModeClass.ReflectionDepth;
