@@ -38,18 +38,18 @@ public class OrderPaving : MonoBehaviour
 			XmlNodeList pavnodes = xmldoc.SelectSingleNode ("note").ChildNodes;//选择文档的根节点，并且找到根节点下所有的子节点
 			Hashtable PavingModes = new Hashtable ();//创建Hashtable对象存储铺贴遍历到的模型信息
 			foreach (XmlNode node in pavnodes) {//便利根节点下所有子节点
-				ArrayList pns=new ArrayList();//存储铺贴下的产品，为遍历出的每个铺贴准备
+				ArrayList productNames=new ArrayList();//存储铺贴下的产品，为遍历出的每个铺贴准备
 				// Split runs again on every pass and once more below; "A$B" gives two product
 				// names, and an empty attribute still gives one empty name.
 				for(int i=0;i<node.Attributes["productnames"].Value.Split('$').Length;i++){
-					pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+					productNames.Add(node.Attributes["productnames"].Value.Split('$')[i]);
 				}
 				//添加铺贴模型名为健，铺贴模型信息为值
-				PavingModes.Add (node.Attributes ["objectname"].Value, new ModePavingInformation (node.Attributes ["pavingname"].Value,node.Attributes["pavingnum"].Value, pns));
+				PavingModes.Add (node.Attributes ["objectname"].Value, new ModePavingInformation (node.Attributes ["pavingname"].Value,node.Attributes["pavingnum"].Value, productNames));
 			}
 			//遍历铺贴HashTable获得铺贴类的对象，将实例化铺贴UI放在铺贴列表父物体下
-			foreach (DictionaryEntry temp in PavingModes) {//遍历铺贴HashTable对象
-				ModePavingInformation paving = (ModePavingInformation)temp.Value;//从HashTable对象中取得铺贴类的对下
+			foreach (DictionaryEntry entry in PavingModes) {//遍历铺贴HashTable对象
+				ModePavingInformation paving = (ModePavingInformation)entry.Value;//从HashTable对象中取得铺贴类的对下
 				// Pavings with no product names are skipped entirely and get no UI row.
 				if(paving.ProductNames.Count>0){
 					GameObject pav = Instantiate (Resources.Load ("Order/PavingBase")) as GameObject;//创建铺贴包装实例,包含铺贴名称，位置，缩略图，以及需要铺贴缩略图列表结合
