@@ -36,15 +36,15 @@ public class ManageOrderPaving : MonoBehaviour {
                 foreach (XmlNode node in pavnodes)
                 {
                     //生成该铺贴方式所需的产品列表
-                    ArrayList pns = new ArrayList();
+                    ArrayList productNames = new ArrayList();
                     // The attribute is split on '$' once per pass and again for each element; every
                     // piece, empty ones included, becomes a required product name.
                     for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
                     {
-                        pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                        productNames.Add(node.Attributes["productnames"].Value.Split('$')[i]);
                     }
                     //将铺贴方式按照编号为键放入table
-                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
+                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, productNames));
                 }
             }
             catch (System.Exception e)
@@ -54,9 +54,9 @@ public class ManageOrderPaving : MonoBehaviour {
             }
             // Hashtable order is not document order, so patterns may appear in a different
             // sequence from the XML.
-            foreach (DictionaryEntry temp in PavingModes)
+            foreach (DictionaryEntry entry in PavingModes)
             {
-                ModePavingInformation paving = (ModePavingInformation)temp.Value;
+                ModePavingInformation paving = (ModePavingInformation)entry.Value;
                 if (paving.ProductNames.Count > 0)
                 {
                     //生成铺贴主体
@@ -148,7 +148,7 @@ public class ManageOrderPaving : MonoBehaviour {
         Resources.UnloadUnusedAssets();
         OrderWindows.SetActive(false);
         PackageWindows.SetActive(true);
-        UguiWaitingBox.Close(); ;
+        UguiWaitingBox.Close();
     }
     private void ClearList(RectTransform List)
     {
