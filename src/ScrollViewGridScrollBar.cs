@@ -11,7 +11,7 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
     //滚动方向
     public Direction MoveDirection;
 
-    private float distance;
+    private float startPosition;
 
     public ScrollViewGrid SVG;
 
@@ -20,11 +20,11 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
     {
         if (MoveDirection == Direction.Horizontal)
         {
-            distance = eventData.position.x;
+            startPosition = eventData.position.x;
         }
         else
         {
-            distance = eventData.position.y;
+            startPosition = eventData.position.y;
         }
     }
 
@@ -41,11 +41,11 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
         SVG.IsUpdate = true;
         if (MoveDirection == Direction.Horizontal)
         {
-            SVG.ScrollBarSetItem(-(eventData.position.x - distance));
+            SVG.ScrollBarSetItem(-(eventData.position.x - startPosition));
         }
         else
         {
-            SVG.ScrollBarSetItem(-(eventData.position.y - distance));
+            SVG.ScrollBarSetItem(-(eventData.position.y - startPosition));
         }
     }
 }
