@@ -12,11 +12,11 @@ public class DataHelper
     /// <summary>
     /// 场景对应风格
     /// </summary>
-    private static Dictionary<string, int> kh = null;
+    private static Dictionary<string, int> SceneStyles = null;
     /// <summary>
     /// 场景对应功能
     /// </summary>
-    private static Dictionary<string, int> ki = null;
+    private static Dictionary<string, int> SceneFunctions = null;
 
     /// <summary>
     /// The connection of this instance to the scene database at Strcn, opened by the constructor.
