@@ -78,14 +78,14 @@ public class ManagePaving : MonoBehaviour
                 XmlNodeList pavnodes = xmldoc.SelectSingleNode("note").ChildNodes;
                 foreach (XmlNode node in pavnodes)
                 {
-                    ArrayList pns = new ArrayList();
+                    ArrayList productNames = new ArrayList();
                     // Split on '$' never returns an empty array, so every layout gets at least one
                     // entry, possibly an empty string.
                     for (int i = 0; i < node.Attributes["productnames"].Value.Split('$').Length; i++)
                     {
-                        pns.Add(node.Attributes["productnames"].Value.Split('$')[i]);
+                        productNames.Add(node.Attributes["productnames"].Value.Split('$')[i]);
                     }
-                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, pns));
+                    PavingModes.Add(node.Attributes["objectname"].Value, new ModePavingInformation(node.Attributes["pavingname"].Value, node.Attributes["pavingnum"].Value, productNames));
                 }
             }
             catch (Exception e)
@@ -95,9 +95,9 @@ public class ManagePaving : MonoBehaviour
             }
             // Hashtable order is not insertion order, so layouts can appear in a different order
             // than in the xml.
-            foreach (DictionaryEntry temp in PavingModes)
+            foreach (DictionaryEntry entry in PavingModes)
             {
-                ModePavingInformation paving = (ModePavingInformation)temp.Value;
+                ModePavingInformation paving = (ModePavingInformation)entry.Value;
                 //扫描部件是否存在
                 if (paving.ProductNames.Count > 0)
                 {
