@@ -11,7 +11,7 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
     //滚动方向
     public Direction MoveDirection;
 
-    private float startPosition;
+    private float dragStartPosition;
 
     public ScrollViewGrid SVG;
 
@@ -20,11 +20,11 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
     {
         if (MoveDirection == Direction.Horizontal)
         {
-            startPosition = eventData.position.x;
+            dragStartPosition = eventData.position.x;
         }
         else
         {
-            startPosition = eventData.position.y;
+            dragStartPosition = eventData.position.y;
         }
     }
 
@@ -41,11 +41,11 @@ public class ScrollViewGridScrollBar : MonoBehaviour, IDragHandler, IEventSystem
         SVG.IsUpdate = true;
         if (MoveDirection == Direction.Horizontal)
         {
-            SVG.ScrollBarSetItem(-(eventData.position.x - startPosition));
+            SVG.ScrollBarSetItem(-(eventData.position.x - dragStartPosition));
         }
         else
         {
-            SVG.ScrollBarSetItem(-(eventData.position.y - startPosition));
+            SVG.ScrollBarSetItem(-(eventData.position.y - dragStartPosition));
         }
     }
 }
