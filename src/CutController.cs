@@ -101,11 +101,11 @@ public class CutController : MonoBehaviour {
 			//如果宽度不为零，高度不为零，且宽度不为空，高度不为空
 			if(Width.text != "0" && Height.text != "0" && Width.text != string.Empty && Height.text != string.Empty){
 				//宽度赋值
-				float a = float.Parse(Width.text)* ProductW / Tex.width;
+				float areaWidth = float.Parse(Width.text)* ProductW / Tex.width;
 				//高度赋值
-				float b = float.Parse(Height.text)* ProductH / Tex.height;
+				float areaHeight = float.Parse(Height.text)* ProductH / Tex.height;
 				//裁剪框视口矩阵大小,x=宽度，y=高度
-				Area.sizeDelta = new Vector2(a,b);
+				Area.sizeDelta = new Vector2(areaWidth,areaHeight);
 			}else{
 				//宽度与高度均等于零
 				Area.sizeDelta = new Vector2(0,0);
@@ -166,11 +166,11 @@ public class CutController : MonoBehaviour {
 				Product.sizeDelta = new Vector2(ProductW,ProductH);
 			}else if(Tex.width > Tex.height){
 				ProductW = defaultTexSize;
-				ProductH = (float)(defaultTexSize*Tex.height)/(float)Tex.width;
+				ProductH = (float)(defaultTexSize*Tex.height)/Tex.width;
 				Product.sizeDelta = new Vector2(ProductW,ProductH);
 			}else if(Tex.width < Tex.height){
 				ProductH = defaultTexSize;
-				ProductW = (float)(defaultTexSize*Tex.width)/(float)Tex.height;
+				ProductW = (float)(defaultTexSize*Tex.width)/Tex.height;
 				Product.sizeDelta = new Vector2(ProductW,ProductH);
 			}
 			SetTextureMaskSize();
@@ -212,8 +212,8 @@ public class CutController : MonoBehaviour {
 			Texture2D cutTex = new Texture2D(int.Parse(Width.text),int.Parse(Height.text),TextureFormat.RGB24,false);
 			cutTex.anisoLevel = 16;
 			cutTex.filterMode = FilterMode.Trilinear;
-			Color[] ss = Tex.GetPixels(startX,startY,int.Parse(Width.text),int.Parse(Height.text));
-			cutTex.SetPixels(ss);
+			Color[] pixels = Tex.GetPixels(startX,startY,int.Parse(Width.text),int.Parse(Height.text));
+			cutTex.SetPixels(pixels);
 			cutTex.Apply();
 
 			// Only gallery or camera images offer the upload; either answer clears IsFromPhoto
@@ -434,11 +434,11 @@ public class CutController : MonoBehaviour {
 			Product.sizeDelta = new Vector2(ProductW,ProductH);
 		}else if(Tex.width > Tex.height){
 			ProductW = defaultTexSize;
-			ProductH = (float)(defaultTexSize*Tex.height)/(float)Tex.width;
+			ProductH = (float)(defaultTexSize*Tex.height)/Tex.width;
 			Product.sizeDelta = new Vector2(ProductW,ProductH);
 		}else if(Tex.width < Tex.height){
 			ProductH = defaultTexSize;
-			ProductW = (float)(defaultTexSize*Tex.width)/(float)Tex.height;
+			ProductW = (float)(defaultTexSize*Tex.width)/Tex.height;
 			Product.sizeDelta = new Vector2(ProductW,ProductH);
 		}
 		SetTextureMaskSize();
@@ -448,9 +448,9 @@ public class CutController : MonoBehaviour {
 		if (Scale < 3 ) {
 			Scale += 1;
 			// Floor rounding on each step means zooming in and back out can lose a pixel.
-			int a = Mathf.FloorToInt (Tex.width / (Scale - 1) * Scale);
-			int b = Mathf.FloorToInt (Tex.height / (Scale - 1) * Scale);
-			Tex = GlobeClass.ApplyTextureByScale (Tex, a, b);
+			int newWidth = Mathf.FloorToInt (Tex.width / (Scale - 1) * Scale);
+			int newHeight = Mathf.FloorToInt (Tex.height / (Scale - 1) * Scale);
+			Tex = GlobeClass.ApplyTextureByScale (Tex, newWidth, newHeight);
 			RefreshProduct ();
 		}
 	}
@@ -458,9 +458,9 @@ public class CutController : MonoBehaviour {
 	public void Narrow(){
 		if (Scale > 1) {
 			Scale -= 1;
-			int a = Mathf.FloorToInt (Tex.width / (Scale + 1) * Scale);
-			int b = Mathf.FloorToInt (Tex.height / (Scale + 1) * Scale);
-			Tex = GlobeClass.ApplyTextureByScale (Tex, a, b);
+			int newWidth = Mathf.FloorToInt (Tex.width / (Scale + 1) * Scale);
+			int newHeight = Mathf.FloorToInt (Tex.height / (Scale + 1) * Scale);
+			Tex = GlobeClass.ApplyTextureByScale (Tex, newWidth, newHeight);
 			RefreshProduct ();
 		}
 	}
