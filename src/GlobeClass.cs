@@ -66,7 +66,7 @@ public class GlobeClass : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Same merge as SetProductContent but always reloads, replacing the cached ProductNodes.
+	/// Same merge as SetProductMenuAndContent but always reloads, replacing the cached ProductNodes.
 	/// </summary>
 	public static void ResetProductContent()
 	{
@@ -329,8 +329,8 @@ public class GlobeClass : MonoBehaviour {
 	{
 		// At widths up to 1024 the texture is halved, e.g. 512x512 becomes 256x256; wider screens
 		// keep full size.
-		int w = Mathf.FloorToInt((float)tex.width*PinhuaScale());
-		int h = Mathf.FloorToInt((float)tex.height*PinhuaScale());
+		int w = Mathf.FloorToInt(tex.width*PinhuaScale());
+		int h = Mathf.FloorToInt(tex.height*PinhuaScale());
 		return ApplyTextureByScale(tex,w,h,true);
 	}
 	/// <summary>
@@ -380,14 +380,14 @@ public class GlobeClass : MonoBehaviour {
 	}
 	public static float PinhuaScale()
 	{
-		float normal = (float)Screen.width/1024.0f;
+		float normal = Screen.width/1024.0f;
 		if(normal<=(1))
 			return 0.5f;
 		return 1.0f;
 	}
 	public static float IrregularScale()
 	{
-		float normal = (float)Screen.width/1024.0f;
+		float normal = Screen.width/1024.0f;
 		if(normal<=(1))
 			return 2.0f;
 		return 1.5f;
@@ -408,12 +408,12 @@ public class GlobeClass : MonoBehaviour {
 		if(tex.width >= tex.height)
 		{
 			TempW = w;
-			TempH = Mathf.FloorToInt((float)tex.height*(float)w/(float)tex.width);
+			TempH = Mathf.FloorToInt((float)tex.height*w/tex.width);
 		}
 		else if(tex.width < tex.height)
 		{
 			TempH = h;
-			TempW = Mathf.FloorToInt((float)tex.width*(float)h/(float)tex.height);
+			TempW = Mathf.FloorToInt((float)tex.width*h/tex.height);
 		}
 		Texture2D texture = ApplyTextureByScale(tex,TempW,TempH);
 		texture.Apply();
@@ -436,7 +436,7 @@ public class GlobeClass : MonoBehaviour {
 		{
 			for (int j = 0; j < newTexture.width; j++)
 			{
-				Color thiscolor = tex.GetPixelBilinear(((float)j / (float)newTexture.width),((float)i/ (float)newTexture.height));
+				Color thiscolor = tex.GetPixelBilinear(((float)j / newTexture.width),((float)i/ newTexture.height));
 				newTexture.SetPixel(j, i, thiscolor);
 			}
 		}
@@ -452,7 +452,7 @@ public class GlobeClass : MonoBehaviour {
 		{
 			for (int j = 0; j < newTexture.width; j++)
 			{
-				Color thiscolor = tex.GetPixelBilinear(((float)j / (float)newTexture.width),((float)i/ (float)newTexture.height));
+				Color thiscolor = tex.GetPixelBilinear(((float)j / newTexture.width),((float)i/ newTexture.height));
 				newTexture.SetPixel(j, i, thiscolor);
 			}
 		}
@@ -501,9 +501,7 @@ public class GlobeClass : MonoBehaviour {
 	public static UniWebViewEdgeInsets GetInsetsByHeight(UniWebViewEdgeInsets insets)
 	{
 		float scale =UniWebViewHelper.screenHeight/768.0f;
-		UniWebViewEdgeInsets newInsets = insets;
-		newInsets = new UniWebViewEdgeInsets(Mathf.FloorToInt(insets.top*scale),Mathf.FloorToInt(((UniWebViewHelper.screenWidth-1024.0f*scale)/2.0f)+insets.left*scale),Mathf.FloorToInt(insets.bottom*scale),Mathf.FloorToInt(((UniWebViewHelper.screenWidth-1024.0f*scale)/2.0f)+insets.right*scale));
-		return newInsets;
+		return new UniWebViewEdgeInsets(Mathf.FloorToInt(insets.top*scale),Mathf.FloorToInt(((UniWebViewHelper.screenWidth-1024.0f*scale)/2.0f)+insets.left*scale),Mathf.FloorToInt(insets.bottom*scale),Mathf.FloorToInt(((UniWebViewHelper.screenWidth-1024.0f*scale)/2.0f)+insets.right*scale));
 	}
 	/// <summary>
 	/// Width-based counterpart: scales by screenWidth/1024 and centres a 768-high area vertically.
@@ -511,18 +509,14 @@ public class GlobeClass : MonoBehaviour {
 	public static UniWebViewEdgeInsets GetInsetByWidth(UniWebViewEdgeInsets insets)
 	{
 		float scale =UniWebViewHelper.screenWidth/1024.0f;
-		UniWebViewEdgeInsets newInsets = insets;
-		newInsets = new UniWebViewEdgeInsets(Mathf.FloorToInt(((UniWebViewHelper.screenHeight-768.0f*scale)/2.0f)+insets.top*scale),Mathf.FloorToInt(insets.left*scale),Mathf.FloorToInt(((UniWebViewHelper.screenHeight-768.0f*scale)/2.0f)+insets.bottom*scale),Mathf.FloorToInt(insets.right*scale));
-		return newInsets;
+		return new UniWebViewEdgeInsets(Mathf.FloorToInt(((UniWebViewHelper.screenHeight-768.0f*scale)/2.0f)+insets.top*scale),Mathf.FloorToInt(insets.left*scale),Mathf.FloorToInt(((UniWebViewHelper.screenHeight-768.0f*scale)/2.0f)+insets.bottom*scale),Mathf.FloorToInt(insets.right*scale));
 	}
 	public static string MD5Encrypt(string EncryptString)
 	{
 		System.Security.Cryptography.MD5 Md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-		string str = string.Empty;
 		// Hex of the MD5 digest in lower case, e.g. 32 characters. The input is ASCII-encoded, so
 		// non-ASCII characters become '?' before hashing.
-		str = BitConverter.ToString(Md5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptString))).Replace("-", string.Empty);
-		return str.ToLower();
+		return BitConverter.ToString(Md5.ComputeHash(System.Text.Encoding.ASCII.GetBytes(EncryptString))).Replace("-", string.Empty).ToLower();
 	}
 	public static string GetUrlParameter(string Url,string ParameterName)
 	{
@@ -543,7 +537,7 @@ public class GlobeClass : MonoBehaviour {
 	public static bool IsEnableVR()
 	{
 		// True for screens wider than 3:2, e.g. 16:9 gives 1.78 but 4:3 gives 1.33.
-		return ((float)Screen.width/(float)Screen.height)>1.5f;
+		return ((float)Screen.width/Screen.height)>1.5f;
 	}
 	public static string GetAssetBundleName(string path)
 	{
