@@ -28,7 +28,7 @@ public enum UguiMessageButton
 public enum CameraRotationType
 {
     /// <summary>
-    /// The values are ±1, which suggests they act as a sign multiplier.
+    /// The values are ±1: the camera scripts multiply the drag by them, so Outside turns the other way.
     /// </summary>
     Inside = 1,
     Outside = -1
