@@ -131,17 +131,17 @@ public class VRUserList : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDr
         {
             // This unboxing cast sits outside the try. A non-VRUserItem element throws here and
             // ends the coroutine, which leaves IsNextOrPro false.
-            VRUserItem var = (VRUserItem)templist[i];
+            VRUserItem user = (VRUserItem)templist[i];
             try
             {
                 // This writes into slot pindex, which only advances on success. A row that throws
                 // leaves its slot to be reused by the next row.
-                ObjcetList[pindex].name = var.Id;
-                ObjcetList[pindex].transform.FindChild("NameText").GetComponent<Text>().text = "姓名：" + var.Name;
-                ObjcetList[pindex].transform.FindChild("PhoneText").GetComponent<Text>().text = "手机号码：" + var.PhoneNumber;
-                ObjcetList[pindex].transform.FindChild("Password").GetComponent<Text>().text = "邀请码：" + var.Password;
+                ObjcetList[pindex].name = user.Id;
+                ObjcetList[pindex].transform.FindChild("NameText").GetComponent<Text>().text = "姓名：" + user.Name;
+                ObjcetList[pindex].transform.FindChild("PhoneText").GetComponent<Text>().text = "手机号码：" + user.PhoneNumber;
+                ObjcetList[pindex].transform.FindChild("Password").GetComponent<Text>().text = "邀请码：" + user.Password;
                 // Unlike the other fields, State is shown without a label prefix.
-                ObjcetList[pindex].transform.FindChild("StateText").GetComponent<Text>().text = var.State;
+                ObjcetList[pindex].transform.FindChild("StateText").GetComponent<Text>().text = user.State;
                 ObjcetList[pindex].SetActive(true);
                 pindex++;
             }
@@ -295,14 +295,14 @@ public class VRUserPage : PageListBase
     {
         // This unboxing cast is outside the try, so wrong item data throws to the caller instead
         // of being swallowed.
-        VRUserItem var = (VRUserItem)ItemData;
+        VRUserItem user = (VRUserItem)ItemData;
         try
         {
-            ItemObject.name = var.Id;
-            ItemObject.transform.FindChild("NameText").GetComponent<Text>().text = "姓名：" + var.Name;
-            ItemObject.transform.FindChild("PhoneText").GetComponent<Text>().text = "手机号码：" + var.PhoneNumber;
-            ItemObject.transform.FindChild("Password").GetComponent<Text>().text = "邀请码：" + var.Password;
-            ItemObject.transform.FindChild("StateText").GetComponent<Text>().text = var.State;
+            ItemObject.name = user.Id;
+            ItemObject.transform.FindChild("NameText").GetComponent<Text>().text = "姓名：" + user.Name;
+            ItemObject.transform.FindChild("PhoneText").GetComponent<Text>().text = "手机号码：" + user.PhoneNumber;
+            ItemObject.transform.FindChild("Password").GetComponent<Text>().text = "邀请码：" + user.Password;
+            ItemObject.transform.FindChild("StateText").GetComponent<Text>().text = user.State;
             ItemObject.SetActive(true);
         }
         catch (System.Exception)
