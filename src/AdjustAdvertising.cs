@@ -17,7 +17,7 @@ public class AdjustAdvertising : MonoBehaviour {
 		void Awake () {
 				// On screens wider than 1.4:1 the banner is removed and the panels grow upward by
 				// its height to take its space.
-				float aspet = (float)Screen.width / (float)Screen.height;
+				float aspet = (float)Screen.width / Screen.height;
 				if (aspet > 1.4f) {
 						for (int i=0; i<Panels.Length; i++) {
 								Panels [i].offsetMax = new Vector2 (Panels [i].offsetMax.x, Panels [i].offsetMax.y + Advertising.GetComponent<RectTransform> ().sizeDelta.y);
@@ -41,26 +41,26 @@ public class AdjustAdvertising : MonoBehaviour {
 				string path = GlobeClass.GetXml_Path () + "/pads.xml";
 				XmlDocument xmld = new XmlDocument ();
 				xmld.Load (path);
-				XmlNodeList AdvertisingList = xmld.SelectSingleNode ("note").ChildNodes;
+				XmlNodeList AdvertisingNodes = xmld.SelectSingleNode ("note").ChildNodes;
 		
 				AdvertisingData = new Hashtable ();
-				foreach (XmlNode XN in AdvertisingList) {
+				foreach (XmlNode XN in AdvertisingNodes) {
 						// Duplicate ids are skipped, so only the first entry per id gets a banner
 						// and a number toggle.
 						if (!AdvertisingData.Contains (XN.Attributes ["id"].Value)) {
 								AdvertisingData.Add (XN.Attributes ["id"].Value, XN);
-								GameObject Object1 = Instantiate (Resources.Load ("AdvertisingBase")) as GameObject;
+								GameObject Banner = Instantiate (Resources.Load ("AdvertisingBase")) as GameObject;
 								// Banner and toggle share the id as their name; SetNumber and
 								// Item_Click look them up by it.
-								Object1.name = XN.Attributes ["id"].Value;
+								Banner.name = XN.Attributes ["id"].Value;
 								// Each entry needs id and thumb attributes and the thumb file must
 								// exist; otherwise loading throws.
-								Object1.GetComponent<Image> ().sprite = GlobeClass.CreatSprite (File.ReadAllBytes (GlobeClass.GetProduct_Path () + "/" + XN.Attributes ["thumb"].Value));
-								Object1.transform.SetParent (this.AdvertisingList, false);
-								GameObject Object2 = Instantiate (Resources.Load ("NumberBase")) as GameObject;
-								Object2.name = XN.Attributes ["id"].Value;
-								Object2.GetComponent<Toggle> ().group = this.NumberList.GetComponent<ToggleGroup> ();
-								Object2.transform.SetParent (this.NumberList, false);
+								Banner.GetComponent<Image> ().sprite = GlobeClass.CreatSprite (File.ReadAllBytes (GlobeClass.GetProduct_Path () + "/" + XN.Attributes ["thumb"].Value));
+								Banner.transform.SetParent (this.AdvertisingList, false);
+								GameObject NumberToggle = Instantiate (Resources.Load ("NumberBase")) as GameObject;
+								NumberToggle.name = XN.Attributes ["id"].Value;
+								NumberToggle.GetComponent<Toggle> ().group = this.NumberList.GetComponent<ToggleGroup> ();
+								NumberToggle.transform.SetParent (this.NumberList, false);
 						}
 				}
 				// The scroll view is refreshed once after all items are added so it picks up the
