@@ -33,7 +33,7 @@ public class DragMode : MonoBehaviour
     private Ray ray;
     private RaycastHit hit;
     private bool IsMove = false;
-    private float TempTime = 0f;
+    private float LastReleaseTime = 0f;
     [System.NonSerialized]
     public int ZFIndex;
     [System.NonSerialized]
@@ -216,7 +216,7 @@ public class DragMode : MonoBehaviour
                         if (!IsDown)
                         {
                             IsDown = true;
-                            TempTime = Time.time;
+                            LastReleaseTime = Time.time;
                         }
                         else
                         {
@@ -226,20 +226,20 @@ public class DragMode : MonoBehaviour
                                 // with exactly one finger, so two-finger gestures are ignored.
                                 if (Input.touchCount == 1)
                                 {
-                                    if (Time.time - TempTime <= 0.18f)
+                                    if (Time.time - LastReleaseTime <= 0.18f)
                                     {
                                         Double_Click();
                                     }
-                                    TempTime = Time.time;
+                                    LastReleaseTime = Time.time;
                                 }
                             }
                             else
                             {
-                                if (Time.time - TempTime <= 0.18f)
+                                if (Time.time - LastReleaseTime <= 0.18f)
                                 {
                                     Double_Click();
                                 }
-                                TempTime = Time.time;
+                                LastReleaseTime = Time.time;
                             }
                         }
                     }

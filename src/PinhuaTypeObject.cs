@@ -10,7 +10,7 @@ public class PinhuaTypeObject : MonoBehaviour {
 		public float PinhuaCameraSize;
 
 		bool IsDown = false;
-		float TempTime;
+		float LastReleaseTime;
 
 		Ray ray;
 		RaycastHit hit;
@@ -42,18 +42,18 @@ public class PinhuaTypeObject : MonoBehaviour {
 														// On phones, multi-finger touches are ignored for
 														// double-tap timing.
 														if (Input.touchCount == 1) {
-																if (Time.time - TempTime <= 0.18f) {
+																if (Time.time - LastReleaseTime <= 0.18f) {
 																		Double_Click ();	
 																}
 																// Time is recorded after the check, so the first tap
 																// only starts the window.
-																TempTime = Time.time;
+																LastReleaseTime = Time.time;
 														}	
 												} else {
-														if (Time.time - TempTime <= 0.18f) {
+														if (Time.time - LastReleaseTime <= 0.18f) {
 																Double_Click ();
 														}
-														TempTime = Time.time;
+														LastReleaseTime = Time.time;
 												}
 										}
 								}
