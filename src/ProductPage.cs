@@ -78,8 +78,8 @@ public class ProductPage:PageListBase
         WWW LoadTexture=null;
         for (int i = 0; i < Items.Count; i++)
         {
-            ProductInformation temp=((ProductInformation)Items[i]);
-            LoadTexture = new WWW(temp.Product_Path);
+            ProductInformation product=((ProductInformation)Items[i]);
+            LoadTexture = new WWW(product.Product_Path);
             // Images load one after another; each slot appears only after its own download
             // finishes.
             yield return LoadTexture;
@@ -99,8 +99,8 @@ public class ProductPage:PageListBase
                 GameObjectItems[i].transform.FindChild("Collection").gameObject.SetActive(true);
             }
             // The slot name carries the product id; Collection_Click reads it back from there.
-            GameObjectItems[i].name = temp.Product_ID;
-            GameObjectItems[i].transform.FindChild("ProductName").GetComponent<Text>().text = "编号：" + temp.Product_Name;
+            GameObjectItems[i].name = product.Product_ID;
+            GameObjectItems[i].transform.FindChild("ProductName").GetComponent<Text>().text = "编号：" + product.Product_Name;
             GameObjectItems[i].SetActive(true);
         }
         LoadTexture = null;

@@ -58,13 +58,13 @@ public class ProductScenePage : PageListBase
         for (int i = 0; i < Items.Count; i++)
         {
             GameObjectItems[i].transform.FindChild("DownLoadPanel").gameObject.SetActive(false);
-            SceneInformation temp = ((SceneInformation)Items[i]);
+            SceneInformation scene = ((SceneInformation)Items[i]);
             try
             {
                 // Loaded before the file check so a texture load failure skips the whole slot
                 // through the catch.
-                Texture2D texture = GlobeClass.LoadTextureByPath(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Image);
-                if (File.Exists(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path))
+                Texture2D texture = GlobeClass.LoadTextureByPath(GlobeClass.GetApp_FilePath() + "/" + scene.Scene_Image);
+                if (File.Exists(GlobeClass.GetApp_FilePath() + "/" + scene.Scene_Path))
                 {
                     GameObjectItems[i].GetComponent<ColorAnim>().SetNormalColor(new Color(121 / 255f, 70 / 255f, 49 / 255f));
                     GameObjectItems[i].transform.FindChild("DownLoad").gameObject.SetActive(false);
@@ -76,7 +76,7 @@ public class ProductScenePage : PageListBase
                     GameObjectItems[i].GetComponent<ColorAnim>().SetNormalColor(new Color(100 / 255f, 100 / 255f, 100 / 255f));
                     // ExiteId of -2 means not queued, 0 or -1 means waiting, any other value is
                     // the one in progress which gets the progress panel.
-                    int State = DownSceneController.Init.ExiteId(temp.Scene_ID);
+                    int State = DownSceneController.Init.ExiteId(scene.Scene_ID);
                     if (State == -2)
                     {
                         GameObjectItems[i].transform.FindChild("DownLoad").gameObject.SetActive(true);
@@ -97,7 +97,7 @@ public class ProductScenePage : PageListBase
                     GameObjectItems[i].transform.FindChild("Delete").gameObject.SetActive(false);
                 }
                 // Istour "0" hides the 360 label; any other value shows it.
-                if (temp.Istour == "0")
+                if (scene.Istour == "0")
                 {
                     GameObjectItems[i].transform.FindChild("360Label").gameObject.SetActive(false);
                 }
@@ -107,10 +107,10 @@ public class ProductScenePage : PageListBase
                 }
 
                 GameObjectItems[i].transform.FindChild("Area").gameObject.SetActive(true);
-                GameObjectItems[i].transform.FindChild("Area/Text").GetComponent<Text>().text = temp.Area + "m²";
+                GameObjectItems[i].transform.FindChild("Area/Text").GetComponent<Text>().text = scene.Area + "m²";
                 GameObjectItems[i].transform.Find("SceneImage").GetComponent<RawImage>().texture = texture;
-                GameObjectItems[i].name = temp.Scene_ID;
-                GameObjectItems[i].transform.FindChild("SceneNumber").GetComponent<Text>().text ="编号："+ temp.Scene_Number;
+                GameObjectItems[i].name = scene.Scene_ID;
+                GameObjectItems[i].transform.FindChild("SceneNumber").GetComponent<Text>().text ="编号："+ scene.Scene_Number;
                 GameObjectItems[i].SetActive(true);
             }
             catch (UnityException ex)
@@ -211,8 +211,8 @@ public class ProductScenePage : PageListBase
                 int CurrentItemIndex = GetIndexInItems(Item);
                 try
                 {
-                    SceneInformation temp = (SceneInformation)Items[CurrentItemIndex];
-                    File.Delete(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Path);
+                    SceneInformation scene = (SceneInformation)Items[CurrentItemIndex];
+                    File.Delete(GlobeClass.GetApp_FilePath() + "/" + scene.Scene_Path);
                     // In the full list the slot stays and flips back to DownLoad; in the
                     // downloaded list the slot is removed and later ones shift up.
                     if (Type == "AllScene")
@@ -283,9 +283,9 @@ public class ProductScenePage : PageListBase
     /// </summary>
     IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        SceneInformation temp = (SceneInformation)Items[ItemIndex];
-        GameObjectItems[pageItems - 1].name = temp.Scene_ID;
-        if (temp.Istour == "0")
+        SceneInformation scene = (SceneInformation)Items[ItemIndex];
+        GameObjectItems[pageItems - 1].name = scene.Scene_ID;
+        if (scene.Istour == "0")
         {
             GameObjectItems[pageItems - 1].transform.FindChild("360Label").gameObject.SetActive(false);
         }
@@ -293,15 +293,15 @@ public class ProductScenePage : PageListBase
         {
             GameObjectItems[pageItems - 1].transform.FindChild("360Label").gameObject.SetActive(true);
         }
-        GameObjectItems[pageItems - 1].transform.FindChild("SceneNumber").GetComponent<Text>().text = "编号：" + temp.Scene_Number;
+        GameObjectItems[pageItems - 1].transform.FindChild("SceneNumber").GetComponent<Text>().text = "编号：" + scene.Scene_Number;
         GameObjectItems[pageItems - 1].transform.FindChild("Area").gameObject.SetActive(true);
-        GameObjectItems[pageItems - 1].transform.FindChild("Area/Text").GetComponent<Text>().text = temp.Area + "m²";
+        GameObjectItems[pageItems - 1].transform.FindChild("Area/Text").GetComponent<Text>().text = scene.Area + "m²";
         GameObjectItems[pageItems - 1].transform.FindChild("DownLoad").gameObject.SetActive(false);
         GameObjectItems[pageItems - 1].transform.FindChild("Waiting").gameObject.SetActive(false);
         GameObjectItems[pageItems - 1].transform.FindChild("Delete").gameObject.SetActive(true);
         GameObjectItems[pageItems - 1].SetActive(true);    
         yield return null;
-        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetApp_FilePath() + "/" + temp.Scene_Image));
+        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(GlobeClass.GetApp_FilePath() + "/" + scene.Scene_Image));
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {

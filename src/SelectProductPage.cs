@@ -57,20 +57,20 @@ public class SelectProductPage : PageListBase {
 		WWW LoadTexture=null;
 		int pindex=0;
 		for (int i=0; i < templist.Count; i++) {
-			ProductInformation temp=(ProductInformation)templist[i];
-			LoadTexture=new WWW(temp.Product_Path);
+			ProductInformation product=(ProductInformation)templist[i];
+			LoadTexture=new WWW(product.Product_Path);
 			yield return LoadTexture;
 			if(string.IsNullOrEmpty(LoadTexture.error)){
 				// The toggle is set before the name changes, so a Select_Click raised here would
 				// use the slot's previous name.
-				if(SelectProduts.Contains(temp.Product_ID)){
+				if(SelectProduts.Contains(product.Product_ID)){
 					GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn=true;
 				}else{
 					GameObjectItems[pindex].transform.GetComponent<Toggle>().isOn=false;
 				}
 				GameObjectItems[pindex].transform.FindChild("ProductImage").GetComponent<Image>().sprite=GlobeClass.CreatSprite(LoadTexture.texture,168,168);
-				GameObjectItems[pindex].name=temp.Product_ID;
-				GameObjectItems[pindex].transform.FindChild("ProductName").GetComponent<Text>().text="编号："+temp.Product_Name;
+				GameObjectItems[pindex].name=product.Product_ID;
+				GameObjectItems[pindex].transform.FindChild("ProductName").GetComponent<Text>().text="编号："+product.Product_Name;
 				GameObjectItems[pindex].SetActive (true);
 				pindex++;
 			}
