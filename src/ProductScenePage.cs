@@ -206,8 +206,7 @@ public class ProductScenePage : PageListBase
             if (MessageButton == UguiMessageButton.Ok)
             {
                 string ObjId = Item.name;
-                // Item index in Items is taken before the dialog runs so the right file is
-                // deleted.
+                // The slot's index in Items picks the scene whose file is deleted.
                 int CurrentItemIndex = GetIndexInItems(Item);
                 try
                 {
