@@ -9,11 +9,11 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour {
 
 	private float Width;
 	private float Height;
-	private float mwidth;
-	private float mheight;
+	private float MinWidth;
+	private float MinHeight;
 	void Start () {
-		mwidth = GetComponent<RectTransform>().sizeDelta.x;
-		mheight = GetComponent<RectTransform>().sizeDelta.y;
+		MinWidth = GetComponent<RectTransform>().sizeDelta.x;
+		MinHeight = GetComponent<RectTransform>().sizeDelta.y;
 		Width = GetComponent<GridLayoutGroup>().preferredWidth;
 		Height = GetComponent<GridLayoutGroup>().preferredHeight;
 		GetComponent<RectTransform>().sizeDelta = new Vector2(Width,Height);
@@ -24,20 +24,20 @@ public class GridLayoutGroupUpdateSize : MonoBehaviour {
 	/// this frame.
 	/// </summary>
 	void Update () {
-		if(GetComponent<GridLayoutGroup>().preferredWidth != Width && GetComponent<GridLayoutGroup>().preferredWidth > mwidth)
+		if(GetComponent<GridLayoutGroup>().preferredWidth != Width && GetComponent<GridLayoutGroup>().preferredWidth > MinWidth)
 		{
 			Width = GetComponent<GridLayoutGroup>().preferredWidth;
 			GetComponent<RectTransform>().sizeDelta = new Vector2(Width,Height);
 		}
 		else
-			GetComponent<RectTransform>().sizeDelta = new Vector2(mwidth,Height);
-		if(GetComponent<GridLayoutGroup>().preferredHeight > mheight)
+			GetComponent<RectTransform>().sizeDelta = new Vector2(MinWidth,Height);
+		if(GetComponent<GridLayoutGroup>().preferredHeight > MinHeight)
 		{
 			Height = GetComponent<GridLayoutGroup>().preferredHeight;
 			GetComponent<RectTransform>().sizeDelta = new Vector2(Width,Height);
 		}
 		else 
-			GetComponent<RectTransform>().sizeDelta = new Vector2(Width,mheight);
+			GetComponent<RectTransform>().sizeDelta = new Vector2(Width,MinHeight);
 	}
 
 }
