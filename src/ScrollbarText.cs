@@ -4,16 +4,16 @@ using UnityEngine.UI;
 
 public class ScrollbarText : MonoBehaviour {
 	// Use this for initialization
-	private Text ScrollbarTextO;
+	private Text PercentText;
 	private Scrollbar Scroll;
 	void Start () {
 		Scroll = GetComponent<Scrollbar>();
-		ScrollbarTextO = GetComponent<RectTransform>().FindChild("Text").GetComponent<Text>();
+		PercentText = GetComponent<RectTransform>().FindChild("Text").GetComponent<Text>();
 	}
 
 	// Update is called once per frame
 	void Update () {
 		// Shows the 0 to 1 scrollbar value as a whole percentage, e.g. 0.456 reads "46%".
-		ScrollbarTextO.text = (Scroll.value / 1f * 100f).ToString("0") + "%";
+		PercentText.text = (Scroll.value / 1f * 100f).ToString("0") + "%";
 	}
 }
