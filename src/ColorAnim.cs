@@ -85,11 +85,11 @@ public class ColorAnim : MonoBehaviour, IPointerExitHandler, IPointerEnterHandle
             SetTargetGraphicListColor(NormalColor);
         }
     }
-    void SetTargetGraphicListColor(Color TempColor)
+    void SetTargetGraphicListColor(Color NewColor)
     {
         for(int i = 0; i < TargetGraphicList.Length; i++)
         {
-            TargetGraphicList[i].color = TempColor;
+            TargetGraphicList[i].color = NewColor;
         }
     }
     /// <summary>

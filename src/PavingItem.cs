@@ -10,8 +10,8 @@ public class PavingItem : MonoBehaviour
     {
         // Rebuilds numbering and divider lines only when the tile list's height changes, which
         // happens when tiles are added or removed.
-        var TempHeight = transform.FindChild("ProductList").GetComponent<RectTransform>().sizeDelta.y;
-        if (TempHeight != Height)
+        var ListHeight = transform.FindChild("ProductList").GetComponent<RectTransform>().sizeDelta.y;
+        if (ListHeight != Height)
         {
             for (int i = 0; i < transform.FindChild("ProductList").childCount; i++)
             {
@@ -27,8 +27,8 @@ public class PavingItem : MonoBehaviour
                 }
             }
             // Copies the list height to the row so the outer layout grows with the tiles.
-            GetComponent<LayoutElement>().minHeight = TempHeight;
-            Height = TempHeight;
+            GetComponent<LayoutElement>().minHeight = ListHeight;
+            Height = ListHeight;
         }
     }
 }

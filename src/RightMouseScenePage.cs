@@ -31,19 +31,19 @@ public class TypeSizeAndVertical : MonoBehaviour
     /// </summary>
     public void SetVerticalText(string text)
     {
-        string Temp = string.Empty;
+        string VerticalText = string.Empty;
         for (int i = 0; i < Label.text.Length; i++)
         {
             if (i != Label.text.Length - 1)
             {
-                Temp += Label.text.Substring(i, 1) + "\n";
+                VerticalText += Label.text.Substring(i, 1) + "\n";
             }
             else
             {
-                Temp += Label.text.Substring(i, 1);
+                VerticalText += Label.text.Substring(i, 1);
             }
         }
 
-        Label.text = Temp;
+        Label.text = VerticalText;
     }
 }

@@ -13,9 +13,9 @@ public class UguiWaitingBox : MonoBehaviour {
     /// </summary>
     public static void Show(string text) {
         if (Box == null) {
-            GameObject temp = Instantiate(Resources.Load("UguiWaitingBox")) as GameObject;
-            temp.name = "UguiWaitingBox";
-            Box = temp.GetComponent<UguiWaitingBox>();
+            GameObject boxObject = Instantiate(Resources.Load("UguiWaitingBox")) as GameObject;
+            boxObject.name = "UguiWaitingBox";
+            Box = boxObject.GetComponent<UguiWaitingBox>();
         }
         Box.MessageText.text = text;
     }
