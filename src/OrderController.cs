@@ -340,9 +340,7 @@ public class OrderController : MonoBehaviour
         float TTotal = 0;
         for (int i = 0; i < ProductList.childCount; i++)
         {
-            float ItemTotal = ProductList.GetChild(i).GetComponent<OrderProduct>().Price;
-
-            TTotal += ItemTotal;
+            TTotal += ProductList.GetChild(i).GetComponent<OrderProduct>().Price;
         }
         // The total is the sum of every listed product's Price plus the extra fees. float.Parse
         // throws on text it cannot read, so the fee box is expected to hold a number; the end-edit
@@ -782,9 +780,9 @@ public class OrderController : MonoBehaviour
     {
         // A new ImagePicker component is added on every save.
         ImagePicker ImagePickerObject = base.gameObject.AddComponent<ImagePicker>();
-        string[] AL = PlanPath.Split('/');
+        string[] PathParts = PlanPath.Split('/');
         // The album file name is the last folder of the plan path followed by "SceneImage".
-        string Name = AL[AL.Length - 1] + "SceneImage";
+        string Name = PathParts[PathParts.Length - 1] + "SceneImage";
 
         if (ImagePickerObject.SaveImage(PlanPath + "/SceneImage.jpg", Name))
         {
