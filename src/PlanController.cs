@@ -106,8 +106,8 @@ public class PlanController : MonoBehaviour
 
 			} else if (go.layer == LayerMask.NameToLayer ("Pinhua")) {
 				//拼花模块,目前不支持转缝
-				Material TempMaterial = go.transform.FindChild ("Zhuan").GetComponent<MeshRenderer> ().material;
-				Texture2D TempTexture = TempMaterial.mainTexture as Texture2D;
+				Material ZhuanMaterial = go.transform.FindChild ("Zhuan").GetComponent<MeshRenderer> ().material;
+				Texture2D ZhuanTexture = ZhuanMaterial.mainTexture as Texture2D;
 				Vector3 Position = go.transform.localPosition;
 				Vector3 Rotation = go.transform.localRotation.eulerAngles;
 				Vector3 Scale = go.transform.localScale;
@@ -117,25 +117,25 @@ public class PlanController : MonoBehaviour
 					// The format decides the encoding. RGB24 goes to JPG, and ARGB32/RGBA32 go to
 					// PNG so transparency survives. Any other format writes neither a file nor an
 					// element, so that inlay is missing from the plan.
-					if (TempTexture.format == TextureFormat.RGB24) {
-						byte[] bytes = TempTexture.EncodeToJPG ();
+					if (ZhuanTexture.format == TextureFormat.RGB24) {
+						byte[] bytes = ZhuanTexture.EncodeToJPG ();
 						if (bytes.Length > 0) {
 							File.WriteAllBytes (Dirpath + "/" + go.name + ".jpg", bytes);
 							contentText = contentText + "\n" +
 											  "<xml modename='" + go.name + "' type='housepinhua' texturename='" + go.name + ".jpg'" +
-											  " productname='" + TempTexture.name + "' position='" + Position.ToString ("0.0000") +
+											  " productname='" + ZhuanTexture.name + "' position='" + Position.ToString ("0.0000") +
 											  "' rotation='" + Rotation.ToString ("0.000") + "' scale='" + Scale.ToString ("0.000") +
 											  "' iszhuanfeng='" + DM.IsZhuanFeng.ToString () + "' zfcolorindex='" + DM.ZFColorIndex.ToString () +
 											  "' zfindex='" + DM.ZFIndex.ToString () +
 								              "' angle='" + DM.Angle.ToString () + "' islockposition='" + DM.IsLockPosition.ToString () + "'/>";
 						}
-					} else if (TempTexture.format == TextureFormat.ARGB32 || TempTexture.format == TextureFormat.RGBA32) {
-						byte[] bytes = TempTexture.EncodeToPNG ();
+					} else if (ZhuanTexture.format == TextureFormat.ARGB32 || ZhuanTexture.format == TextureFormat.RGBA32) {
+						byte[] bytes = ZhuanTexture.EncodeToPNG ();
 						if (bytes.Length > 0) {
 							File.WriteAllBytes (Dirpath + "/" + go.name + ".png", bytes);
 							contentText = contentText + "\n" +
 											   "<xml modename='" + go.name + "' type='housepinhua' texturename='" + go.name + ".png'" +
-											   " productname='" + TempTexture.name + "' position='" + Position.ToString ("0.0000") +
+											   " productname='" + ZhuanTexture.name + "' position='" + Position.ToString ("0.0000") +
 											   "' rotation='" + Rotation.ToString ("0.000") + "' scale='" + Scale.ToString ("0.000") +
 											   "' iszhuanfeng='" + DM.IsZhuanFeng.ToString () + "' zfcolorindex='" + DM.ZFColorIndex.ToString () +
 											   "' zfindex='" + DM.ZFIndex.ToString () +
@@ -329,8 +329,8 @@ public class PlanController : MonoBehaviour
 	/// </summary>
 	static string[] TextureProducts(string TextureName)
 	{
-		string[] name = TextureName.Split ('@');
-		return name [name.Length - 1].Split ('$');
+		string[] nameParts = TextureName.Split ('@');
+		return nameParts [nameParts.Length - 1].Split ('$');
 	}
 
 	/// <summary>
@@ -339,14 +339,14 @@ public class PlanController : MonoBehaviour
 	/// </summary>
 	static string PavingAttributes(string ObjectName, string TextureName)
 	{
-		string[] name = TextureName.Split ('@');
+		string[] nameParts = TextureName.Split ('@');
 		string[] products = TextureProducts (TextureName);
 		List<string> cids = new List<string> ();
 		foreach (XmlNode node in GlobeClass.ProductNodes) {
 			if (System.Array.IndexOf (products, node.Attributes ["title"].Value) >= 0)
 				cids.Add (node.Attributes ["cid"].Value);
 		}
-		return " objectname='" + ObjectName + "' pavingname='" + (name.Length > 2 ? name [0] : string.Empty) + "' pavingnum='" + (name.Length > 2 ? name [1] : string.Empty) + "' productnames='" + string.Join ("$", cids.ToArray ()) + "'";
+		return " objectname='" + ObjectName + "' pavingname='" + (nameParts.Length > 2 ? nameParts [0] : string.Empty) + "' pavingnum='" + (nameParts.Length > 2 ? nameParts [1] : string.Empty) + "' productnames='" + string.Join ("$", cids.ToArray ()) + "'";
 	}
 
 	/// <summary>
@@ -395,14 +395,14 @@ public class PlanController : MonoBehaviour
 			GameObject go = Parent.GetChild (i).gameObject;
 			if (go.layer == LayerMask.NameToLayer ("House")) {
 				string textureName = go.GetComponent<MeshRenderer> ().material.mainTexture.name;
-				string[] name = textureName.Split ('@');
+				string[] nameParts = textureName.Split ('@');
 				// A product texture name is '@'-separated, and its third segment is a
 				// '$'-separated list of texture names. A name that starts with one of these kinds
 				// must therefore have at least three '@' parts, or the indexing below throws.
-				if (name [0] == "不规则铺贴" || name [0] == "组合铺贴" || name [0] == "常规铺贴" || name [0] == "背景墙" || name [0] == "腰线") {
+				if (nameParts [0] == "不规则铺贴" || nameParts [0] == "组合铺贴" || nameParts [0] == "常规铺贴" || nameParts [0] == "背景墙" || nameParts [0] == "腰线") {
 
-					for (int n = 0; n < name [2].Split ('$').Length; n++) {
-                        if (IsNotDefaultTextrue (name [2].Split ('$') [n])) {
+					for (int n = 0; n < nameParts [2].Split ('$').Length; n++) {
+                        if (IsNotDefaultTextrue (nameParts [2].Split ('$') [n])) {
 							result = true;
 							return result; 
 						}
@@ -615,9 +615,9 @@ public class PlanController : MonoBehaviour
 		//截图
 		int Texturewidth = Screen.width;
 		int Textureheight = Screen.height;
-		Texture2D t = new Texture2D (Texturewidth, Textureheight, TextureFormat.RGB24, false);
-		t.ReadPixels (new Rect (0, 0, Texturewidth, Textureheight), 0, 0, false);
-		File.WriteAllBytes (Dirpath + "/SceneImage.jpg", t.EncodeToJPG (90));
+		Texture2D Screenshot = new Texture2D (Texturewidth, Textureheight, TextureFormat.RGB24, false);
+		Screenshot.ReadPixels (new Rect (0, 0, Texturewidth, Textureheight), 0, 0, false);
+		File.WriteAllBytes (Dirpath + "/SceneImage.jpg", Screenshot.EncodeToJPG (90));
 
 		if (LocationShow) {
 			ModeStaticClass.ModeClass.LocationObject.SetActive (true);
@@ -670,20 +670,20 @@ public class PlanController : MonoBehaviour
 		AssetBundleCreateRequest ABWWW = AssetBundle.LoadFromFileAsync(FilePath);
 		yield return ABWWW;
 		AssetBundle ModeAB=ABWWW.assetBundle;
-		GameObject Temp = Instantiate (ModeAB.LoadAsset (ModeName.ToLower ())) as GameObject;
-		BJQType TempType = Temp.GetComponent<BJQType> ();
-		GameObject OldMode = ModeStaticClass.ModeClass.GetGameObjectByBJQType (TempType.Type.ToString ());
-		GameObject OldModeQB = ModeStaticClass.ModeClass.GetGameObjectByBJQType (TempType.Type.ToString () + "QB");
-		if (TempType.Image != null) {
-			ModeStaticClass.ModeClass.SetBJQTypeImage (TempType.Image, TempType.Type.ToString ());
+		GameObject NewMode = Instantiate (ModeAB.LoadAsset (ModeName.ToLower ())) as GameObject;
+		BJQType NewModeType = NewMode.GetComponent<BJQType> ();
+		GameObject OldMode = ModeStaticClass.ModeClass.GetGameObjectByBJQType (NewModeType.Type.ToString ());
+		GameObject OldModeQB = ModeStaticClass.ModeClass.GetGameObjectByBJQType (NewModeType.Type.ToString () + "QB");
+		if (NewModeType.Image != null) {
+			ModeStaticClass.ModeClass.SetBJQTypeImage (NewModeType.Image, NewModeType.Type.ToString ());
 		}
-		Temp.name = ModeName;
-		Temp.transform.SetParent (ModeStaticClass.ModeClass.transform.parent);
-		Temp.SetActive (true);
+		NewMode.name = ModeName;
+		NewMode.transform.SetParent (ModeStaticClass.ModeClass.transform.parent);
+		NewMode.SetActive (true);
 		if (OldMode != null) {
 			// The saved texture is applied only when replacing an existing surface. A brand-new
 			// model keeps the bundle's own material.
-			Temp.GetComponent<MeshRenderer> ().material.mainTexture = Texture;
+			NewMode.GetComponent<MeshRenderer> ().material.mainTexture = Texture;
 			Destroy (OldMode);
 		}
 		if (OldModeQB != null)
@@ -821,9 +821,9 @@ public class PlanController : MonoBehaviour
 
 									int zfindex = int.Parse (node.Attributes ["zfindex"].Value);
 									int zfcolorindex = int.Parse (node.Attributes ["zfcolorindex"].Value);
-									Material TempMaterial = go.transform.FindChild ("Zhuan").GetComponent<MeshRenderer> ().material;
-									TempMaterial.mainTexture = LoadTexture.texture;
-									TempMaterial.mainTexture.name = node.Attributes ["productname"].Value;
+									Material ZhuanMaterial = go.transform.FindChild ("Zhuan").GetComponent<MeshRenderer> ().material;
+									ZhuanMaterial.mainTexture = LoadTexture.texture;
+									ZhuanMaterial.mainTexture.name = node.Attributes ["productname"].Value;
 										
 									DragMode DM=go.GetComponent<DragMode>();
 									DM.IsLoadPlan = true;
@@ -1021,14 +1021,14 @@ public class PlanController : MonoBehaviour
 								// Combination texture bundles are cached in a shared dictionary
 								// keyed by file name. Each one is loaded at most once per session,
 								// and a bundle that fails to load is simply left out.
-								foreach (FileInfo temp in Textures) {
-									if (!UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name))
+								foreach (FileInfo TextureFile in Textures) {
+									if (!UIController.UIObject.TextureAssetBundles.ContainsKey(TextureFile.Name))
                                     {
-										WWW LoadAsset = new WWW("file://" +GlobeClass.EscapeURL(temp.FullName));
+										WWW LoadAsset = new WWW("file://" +GlobeClass.EscapeURL(TextureFile.FullName));
 										yield return LoadAsset;
 										// A list of the design screen may have added it while this waited.
-										if (string.IsNullOrEmpty (LoadAsset.error) && !UIController.UIObject.TextureAssetBundles.ContainsKey(temp.Name)) {
-											UIController.UIObject.TextureAssetBundles.Add (temp.Name,LoadAsset.assetBundle);
+										if (string.IsNullOrEmpty (LoadAsset.error) && !UIController.UIObject.TextureAssetBundles.ContainsKey(TextureFile.Name)) {
+											UIController.UIObject.TextureAssetBundles.Add (TextureFile.Name,LoadAsset.assetBundle);
 										}
 									}
 								}
