@@ -50,13 +50,13 @@ public class PSBLoadProduct : MonoBehaviour {
 				for(int i=0;i<menuid.Length;i++){
 					if (GlobeClass.PSBMenus.Contains (menuid [i])) {
 						XmlNode node=(XmlNode)GlobeClass.PSBMenus[menuid[i]];
-						GameObject MenuTemp = Instantiate (Resources.Load ("Prefabs/DIYProductXiLieBase")) as GameObject;//实例化产品系列菜单Toggle
-						MenuTemp.name = node.Attributes ["id"].Value;//菜单额名字设为产品id
-						MenuTemp.transform.GetComponent<RectTransform>().FindChild ("Label").GetComponent<Text> ().text = node.Attributes ["title"].Value;//设置菜单文本
-						MenuTemp.GetComponent<Toggle> ().group = MenuList.GetComponent<ToggleGroup> ();
-						MenuTemp.transform.GetComponent<RectTransform>().SetParent (MenuList,false);//设置菜单Toggle父物体
-						MenuTemp.GetComponent<Toggle>().isOn=false;
-						MenuTemp.GetComponent<ToggleValueChange>().ValueChange+=Menu_Click;
+						GameObject MenuObject = Instantiate (Resources.Load ("Prefabs/DIYProductXiLieBase")) as GameObject;//实例化产品系列菜单Toggle
+						MenuObject.name = node.Attributes ["id"].Value;//菜单额名字设为产品id
+						MenuObject.transform.GetComponent<RectTransform>().FindChild ("Label").GetComponent<Text> ().text = node.Attributes ["title"].Value;//设置菜单文本
+						MenuObject.GetComponent<Toggle> ().group = MenuList.GetComponent<ToggleGroup> ();
+						MenuObject.transform.GetComponent<RectTransform>().SetParent (MenuList,false);//设置菜单Toggle父物体
+						MenuObject.GetComponent<Toggle>().isOn=false;
+						MenuObject.GetComponent<ToggleValueChange>().ValueChange+=Menu_Click;
 					}
 				}
 			}
@@ -150,29 +150,29 @@ public class PSBLoadProduct : MonoBehaviour {
 		string[] Names = ModeAB.GetAllAssetNames ();//获得AssetBundle的所有资源路径名
 		for (int i=0; i<Names.Length; i++) {
 			string Name = GlobeClass.GetAssetBundleName (Names [i]);//根据路径获得AssetBundle名称
-			GameObject Temp = Instantiate (ModeAB.LoadAsset (Name)) as GameObject;//负载出名字对应的物体。
+			GameObject NewMode = Instantiate (ModeAB.LoadAsset (Name)) as GameObject;//负载出名字对应的物体。
 			//在生成新型号前保存旧型号的贴图，方便新型号加载的时候使用旧型号的贴图
-			BJQType TempType = Temp.GetComponent<BJQType> ();//获得模型的类型组建
+			BJQType NewModeType = NewMode.GetComponent<BJQType> ();//获得模型的类型组建
 			// Old models are looked up before the new one is renamed and placed, so the lookup
 			// only finds existing models.
-			GameObject OldMode = ModeStaticClass.ModeClass.GetGameObjectByBJQType (TempType.Type.ToString ());//获得相同类型的旧模型
-			GameObject OldModeQB = ModeStaticClass.ModeClass.GetGameObjectByBJQType (TempType.Type.ToString () + "QB");//获得相同类型的旧模型地台
-			if (TempType.Image!=null) {
-				ModeStaticClass.ModeClass.SetBJQTypeImage (TempType.Image,TempType.Type.ToString());//根据类型以及贴图替换相关模型的贴图
+			GameObject OldMode = ModeStaticClass.ModeClass.GetGameObjectByBJQType (NewModeType.Type.ToString ());//获得相同类型的旧模型
+			GameObject OldModeQB = ModeStaticClass.ModeClass.GetGameObjectByBJQType (NewModeType.Type.ToString () + "QB");//获得相同类型的旧模型地台
+			if (NewModeType.Image!=null) {
+				ModeStaticClass.ModeClass.SetBJQTypeImage (NewModeType.Image,NewModeType.Type.ToString());//根据类型以及贴图替换相关模型的贴图
 			}
-			Temp.name = Name.ToUpper ();//重命名为实例化出的模型
+			NewMode.name = Name.ToUpper ();//重命名为实例化出的模型
 			if (OldMode != null) {//将旧模型的贴图复制给新模型
 				// Carries the old model's texture over to the replacement; this reads material,
 				// which creates per-object material copies.
-				Temp.GetComponent<MeshRenderer>().material.mainTexture=OldMode.GetComponent<MeshRenderer>().material.mainTexture;
+				NewMode.GetComponent<MeshRenderer>().material.mainTexture=OldMode.GetComponent<MeshRenderer>().material.mainTexture;
 				Destroy (OldMode);//删除旧模型
 			}
 			if (OldModeQB != null) {
 				Destroy (OldModeQB);//删除地台
 			}
 			// Places the new model beside the ModeStaticClass object in the hierarchy.
-			Temp.transform.SetParent (ModeStaticClass.ModeClass.transform.parent);//设置模型父物体为ModeStaticClass的父物体，这样能保证模型产生和ModeStaticClass组件持有同级关系
-			Temp.SetActive (true);//开启模型与地台的显示
+			NewMode.transform.SetParent (ModeStaticClass.ModeClass.transform.parent);//设置模型父物体为ModeStaticClass的父物体，这样能保证模型产生和ModeStaticClass组件持有同级关系
+			NewMode.SetActive (true);//开启模型与地台的显示
 		}
 		// Passing false keeps the loaded assets alive for the instances just created.
 		ModeAB.Unload (false);//卸载AssetBundle但不销毁，因为只用于生成实例化模型而已。
