@@ -116,7 +116,7 @@ public class ModeManagement : MonoBehaviour
         //图片路径
         string ModeImageDirctoryPath = string.Empty;
         //模式类型
-        string types = string.Empty;
+        string modeType = string.Empty;
         // The type comes from the toggle name. An unknown name leaves the path empty, and the
         // DirectoryInfo lookup below would fail.
         switch (type)
@@ -130,14 +130,14 @@ public class ModeManagement : MonoBehaviour
                     SquareObject.SetActive(false);
                     RectangleObject.SetActive(true);
                     ModeImageDirctoryPath = GlobeClass.GetZjbdxImage_Path();
-                    types = "Combination-zjbdx";
+                    modeType = "Combination-zjbdx";
                 }
                 else
                 {
                     SquareObject.SetActive(true);
                     RectangleObject.SetActive(false);
                     ModeImageDirctoryPath = GlobeClass.GetHuapianImage_Path();
-                    types = "Combination-huapian";
+                    modeType = "Combination-huapian";
                 }
                 break;
             case "Convention":
@@ -145,21 +145,21 @@ public class ModeManagement : MonoBehaviour
                 CombinationMenuObject.SetActive(false);
                 SquareObject.SetActive(true);
                 RectangleObject.SetActive(false);
-                types = "Convention";
+                modeType = "Convention";
                 break;
             case "Irregular":
                 ModeImageDirctoryPath = GlobeClass.GetIrregularImage_Path();
                 CombinationMenuObject.SetActive(false);
                 SquareObject.SetActive(true);
                 RectangleObject.SetActive(false);
-                types = "Irregular";
+                modeType = "Irregular";
                 break;
             case "Pinhua":
                 ModeImageDirctoryPath = GlobeClass.GetPinhuaImage_Path();
                 CombinationMenuObject.SetActive(false);
                 SquareObject.SetActive(true);
                 RectangleObject.SetActive(false);
-                types = "Pinhua";
+                modeType = "Pinhua";
                 break;
         }
         //如果选择全部模式
@@ -179,7 +179,7 @@ public class ModeManagement : MonoBehaviour
                 }
                 else
                 {
-                    items.Add(new ModeItem(Name, f.FullName, types));
+                    items.Add(new ModeItem(Name, f.FullName, modeType));
                 }
             }
             // IsAll is set before SetItems, so the page has the current mode when it builds its
@@ -197,7 +197,7 @@ public class ModeManagement : MonoBehaviour
         }
         else
         {
-            DataTable dt = UserDataHelper.SelectModeByType(types);
+            DataTable dt = UserDataHelper.SelectModeByType(modeType);
             ArrayList items = new ArrayList();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -207,7 +207,7 @@ public class ModeManagement : MonoBehaviour
                 // than shown.
                 if (System.IO.File.Exists(ModeImageDirctoryPath + "/" + Name + ".jpg"))
                 {
-                    items.Add(new ModeItem(Name, ModeImageDirctoryPath + "/" + Name + ".jpg", types));
+                    items.Add(new ModeItem(Name, ModeImageDirctoryPath + "/" + Name + ".jpg", modeType));
                 }
                 else
                 {
