@@ -33,7 +33,7 @@ public abstract class PageListBase : MonoBehaviour
         GameObjectItems = new GameObject[List != null && List.childCount > 0 ? pageItems : 0];
         for (int i = 0; i < GameObjectItems.Length; i++)
             GameObjectItems[i] = i < List.childCount ? List.GetChild(i).gameObject
-                : (GameObject)Instantiate(List.GetChild(0).gameObject, List, false);
+                : Instantiate(List.GetChild(0).gameObject, List, false);
         // 多出来的子物体不属于任何槽位，隐藏掉
         for (int i = pageItems; List != null && i < List.childCount; i++)
             List.GetChild(i).gameObject.SetActive(false);
