@@ -592,7 +592,7 @@ public class CaseController : MonoBehaviour {
     /// <returns>分页初始化参数</returns>
     public ArrayList GetPageItems(XmlNodeList nodes, string type, string parentid)
     {
-        ArrayList temp = new ArrayList();
+        ArrayList cases = new ArrayList();
         string path = GlobeClass.GetProduct_Path() + "/";
         // Bundled cases resolve under the product path and user cases under the local case path.
         if (type == "Location")
@@ -603,15 +603,15 @@ public class CaseController : MonoBehaviour {
         {
             if (node.Attributes["parentid"].Value == parentid)
             {
-                temp.Add(new CaseInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, path + node.Attributes["src"].Value, path + node.Attributes["bigthumb"].Value));
+                cases.Add(new CaseInformation(node.Attributes["id"].Value, node.Attributes["title"].Value, path + node.Attributes["src"].Value, path + node.Attributes["bigthumb"].Value));
             }
         }
         if (type == "Location")
         {
             // Only user cases are sorted, newest id first, through SortCaseId.
-            temp.Sort(new SortCaseId());
+            cases.Sort(new SortCaseId());
         }
-        return temp;
+        return cases;
     }
 
     /// <summary>
@@ -759,8 +759,8 @@ public class CasePage : PageListBase
         WWW LoadTexture = null;
         for (int i = 0; i < Items.Count; i++)
         {
-            CaseInformation temp = (CaseInformation)Items[i];
-            LoadTexture = new WWW(temp.Case_Image);
+            CaseInformation caseInfo = (CaseInformation)Items[i];
+            LoadTexture = new WWW(caseInfo.Case_Image);
             yield return LoadTexture;
             // A failed load still names, labels and shows the item, just with no image.
             if (string.IsNullOrEmpty(LoadTexture.error))
@@ -769,9 +769,9 @@ public class CasePage : PageListBase
             }
 
             // The item name holds the case id, which Delete_Click passes to DeleteImage.
-            GameObjectItems[i].name = temp.Case_ID;
+            GameObjectItems[i].name = caseInfo.Case_ID;
 
-            GameObjectItems[i].transform.FindChild("CaseName").GetComponent<Text>().text = temp.Case_Name;
+            GameObjectItems[i].transform.FindChild("CaseName").GetComponent<Text>().text = caseInfo.Case_Name;
 
             GameObjectItems[i].SetActive(true);
         }
@@ -792,13 +792,13 @@ public class CasePage : PageListBase
     {
         // Builds the full-size viewer list from every item, opening at the clicked one.
         int selectIndex = GetIndexInItems(Item);
-        ArrayList temp = new ArrayList();
+        ArrayList images = new ArrayList();
         for (int i = 0, count = Items.Count; i < count; i++)
         {
             CaseInformation tempCase = (CaseInformation)Items[i];
-            temp.Add(new uguiShowImageList.ImageItem(tempCase.Case_Name, tempCase.Case_Path));
+            images.Add(new uguiShowImageList.ImageItem(tempCase.Case_Name, tempCase.Case_Path));
         }
-        uguiShowImageList.Show(temp, selectIndex);
+        uguiShowImageList.Show(images, selectIndex);
     }
    
     /// <summary>
@@ -890,17 +890,17 @@ public class CasePage : PageListBase
     /// <returns>协程</returns>
     private IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        CaseInformation temp = (CaseInformation)Items[ItemIndex];
-        WWW LoadTexture = new WWW(temp.Case_Image);
+        CaseInformation caseInfo = (CaseInformation)Items[ItemIndex];
+        WWW LoadTexture = new WWW(caseInfo.Case_Image);
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
             GameObjectItems[pageItems - 1].transform.FindChild("Image").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, ItemImageWidth, ItemImageHeight);
         }
 
-        GameObjectItems[pageItems - 1].name = temp.Case_ID;
+        GameObjectItems[pageItems - 1].name = caseInfo.Case_ID;
 
-        GameObjectItems[pageItems - 1].transform.FindChild("CaseName").GetComponent<Text>().text = temp.Case_Name;
+        GameObjectItems[pageItems - 1].transform.FindChild("CaseName").GetComponent<Text>().text = caseInfo.Case_Name;
 
         GameObjectItems[pageItems - 1].SetActive(true);
     }
