@@ -102,44 +102,44 @@ public class ManageOrderAdmin : MonoBehaviour {
     /// <returns></returns>
     string ConversionState(string _orderState)
     {
-        string temp = string.Empty;
+        string stateText = string.Empty;
 
         // Codes outside the cases below map to an empty string.
         switch (_orderState)
         {
             case "all":
-                temp = "全部订单";
+                stateText = "全部订单";
                 break;
             case "0":
-                temp = "订单确认中";
+                stateText = "订单确认中";
                 break;
             case "1":
-                temp = "未付款";
+                stateText = "未付款";
                 break;
             case "2":
-                temp = "已付款";
+                stateText = "已付款";
                 break;
             case "3":
-                temp = "处理中";
+                stateText = "处理中";
                 break;
             case "4":
-                temp = "已发货";
+                stateText = "已发货";
                 break;
             case "5":
-                temp = "已收货";
+                stateText = "已收货";
                 break;
             case "6":
-                temp = "退货";
+                stateText = "退货";
                 break;
             case "7":
-                temp = "已完成";
+                stateText = "已完成";
                 break;
             case "8":
-                temp = "异常订单";
+                stateText = "异常订单";
                 break;
         }
 
-        return temp;
+        return stateText;
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ public class ManageOrderAdmin : MonoBehaviour {
 
                 XmlNodeList OrderNodes = xmldoc.SelectSingleNode("note").ChildNodes;
 
-                ArrayList Temp = new ArrayList();
+                ArrayList Orders = new ArrayList();
 
                 foreach (XmlNode node in OrderNodes)
                 {
@@ -211,12 +211,12 @@ public class ManageOrderAdmin : MonoBehaviour {
                     string JSHeight = node.Attributes["jsheight"].Value;
                     string JSTotal = node.Attributes["jstotal"].Value;
 
-                    Temp.Add(new OrderData(OrderId, OrderNumber, OrderTime, OrderTotal, OrderPay, OrderState, OrderWay, OrderNote, OrderMinImage, OrderBigImage, CustomerName, CustomerPhone, CustomerAddress,JSWidth,JSHeight,JSTotal));
+                    Orders.Add(new OrderData(OrderId, OrderNumber, OrderTime, OrderTotal, OrderPay, OrderState, OrderWay, OrderNote, OrderMinImage, OrderBigImage, CustomerName, CustomerPhone, CustomerAddress,JSWidth,JSHeight,JSTotal));
                 }
 
                 // The page is replaced only when every node parses; any missing attribute goes to
                 // the catch and the old list stays.
-                OPage.SetItems(Temp);
+                OPage.SetItems(Orders);
             }
             catch
             {
