@@ -42,7 +42,7 @@ public class DownSceneController : MonoBehaviour
     /// <summary>
     /// Queue of boxed DownScene structs. Index 0 is always the item being worked on. State is 0 for
     /// waiting, 1 for downloading and -1 for failed. Because the structs are boxed, a change must
-    /// be written back with HTList[i] = Temp.
+    /// be written back with HTList[i] = Item.
     /// </summary>
     public ArrayList HTList = new ArrayList();
     private bool IsStartDown;
@@ -75,15 +75,15 @@ public class DownSceneController : MonoBehaviour
                 // retried.
                 for (int i = 0; i < HTList.Count; i++)
                 {
-                    DownScene Temp = (DownScene)HTList[i];
-                    Temp.State = 0;
-                    HTList[i] = Temp;
-                    if (List != null && List.FindChild(Temp.Id) != null)
+                    DownScene Item = (DownScene)HTList[i];
+                    Item.State = 0;
+                    HTList[i] = Item;
+                    if (List != null && List.FindChild(Item.Id) != null)
                     {
-                        List.FindChild(Temp.Id).FindChild("State").gameObject.SetActive(true);
-                        List.FindChild(Temp.Id).FindChild("State").GetComponent<Text>().text = "等待中...";
-                        List.FindChild(Temp.Id).FindChild("Slider").gameObject.SetActive(false);
-                        List.FindChild(Temp.Id).FindChild("Edit/DeleteBtn").gameObject.SetActive(true);
+                        List.FindChild(Item.Id).FindChild("State").gameObject.SetActive(true);
+                        List.FindChild(Item.Id).FindChild("State").GetComponent<Text>().text = "等待中...";
+                        List.FindChild(Item.Id).FindChild("Slider").gameObject.SetActive(false);
+                        List.FindChild(Item.Id).FindChild("Edit/DeleteBtn").gameObject.SetActive(true);
                     }
                 }
                 DownCanvasUI.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(true);
@@ -101,15 +101,15 @@ public class DownSceneController : MonoBehaviour
                     {
                         for (int i = 0; i < HTList.Count; i++)
                         {
-                            DownScene Temp = (DownScene)HTList[i];
-                            Temp.State = 0;
-                            HTList[i] = Temp;
-                            if (List != null && List.FindChild(Temp.Id) != null)
+                            DownScene Item = (DownScene)HTList[i];
+                            Item.State = 0;
+                            HTList[i] = Item;
+                            if (List != null && List.FindChild(Item.Id) != null)
                             {
-                                List.FindChild(Temp.Id).FindChild("State").gameObject.SetActive(true);
-                                List.FindChild(Temp.Id).FindChild("State").GetComponent<Text>().text = "等待中...";
-                                List.FindChild(Temp.Id).FindChild("Slider").gameObject.SetActive(false);
-                                List.FindChild(Temp.Id).FindChild("Edit/DeleteBtn").gameObject.SetActive(true);
+                                List.FindChild(Item.Id).FindChild("State").gameObject.SetActive(true);
+                                List.FindChild(Item.Id).FindChild("State").GetComponent<Text>().text = "等待中...";
+                                List.FindChild(Item.Id).FindChild("Slider").gameObject.SetActive(false);
+                                List.FindChild(Item.Id).FindChild("Edit/DeleteBtn").gameObject.SetActive(true);
                             }
                         }
                         DownCanvasUI.transform.FindChild("UI/Window/Bottom/StopBtn").gameObject.SetActive(true);
@@ -272,10 +272,10 @@ public class DownSceneController : MonoBehaviour
     {
         for (int i = 0; i < HTList.Count; i++)
         {
-            DownScene Temp = (DownScene)HTList[i];
-            if (Temp.Id == Id)
+            DownScene Item = (DownScene)HTList[i];
+            if (Item.Id == Id)
             {
-                return Temp.State;
+                return Item.State;
             }
         }
         // -2 means the Id is not queued. Any other value is that entry's State.
@@ -332,10 +332,10 @@ public class DownSceneController : MonoBehaviour
     {
         if (HTList.Count > 0)
         {
-            DownScene Temp = (DownScene)HTList[0];
+            DownScene Item = (DownScene)HTList[0];
             // A failed item at the head means the pass has cycled through to the retried ones. The
             // loop stops and the Start button is offered again.
-            if (Temp.State != -1)
+            if (Item.State != -1)
             {
                 if (List != null)
                 {
@@ -345,9 +345,9 @@ public class DownSceneController : MonoBehaviour
                     DownUI.transform.FindChild("Slider").gameObject.SetActive(true);
                     DownUI.transform.FindChild("Edit/DeleteBtn").gameObject.SetActive(false);
                 }
-                if (SceneList != null && SceneList.FindChild(Temp.Id) != null)
+                if (SceneList != null && SceneList.FindChild(Item.Id) != null)
                 {
-                    DownSceneUI = SceneList.FindChild(Temp.Id).GetComponent<RectTransform>();
+                    DownSceneUI = SceneList.FindChild(Item.Id).GetComponent<RectTransform>();
                     DownSceneUI.FindChild("DownLoadPanel").gameObject.SetActive(true);
                     DownSceneUI.FindChild("DownLoad").gameObject.SetActive(false);
                     DownSceneUI.FindChild("Waiting").gameObject.SetActive(false);
@@ -355,10 +355,10 @@ public class DownSceneController : MonoBehaviour
                 }
                 // Marked as downloading before the request so that ShowDownSceneList, if opened
                 // mid-download, draws the head item with a slider.
-                Temp.State = 1;
-                HTList[0] = Temp;
+                Item.State = 1;
+                HTList[0] = Item;
                 IsStartDown = true;
-                System.Data.DataTable Table = DataHelper.SelectSceneBySceneId(Temp.Id);
+                System.Data.DataTable Table = DataHelper.SelectSceneBySceneId(Item.Id);
                 if (Table.Rows.Count > 0)
                 {
                     //开始下载的操作
@@ -379,7 +379,7 @@ public class DownSceneController : MonoBehaviour
                         // The item is removed from both memory and DownList.xml, so it is not
                         // queued again on the next start.
                         HTList.RemoveAt(0);
-                        DeleteElement(Temp.Id);
+                        DeleteElement(Item.Id);
                         if (DownUI != null)
                         {
                             DownUI.transform.parent = null;
@@ -405,7 +405,7 @@ public class DownSceneController : MonoBehaviour
                     }
                     else if (IsStartDown)
                     {
-                        HTList.Add(new DownScene(Temp.Id, Temp.SceneNumber, -1));
+                        HTList.Add(new DownScene(Item.Id, Item.SceneNumber, -1));
                         HTList.RemoveAt(0);
                         if (DownUI != null)
                         {
@@ -429,7 +429,7 @@ public class DownSceneController : MonoBehaviour
                     // No database row for the Id means there is nothing to fetch. The item is
                     // dropped as if it had finished.
                     HTList.RemoveAt(0);
-                    DeleteElement(Temp.Id);
+                    DeleteElement(Item.Id);
                     if (DownUI != null)
                     {
                         DownUI.transform.parent = null;
