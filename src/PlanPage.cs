@@ -68,8 +68,8 @@ public class PlanPage : PageListBase
         WWW LoadTexture = null;
         for (int i = 0; i < Items.Count; i++)
         {
-            PlanItem temp = (PlanItem)Items[i];
-            LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Plan_Path + "/SceneImage.jpg"));
+            PlanItem plan = (PlanItem)Items[i];
+            LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(plan.Plan_Path + "/SceneImage.jpg"));
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
@@ -83,11 +83,11 @@ public class PlanPage : PageListBase
                 Debug.Log(LoadTexture.error);
             }
             // The "id*name" name is what Delete, Restore, Show and Share split on.
-            GameObjectItems[i].name = temp.Plan_Id + "*" + temp.Plan_Name;
+            GameObjectItems[i].name = plan.Plan_Id + "*" + plan.Plan_Name;
             // The number shown is the position on this page, not across all pages.
             GameObjectItems[i].transform.Find("PlanNumber").GetComponent<Text>().text = "方案：" + (i + 1).ToString();
-            GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = temp.Scene_Number;
-            GameObjectItems[i].transform.Find("PlanTime").GetComponent<Text>().text = temp.Plan_Time;
+            GameObjectItems[i].transform.Find("SceneNumber").GetComponent<Text>().text = plan.Scene_Number;
+            GameObjectItems[i].transform.Find("PlanTime").GetComponent<Text>().text = plan.Plan_Time;
             GameObjectItems[i].SetActive(true);
         }
         LoadTexture = null;
@@ -111,10 +111,10 @@ public class PlanPage : PageListBase
                 // stored item.
                 string planname = Item.name.Split('*')[1];
                 int index = GetIndexInItems(Item);
-                PlanItem temp = (PlanItem)Items[index];
+                PlanItem plan = (PlanItem)Items[index];
                 if (UserDataHelper.DeletePlan(planname))
                 {
-                    string path = temp.Plan_Path;
+                    string path = plan.Plan_Path;
                     if (System.IO.Directory.Exists(path))
                     {
                         // The folder is removed only after the database delete succeeds, so a
@@ -179,16 +179,16 @@ public class PlanPage : PageListBase
     }
     IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        PlanItem temp = (PlanItem)Items[ItemIndex];
-        GameObjectItems[pageItems - 1].name = temp.Plan_Id + "*" + temp.Plan_Name;
+        PlanItem plan = (PlanItem)Items[ItemIndex];
+        GameObjectItems[pageItems - 1].name = plan.Plan_Id + "*" + plan.Plan_Name;
         GameObjectItems[pageItems - 1].transform.Find("PlanNumber").GetComponent<Text>().text = "方案：" + pageItems.ToString();
-        GameObjectItems[pageItems - 1].transform.Find("SceneNumber").GetComponent<Text>().text = temp.Scene_Number;
-        GameObjectItems[pageItems - 1].transform.Find("PlanTime").GetComponent<Text>().text = temp.Plan_Time;
+        GameObjectItems[pageItems - 1].transform.Find("SceneNumber").GetComponent<Text>().text = plan.Scene_Number;
+        GameObjectItems[pageItems - 1].transform.Find("PlanTime").GetComponent<Text>().text = plan.Plan_Time;
 
         GameObjectItems[pageItems - 1].SetActive(true);
         // The row is shown with text first, and the picture follows once the file has loaded.
         yield return null;
-        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Plan_Path + "/SceneImage.jpg"));
+        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(plan.Plan_Path + "/SceneImage.jpg"));
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
