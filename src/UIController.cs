@@ -793,17 +793,17 @@ public class UIController : MonoBehaviour
         // Bundles that are already cached are skipped, so reopening the list does not load a
         // bundle twice.
         FileInfo[] Textures = new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Irregular").GetFiles();
-        foreach (FileInfo temp in Textures)
+        foreach (FileInfo BundleFile in Textures)
         {
             // Only bundles that loaded without error are cached, so a failed file is tried again
             // the next time the list is opened.
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 if (string.IsNullOrEmpty(LoadAsset.error))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -964,16 +964,16 @@ public class UIController : MonoBehaviour
         // Same caching rule as the irregular bundles, but for the Combination folder. This
         // dictionary is shared with GetPinhua, which reads the same folder.
         FileInfo[] Textures = new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-        foreach (FileInfo temp in Textures)
+        foreach (FileInfo BundleFile in Textures)
         {
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 // The other list of this folder may have added it while this one waited.
-                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(temp.Name))
+                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(BundleFile.Name))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -1250,16 +1250,16 @@ public class UIController : MonoBehaviour
     private IEnumerator GetPinhua()
     {
         FileInfo[] Textures = new DirectoryInfo(GlobeClass.GetAssetBunlde_Path() + "/Combination").GetFiles();
-        foreach (FileInfo temp in Textures)
+        foreach (FileInfo BundleFile in Textures)
         {
-            if (!TextureAssetBundles.ContainsKey(temp.Name))
+            if (!TextureAssetBundles.ContainsKey(BundleFile.Name))
             {
-                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(temp.FullName));
+                WWW LoadAsset = new WWW("file://" + GlobeClass.EscapeURL(BundleFile.FullName));
                 yield return LoadAsset;
                 // The other list of this folder may have added it while this one waited.
-                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(temp.Name))
+                if (string.IsNullOrEmpty(LoadAsset.error) && !TextureAssetBundles.ContainsKey(BundleFile.Name))
                 {
-                    TextureAssetBundles.Add(temp.Name, LoadAsset.assetBundle);
+                    TextureAssetBundles.Add(BundleFile.Name, LoadAsset.assetBundle);
                 }
             }
         }
@@ -1448,9 +1448,9 @@ public class UIController : MonoBehaviour
 
     private void ClearAssets()
     {
-        foreach (var temp in TextureAssetBundles)
+        foreach (var Bundle in TextureAssetBundles)
         {
-            temp.Value.Unload(false);
+            Bundle.Value.Unload(false);
         }
     }
     /// <summary>
@@ -1482,12 +1482,12 @@ public class UIController : MonoBehaviour
         // Looks for the first product node whose title equals the selected texture name, and shows
         // its big thumbnail together with the number and size text. With no match, nothing is
         // shown.
-        foreach (XmlNode temp in GlobeClass.ProductNodes)
+        foreach (XmlNode ProductNode in GlobeClass.ProductNodes)
         {
-            if (temp.Attributes["title"].Value == TextureController.UserTexture.SelectTextureName)
+            if (ProductNode.Attributes["title"].Value == TextureController.UserTexture.SelectTextureName)
             {
-                string ProductName = temp.Attributes["title"].Value;
-                string Size = temp.Attributes["size"].Value;
+                string ProductName = ProductNode.Attributes["title"].Value;
+                string Size = ProductNode.Attributes["size"].Value;
                 if (!string.IsNullOrEmpty(ProductName))
                 {
                     ProductInfo = "产品编号：" + ProductName + "        ";
@@ -1496,7 +1496,7 @@ public class UIController : MonoBehaviour
                 {
                     ProductInfo += "大板规格：" + Size;
                 }
-                uguiShowProduct.Show("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + temp.Attributes["bigthumb"].Value), ProductInfo);
+                uguiShowProduct.Show("file://" + GlobeClass.EscapeURL(GlobeClass.GetProduct_Path() + "/" + ProductNode.Attributes["bigthumb"].Value), ProductInfo);
 
                 return;
             }
