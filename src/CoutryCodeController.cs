@@ -14,12 +14,12 @@ public class CoutryCodeController : MonoBehaviour
     /// </summary>
     public static void OpenCoutryCode(Text CoutryCodeText,bool IsShowCoutry)
     {
-        GameObject Temp = (GameObject)Instantiate(Resources.Load("CoutryCodeCanvas"));
-        Temp.name = "CoutryCodeCanvas";
-        Temp.transform.localScale = new Vector3(1, 1, 1);
-        Temp.GetComponent<CoutryCodeController>().ContryCodeText = CoutryCodeText;          //赋值显示国家、区号的Text          
-        Temp.GetComponent<CoutryCodeController>().IsShowCoutry = IsShowCoutry;              //赋值是显示国家还是区号
-        Temp.GetComponent<CoutryCodeController>().CoutryObject = Temp;                      //赋值背景框
+        GameObject CodeCanvas = (GameObject)Instantiate(Resources.Load("CoutryCodeCanvas"));
+        CodeCanvas.name = "CoutryCodeCanvas";
+        CodeCanvas.transform.localScale = new Vector3(1, 1, 1);
+        CodeCanvas.GetComponent<CoutryCodeController>().ContryCodeText = CoutryCodeText;          //赋值显示国家、区号的Text          
+        CodeCanvas.GetComponent<CoutryCodeController>().IsShowCoutry = IsShowCoutry;              //赋值是显示国家还是区号
+        CodeCanvas.GetComponent<CoutryCodeController>().CoutryObject = CodeCanvas;                      //赋值背景框
     }
     public void Code_Click(Button Btn)
     {
