@@ -20,10 +20,10 @@ public class uguiShowImageList : MonoBehaviour {
     private int Index;
 
     public static void Show(ArrayList items, int index) {
-        GameObject Temp = Instantiate(Resources.Load("uguiShowImageList")) as GameObject;
-        Temp.name = "uguiShowImageList";
-        uguiShowImageList Show = Temp.GetComponent<uguiShowImageList>();
-        Show.Viewer = Temp.GetComponent<uguiShowProduct>();
+        GameObject ListObject = Instantiate(Resources.Load("uguiShowImageList")) as GameObject;
+        ListObject.name = "uguiShowImageList";
+        uguiShowImageList Show = ListObject.GetComponent<uguiShowImageList>();
+        Show.Viewer = ListObject.GetComponent<uguiShowProduct>();
         Show.Items = items;
         Show.ShowPage(index);
     }
