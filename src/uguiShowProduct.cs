@@ -10,9 +10,9 @@ public class uguiShowProduct : MonoBehaviour {
     public Text CaptionText;
 
     private static uguiShowProduct Create(string caption) {
-        GameObject Temp = Instantiate(Resources.Load("uguiShowProduct")) as GameObject;
-        Temp.name = "uguiShowProduct";
-        uguiShowProduct Show = Temp.GetComponent<uguiShowProduct>();
+        GameObject ProductObject = Instantiate(Resources.Load("uguiShowProduct")) as GameObject;
+        ProductObject.name = "uguiShowProduct";
+        uguiShowProduct Show = ProductObject.GetComponent<uguiShowProduct>();
         Show.CaptionText.text = caption;
         return Show;
     }
