@@ -18,9 +18,9 @@ public class ProductConllection : MonoBehaviour {
     /// 显示收藏的产品，标题和缩略图从产品目录中按产品ID查找
     /// </summary>
     public static void ShowProductConllection(ArrayList Items) {
-        GameObject Temp = Instantiate(Resources.Load("ProductConllection")) as GameObject;
-        Temp.name = "ProductConllection";
-        ProductConllection Show = Temp.GetComponent<ProductConllection>();
+        GameObject ConllectionObject = Instantiate(Resources.Load("ProductConllection")) as GameObject;
+        ConllectionObject.name = "ProductConllection";
+        ProductConllection Show = ConllectionObject.GetComponent<ProductConllection>();
         GameObject ItemBase = Show.List.GetChild(0).gameObject;
         ItemBase.SetActive(false);
         GlobeClass.SetProductMenuAndContent();
