@@ -19,9 +19,9 @@ public class HelpController : MonoBehaviour {
             UguiMessageBox.Show("提示", "没有找到帮助文档");
             return;
         }
-        GameObject Temp = Instantiate(Resources.Load("HelpCanvas")) as GameObject;
-        Temp.name = "HelpCanvas";
-        HelpController Help = Temp.GetComponent<HelpController>();
+        GameObject HelpCanvas = Instantiate(Resources.Load("HelpCanvas")) as GameObject;
+        HelpCanvas.name = "HelpCanvas";
+        HelpController Help = HelpCanvas.GetComponent<HelpController>();
         Help.Files = Images;
         Help.ShowPage(0);
     }
