@@ -11,10 +11,10 @@ public class SendMessageToServer : MonoBehaviour {
 
     public static void Init() {
         if (STS == null) {
-            GameObject temp = new GameObject("STSObject");
-            temp.AddComponent<SendMessageToServer>();
-            DontDestroyOnLoad(temp);
-            STS = temp.GetComponent<SendMessageToServer>();
+            GameObject stsObject = new GameObject("STSObject");
+            stsObject.AddComponent<SendMessageToServer>();
+            DontDestroyOnLoad(stsObject);
+            STS = stsObject.GetComponent<SendMessageToServer>();
         }
     }
 
