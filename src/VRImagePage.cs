@@ -71,8 +71,8 @@ public class VRImagePage : PageListBase
         WWW LoadTexture = null;
         for (int i = 0; i < Items.Count; i++)
         {
-            VRImageInformation temp = (VRImageInformation)Items[i];
-            LoadTexture = new WWW(temp.VR_Image);
+            VRImageInformation VRInfo = (VRImageInformation)Items[i];
+            LoadTexture = new WWW(VRInfo.VR_Image);
             yield return LoadTexture;
             if (string.IsNullOrEmpty(LoadTexture.error))
             {
@@ -80,8 +80,8 @@ public class VRImagePage : PageListBase
                 // image ClearItem left.
                 GameObjectItems[i].transform.FindChild("VRImage").GetComponent<Image>().sprite = GlobeClass.CreatSprite(LoadTexture.texture, 180, 180);
             }
-            GameObjectItems[i].name = temp.VR_ID;
-            GameObjectItems[i].transform.FindChild("VRName").GetComponent<Text>().text = "编号：" + temp.VR_Name;
+            GameObjectItems[i].name = VRInfo.VR_ID;
+            GameObjectItems[i].transform.FindChild("VRName").GetComponent<Text>().text = "编号：" + VRInfo.VR_Name;
             GameObjectItems[i].SetActive(true);
         }
 
@@ -103,9 +103,9 @@ public class VRImagePage : PageListBase
     {
         UguiWaitingBox.Show("加载中...");
         // The item must still belong to the current page's Items, or the lookup fails.
-        VRImageInformation temp = (VRImageInformation)Items[GetIndexInItems(Item)];
+        VRImageInformation VRInfo = (VRImageInformation)Items[GetIndexInItems(Item)];
         MainMenuController.Init.Camera_Rotation.Reset();
-        WWW LoadTexture = new WWW(temp.VR_Path);
+        WWW LoadTexture = new WWW(VRInfo.VR_Path);
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
