@@ -186,8 +186,8 @@ public class SquarePage : PageListBase
     /// </summary>
     private IEnumerator IDeleteUpdateItems(int ItemIndex)
     {
-        ModeItem temp = (ModeItem)Items[ItemIndex];
-        GameObjectItems[pageItems - 1].name = temp.Mode_Name;
+        ModeItem Item = (ModeItem)Items[ItemIndex];
+        GameObjectItems[pageItems - 1].name = Item.Mode_Name;
         if (IsAll)
         {
             GameObjectItems[pageItems - 1].transform.Find("AddBtn").gameObject.SetActive(true);
@@ -197,7 +197,7 @@ public class SquarePage : PageListBase
             GameObjectItems[pageItems - 1].transform.Find("DeleteBtn").gameObject.SetActive(true);
         }
         GameObjectItems[pageItems - 1].SetActive(true);
-        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(temp.Mode_Ipath));
+        WWW LoadTexture = new WWW("file://" + GlobeClass.EscapeURL(Item.Mode_Ipath));
         yield return LoadTexture;
         if (string.IsNullOrEmpty(LoadTexture.error))
         {
