@@ -380,12 +380,12 @@ public class VRController : MonoBehaviour
 		int Index = 0;
 		// Hashtable order is not insertion order, so the post indices do not follow the scene
 		// order.
-		foreach(DictionaryEntry temp in Files)
+		foreach(DictionaryEntry file in Files)
 		{
 			// Index only advances after a successful add, so post[n] stays contiguous when an
 			// entry is skipped.
-			try{message.AddBinaryData("post[" + Index.ToString() + "]", (Byte[])temp.Value, temp.Key.ToString());Index++;}
-			catch{Debug.Log(temp.Key);}
+			try{message.AddBinaryData("post[" + Index.ToString() + "]", (Byte[])file.Value, file.Key.ToString());Index++;}
+			catch{Debug.Log(file.Key);}
 		}
         WWW NetworkObject = new WWW(LoginController.NetworkApi, message);
         yield return NetworkObject;
@@ -559,14 +559,14 @@ public class VRController : MonoBehaviour
             XmlDataDocument XDT = new XmlDataDocument();
             XDT.LoadXml(NetworkObject.text);
             XmlNodeList nodes = XDT.SelectSingleNode("note").ChildNodes;
-            ArrayList TempList = new ArrayList();
+            ArrayList users = new ArrayList();
             foreach (XmlNode node in nodes)
             {
                 // Each child needs id, name, tel, password and online attributes; online "0" is
                 // shown as offline.
-                TempList.Add(new VRUserItem(node.Attributes["id"].Value, node.Attributes["name"].Value, node.Attributes["tel"].Value, node.Attributes["password"].Value, node.Attributes["online"].Value == "0" ? "离线" : "在线"));
+                users.Add(new VRUserItem(node.Attributes["id"].Value, node.Attributes["name"].Value, node.Attributes["tel"].Value, node.Attributes["password"].Value, node.Attributes["online"].Value == "0" ? "离线" : "在线"));
             }
-            VRList.SetItems(TempList);
+            VRList.SetItems(users);
 
             // Status polling begins only after a successful list load.
             StartCoroutine("RefreshState");
