@@ -414,9 +414,9 @@ public class ManageAddProductController : MonoBehaviour {
         {
             ArrayList AddProductList=new ArrayList();
             // Only the keys of the selection (product ids) are handed to the order.
-            foreach (DictionaryEntry temp in PList.SelectProduts)
+            foreach (DictionaryEntry SelectedProduct in PList.SelectProduts)
             {
-                AddProductList.Add(temp.Key);
+                AddProductList.Add(SelectedProduct.Key);
             }
             // Closing first resets toggles and selection; the ids were copied out beforehand, so
             // clearing SelectProduts doesn't lose them.
