@@ -161,21 +161,21 @@ public class DownSceneController : MonoBehaviour
     public void DeleteDownBase(Button Btn)
     {
         // The row's name is the scene Id, set when the row was built in ShowDownSceneList.
-        string TempId = Btn.transform.parent.parent.name;
+        string SceneId = Btn.transform.parent.parent.name;
         for (int i = 0; i < HTList.Count; i++)
         {
-            if (((DownScene)HTList[i]).Id == TempId)
+            if (((DownScene)HTList[i]).Id == SceneId)
             {
                 HTList.RemoveAt(i);
                 // The row is detached before Destroy because Destroy only takes effect at the end
                 // of the frame. This way GetChild(0) already sees the next row.
                 Btn.transform.parent.parent.parent = null;
-                DeleteElement(TempId);
+                DeleteElement(SceneId);
                 Destroy(Btn.transform.parent.parent.gameObject);
-                if(SceneList!=null&& SceneList.FindChild(TempId) != null)
+                if(SceneList!=null&& SceneList.FindChild(SceneId) != null)
                 {
-                    SceneList.FindChild(TempId+ "/DownLoad").gameObject.SetActive(true);
-                    SceneList.FindChild(TempId + "/Waiting").gameObject.SetActive(false);
+                    SceneList.FindChild(SceneId+ "/DownLoad").gameObject.SetActive(true);
+                    SceneList.FindChild(SceneId + "/Waiting").gameObject.SetActive(false);
                 }
                 break;
             }
