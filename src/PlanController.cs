@@ -1021,14 +1021,14 @@ public class PlanController : MonoBehaviour
 								// Combination texture bundles are cached in a shared dictionary
 								// keyed by file name. Each one is loaded at most once per session,
 								// and a bundle that fails to load is simply left out.
-								foreach (FileInfo TextureFile in Textures) {
-									if (!UIController.UIObject.TextureAssetBundles.ContainsKey(TextureFile.Name))
+								foreach (FileInfo BundleFile in Textures) {
+									if (!UIController.UIObject.TextureAssetBundles.ContainsKey(BundleFile.Name))
                                     {
-										WWW LoadAsset = new WWW("file://" +GlobeClass.EscapeURL(TextureFile.FullName));
+										WWW LoadAsset = new WWW("file://" +GlobeClass.EscapeURL(BundleFile.FullName));
 										yield return LoadAsset;
 										// A list of the design screen may have added it while this waited.
-										if (string.IsNullOrEmpty (LoadAsset.error) && !UIController.UIObject.TextureAssetBundles.ContainsKey(TextureFile.Name)) {
-											UIController.UIObject.TextureAssetBundles.Add (TextureFile.Name,LoadAsset.assetBundle);
+										if (string.IsNullOrEmpty (LoadAsset.error) && !UIController.UIObject.TextureAssetBundles.ContainsKey(BundleFile.Name)) {
+											UIController.UIObject.TextureAssetBundles.Add (BundleFile.Name,LoadAsset.assetBundle);
 										}
 									}
 								}
