@@ -42,9 +42,9 @@ public class DownSceneController : MonoBehaviour
     /// <summary>
     /// Queue of boxed DownScene structs. Index 0 is always the item being worked on. State is 0 for
     /// waiting, 1 for downloading and -1 for failed. Because the structs are boxed, a change must
-    /// be written back with HTList[i] = Item.
+    /// be written back with DownQueue[i] = Item.
     /// </summary>
-    public ArrayList HTList = new ArrayList();
+    public ArrayList DownQueue = new ArrayList();
     private bool IsStartDown;
     private GameObject DownCanvasUI;
 
@@ -67,17 +67,17 @@ public class DownSceneController : MonoBehaviour
     {
         // Downloads start on Wi-Fi or LAN straight away. On mobile data they start only after the
         // user confirms in the dialog. With no network nothing happens.
-        if (HTList.Count > 0)       //当下载列表中有内容时
+        if (DownQueue.Count > 0)       //当下载列表中有内容时
         {
             if(Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)       //判断网络状况
             {
                 // Every entry, including failed ones, is reset to waiting so the whole queue is
                 // retried.
-                for (int i = 0; i < HTList.Count; i++)
+                for (int i = 0; i < DownQueue.Count; i++)
                 {
-                    DownScene Item = (DownScene)HTList[i];
+                    DownScene Item = (DownScene)DownQueue[i];
                     Item.State = 0;
-                    HTList[i] = Item;
+                    DownQueue[i] = Item;
                     if (List != null && List.FindChild(Item.Id) != null)
                     {
                         List.FindChild(Item.Id).FindChild("State").gameObject.SetActive(true);
@@ -99,11 +99,11 @@ public class DownSceneController : MonoBehaviour
                 {
                     if (Ubtn == UguiMessageButton.Ok)
                     {
-                        for (int i = 0; i < HTList.Count; i++)
+                        for (int i = 0; i < DownQueue.Count; i++)
                         {
-                            DownScene Item = (DownScene)HTList[i];
+                            DownScene Item = (DownScene)DownQueue[i];
                             Item.State = 0;
-                            HTList[i] = Item;
+                            DownQueue[i] = Item;
                             if (List != null && List.FindChild(Item.Id) != null)
                             {
                                 List.FindChild(Item.Id).FindChild("State").gameObject.SetActive(true);
@@ -127,7 +127,7 @@ public class DownSceneController : MonoBehaviour
     /// <param name="Btn"></param>
     public void StopDownLoad(Button Btn)
     {
-        // Precondition: the list window is open and the queue is non-empty. List and HTList[0] are
+        // Precondition: the list window is open and the queue is non-empty. List and DownQueue[0] are
         // used without a null or count check.
         if (List.GetChild(0) != null)
         {
@@ -143,9 +143,9 @@ public class DownSceneController : MonoBehaviour
             DownSceneUI.FindChild("Waiting").gameObject.SetActive(true);
             DownSceneUI.FindChild("Delete").gameObject.SetActive(false);
         }
-        DownScene Ds = (DownScene)HTList[0];
+        DownScene Ds = (DownScene)DownQueue[0];
         Ds.State = 0;
-        HTList[0] = Ds;
+        DownQueue[0] = Ds;
         DownCanvasUI.transform.FindChild("UI/Window/Bottom/StartBtn").gameObject.SetActive(true);
         Btn.gameObject.SetActive(false);
         // Aborting makes the pending Send finish with an error. IsStartDown is cleared first so
@@ -162,11 +162,11 @@ public class DownSceneController : MonoBehaviour
     {
         // The row's name is the scene Id, set when the row was built in ShowDownSceneList.
         string SceneId = Btn.transform.parent.parent.name;
-        for (int i = 0; i < HTList.Count; i++)
+        for (int i = 0; i < DownQueue.Count; i++)
         {
-            if (((DownScene)HTList[i]).Id == SceneId)
+            if (((DownScene)DownQueue[i]).Id == SceneId)
             {
-                HTList.RemoveAt(i);
+                DownQueue.RemoveAt(i);
                 // The row is detached before Destroy because Destroy only takes effect at the end
                 // of the frame. This way GetChild(0) already sees the next row.
                 Btn.transform.parent.parent.parent = null;
@@ -201,7 +201,7 @@ public class DownSceneController : MonoBehaviour
         ListCanvas.transform.FindChild("UI/Window/Bottom/StartBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StartDownLoad);
         ListCanvas.transform.FindChild("UI/Window/Bottom/StopBtn").GetComponent<ButtonClick>().ButtonOnClick += new ButtonClick.ButtonClickEventHandler(StopDownLoad);
         //控制下载按钮和暂停按钮显示
-        if (HTList.Count > 0)
+        if (DownQueue.Count > 0)
         {
             if (IsStartDown)
             {
@@ -221,10 +221,10 @@ public class DownSceneController : MonoBehaviour
         }
         DownCanvasUI = ListCanvas;
         // One row is built per queue entry, in queue order. This keeps List.GetChild(0) matched to
-        // HTList[0].
-        for (int i = 0; i < HTList.Count; i++)
+        // DownQueue[0].
+        for (int i = 0; i < DownQueue.Count; i++)
         {
-            DownScene Item = (DownScene)HTList[i];
+            DownScene Item = (DownScene)DownQueue[i];
             if (Item.State == 1)           //正在下载
             {
                 GameObject Down = (GameObject)Instantiate(Resources.Load("DownBase"));
@@ -270,9 +270,9 @@ public class DownSceneController : MonoBehaviour
     /// <returns></returns>
     public int ExiteId(string Id)
     {
-        for (int i = 0; i < HTList.Count; i++)
+        for (int i = 0; i < DownQueue.Count; i++)
         {
-            DownScene Item = (DownScene)HTList[i];
+            DownScene Item = (DownScene)DownQueue[i];
             if (Item.Id == Id)
             {
                 return Item.State;
@@ -314,9 +314,9 @@ public class DownSceneController : MonoBehaviour
         for (int i = 0; i < nodeList.Count; i++)
         {
             // Saved items always restart as waiting. The failed state is not written to the file.
-            HTList.Add(new DownScene(nodeList[i].Attributes["id"].Value, nodeList[i].Attributes["scenenumber"].Value,0));
+            DownQueue.Add(new DownScene(nodeList[i].Attributes["id"].Value, nodeList[i].Attributes["scenenumber"].Value,0));
         }
-        if(HTList.Count>0)
+        if(DownQueue.Count>0)
         {
             if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
             {
@@ -330,9 +330,9 @@ public class DownSceneController : MonoBehaviour
     /// <returns></returns>
     private IEnumerator StartDown()
     {
-        if (HTList.Count > 0)
+        if (DownQueue.Count > 0)
         {
-            DownScene Item = (DownScene)HTList[0];
+            DownScene Item = (DownScene)DownQueue[0];
             // A failed item at the head means the pass has cycled through to the retried ones. The
             // loop stops and the Start button is offered again.
             if (Item.State != -1)
@@ -356,7 +356,7 @@ public class DownSceneController : MonoBehaviour
                 // Marked as downloading before the request so that ShowDownSceneList, if opened
                 // mid-download, draws the head item with a slider.
                 Item.State = 1;
-                HTList[0] = Item;
+                DownQueue[0] = Item;
                 IsStartDown = true;
                 System.Data.DataTable Table = DataHelper.SelectSceneBySceneId(Item.Id);
                 if (Table.Rows.Count > 0)
@@ -378,7 +378,7 @@ public class DownSceneController : MonoBehaviour
                         System.IO.File.WriteAllBytes(ScenePath, PressData.StructToByte(new MySceneFile(NetWorkObject.downloadHandler.data, Table.Rows[0]["scene_version"].ToString())));
                         // The item is removed from both memory and DownList.xml, so it is not
                         // queued again on the next start.
-                        HTList.RemoveAt(0);
+                        DownQueue.RemoveAt(0);
                         DeleteElement(Item.Id);
                         if (DownUI != null)
                         {
@@ -393,7 +393,7 @@ public class DownSceneController : MonoBehaviour
                             DownSceneUI.FindChild("Delete").gameObject.SetActive(true);
                             DownSceneUI.GetComponent<ColorAnim>().SetNormalColor(new Color(121.0f / 255.0f, 70.0f / 255.0f, 49.0f / 255.0f, 1));
                         }
-                        if (HTList.Count == 0)
+                        if (DownQueue.Count == 0)
                         {
                             IsStartDown = false;
                             if (DownCanvasUI != null)
@@ -405,8 +405,8 @@ public class DownSceneController : MonoBehaviour
                     }
                     else if (IsStartDown)
                     {
-                        HTList.Add(new DownScene(Item.Id, Item.SceneNumber, -1));
-                        HTList.RemoveAt(0);
+                        DownQueue.Add(new DownScene(Item.Id, Item.SceneNumber, -1));
+                        DownQueue.RemoveAt(0);
                         if (DownUI != null)
                         {
                             DownUI.GetComponent<RectTransform>().SetAsLastSibling();
@@ -428,7 +428,7 @@ public class DownSceneController : MonoBehaviour
                 {
                     // No database row for the Id means there is nothing to fetch. The item is
                     // dropped as if it had finished.
-                    HTList.RemoveAt(0);
+                    DownQueue.RemoveAt(0);
                     DeleteElement(Item.Id);
                     if (DownUI != null)
                     {
@@ -443,7 +443,7 @@ public class DownSceneController : MonoBehaviour
                         DownSceneUI.FindChild("Delete").gameObject.SetActive(true);
                         DownSceneUI.GetComponent<ColorAnim>().SetNormalColor(new Color(121.0f / 255.0f, 70.0f / 255.0f, 49.0f / 255.0f, 1));
                     }
-                    if (HTList.Count == 0)
+                    if (DownQueue.Count == 0)
                     {
                         IsStartDown = false;
                         if (DownCanvasUI != null)
@@ -523,7 +523,7 @@ public class DownSceneController : MonoBehaviour
         if (ExiteId(Id) == -2)
         {
             AddElement(Id, SceneNumber);
-            HTList.Add(new DownScene(Id, SceneNumber, 0));
+            DownQueue.Add(new DownScene(Id, SceneNumber, 0));
             // An open list window gets the new item's row too, so its rows stay in queue order.
             if (List != null)
             {
